@@ -1,0 +1,128 @@
+using System;
+using System.Globalization;
+using System.Resources;
+using Autodesk.Revit.DB;
+
+namespace Rentadex.BelriTia.Revit
+{
+	public static partial class ConfigurationUtils
+	{
+		public static unsafe int GetIntCreationOption(mDocumentC* metaObject, string key)
+		{
+			return GetIntCreationOption(metaObject, key, 0);
+		}
+
+		/// <summary>
+		/// Reads an int option, accepting "true"/"false" in any case as 1/0; for example "TRUE"
+		/// gives 1 and "42" gives 42.
+		/// </summary>
+		public static unsafe int GetIntCreationOption(mDocumentC* metaObject, string key, int defaultValue)
+		{
+			string text = null;
+			int result;
+			Exception ex = null;
+			text = string.Empty;
+			try
+			{
+				int num = defaultValue;
+				// The default goes through the string reader as invariant text, so a missing key
+				// gives defaultValue back.
+				text = GetStringCreationOption(metaObject, key, num.ToString(CultureInfo.InvariantCulture));
+				string text2 = "true";
+				if (text.ToLowerInvariant() == text2)
+				{
+					result = 1;
+				}
+				else
+				{
+					string text3 = "false";
+					if (text.ToLowerInvariant() == text3)
+					{
+						result = 0;
+					}
+					else
+					{
+						// Non-numeric text or values beyond Int32 throw here and are rewrapped
+						// below.
+						result = int.Parse(text, CultureInfo.InvariantCulture);
+					}
+				}
+			}
+			catch (Exception ex2)
+			{
+				ex = ex2;
+				// The message names the key and the raw text, and keeps the cause as the inner
+				// exception.
+				throw new Exception(string.Format("CreationOption Error. \nKey: {0}, \nType: System.Int32, \nValue: {1}", key, text), ex);
+			}
+			return result;
+		}
+
+		public static unsafe int GetIntCreationOption(m3dDocumentC* metaObject, string key)
+		{
+			return GetIntCreationOption(metaObject, key, 0);
+		}
+
+		/// <summary>
+		/// Treats the 2D document pointer as its base document type to reuse the shared reader.
+		/// </summary>
+		public static unsafe string GetStringCreationOption(m2dDocumentC* metaObject, string key)
+		{
+			return GetStringCreationOption((mDocumentC*)metaObject, key, string.Empty);
+		}
+
+		public static unsafe int GetIntCreationOption(m2dDocumentC* metaObject, string key)
+		{
+			return GetIntCreationOption(metaObject, key, 0);
+		}
+
+		/// <summary>
+		/// Same parsing rules as the base-document overload.
+		/// </summary>
+		public static unsafe int GetIntCreationOption(m2dDocumentC* metaObject, string key, int defaultValue)
+		{
+			string text = null;
+			int result = 0;
+			Exception ex = null;
+			text = string.Empty;
+			try
+			{
+				int num = defaultValue;
+				text = GetStringCreationOption((mDocumentC*)metaObject, key, num.ToString(CultureInfo.InvariantCulture));
+				string text2 = "true";
+				if (text.ToLowerInvariant() == text2)
+				{
+					result = 1;
+				}
+				else
+				{
+					string text3 = "false";
+					if (text.ToLowerInvariant() == text3)
+					{
+						result = 0;
+					}
+					else
+					{
+						result = int.Parse(text, CultureInfo.InvariantCulture);
+					}
+				}
+			}
+			catch (Exception ex2)
+			{
+				ex = ex2;
+				throw new Exception(string.Format("CreationOption Error. \nKey: {0}, \nType: System.Int32, \nValue: {1}", key, text), ex);
+			}
+			return result;
+		}
+
+		public static unsafe int GetIntCreationOption(m3dAsmC* metaObject, string key)
+		{
+			return GetIntCreationOption(metaObject, key, 0);
+		}
+
+		public static unsafe int GetIntCreationOption(m3dPartC* metaObject, string key)
+		{
+			return GetIntCreationOption(metaObject, key, 0);
+		}
+	}
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+namespace Rentadex.BelriTia.Revit
+{
+	/// <summary>
+	/// Wraps a native progress adapter so that it is released exactly once, whether the object is
+	/// disposed explicitly or finalized.
+	/// </summary>
+	public class InteractiveProgressItem : ProgressItem
+    {
+		[HandleProcessCorruptedStateExceptions]
+		protected unsafe override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            // Both branches free the adapter first and call the base dispose in a finally block,
+            // so the base cleanup still runs if the native release throws.
+            if (A_0)
+            {
+                try
+                {
+					FreeAdapter();
+				}
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                try
+                {
+                    FreeAdapter();
+                }
+                finally
+                {
+                    base.Dispose(false);
+                }
+            }
+        }
+
+        private unsafe void FreeAdapter()
+        {
+            // The field is cleared before the delete, so a second dispose, or ReleaseAdapter after
+            // Dispose, finds null and does nothing.
+            ProgressAdapter* current = this.adapter;
+            ProgressAdapter* released;
+            if (current != null)
+            {
+                released = current;
+                this.adapter = null;
+                ProgressAdapter* toDelete = released;
+                if (released != null)
+                {
+                    Module1.tck((mzIDispatchC*)released);
+                    Module1.delete(toDelete, 8uL);
+                }
+            }
+			// Keeps this object reachable until the native release has finished, so the finalizer
+			// cannot run partway through.
+			GC.KeepAlive(this);
+        }
+
+        private void ReleaseAdapter()
+        {
+            FreeAdapter();
+		}
+
+		private unsafe ProgressAdapter* adapter;
+    }
+}

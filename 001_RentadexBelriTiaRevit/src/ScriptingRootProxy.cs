@@ -1,0 +1,33 @@
+using System;
+
+namespace Rentadex.BelriTia.Revit
+{
+    public class ScriptingRootProxy : ContextObject, IDisposable
+    {
+        private void ReleaseApplication()
+        {
+            // The application is released before the reference is cleared; KeepAlive keeps this
+            // object alive until both steps have run.
+            global::Module1.sin();
+
+            this.RevitUIControlledApplication = null;
+
+            GC.KeepAlive(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseApplication();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+
+            GC.SuppressFinalize(this);
+        }
+    }
+}

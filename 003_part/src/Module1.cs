@@ -1,0 +1,1410 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+
+internal partial class Module1
+{
+	/// <summary>
+	/// Placement form: no memory is allocated and the object is built at _Where, which is returned
+	/// unchanged.
+	/// </summary>
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bd.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	/// <summary>
+	/// Matching delete for placement construction; it does nothing because the memory belongs to
+	/// the caller.
+	/// </summary>
+	internal unsafe static void @delete(void* A_0, void* A_1, bd.__clr_placement_new_t A_2)
+	{
+	}
+
+	/// <summary>
+	/// Bit 0 of the flags decides whether the 8-byte block is also freed; either way the context is
+	/// reset first and the same pointer is returned, so after freeing it must not be dereferenced.
+	/// </summary>
+	internal unsafe static void* DisposePluginContext(Rentadex.BelriTia.TeklaStructures.PluginContext* a, uint A_0)
+	{
+		ResetPluginContext(a);
+		// Only the lowest bit is tested; other bits in the flags have no effect here.
+		if ((A_0 & 1) != 0)
+		{
+			@delete((void*)a, 8uL);
+		}
+		return (void*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ch.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, ch.__clr_placement_new_t A_2)
+	{
+	}
+
+	/// <summary>
+	/// Reads the raw pointer from the first 8 bytes of the handle; an empty handle gives null.
+	/// </summary>
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.ScriptingRoot* GetScriptingRoot(ScriptingRootHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.ScriptingRoot*)*(long*)a;
+	}
+
+	internal unsafe static void DestroyImportDocumentHandle(ImportDocumentHandle* a)
+	{
+		neh(a);
+	}
+
+	/// <summary>
+	/// Zeroing the slot first gives it a defined empty value before neg fills it.
+	/// </summary>
+	internal unsafe static ImportDocumentHandle* InitImportDocumentHandle(ImportDocumentHandle* a, Rentadex.BelriTia.TeklaStructures.ImportDocument* p)
+	{
+		*(long*)a = 0L;
+		neg(a, p);
+		return a;
+	}
+
+	/// <summary>
+	/// Transfers ownership: the source slot is zeroed so that only the destination releases the
+	/// object.
+	/// </summary>
+	internal unsafe static ObjectHandleKm* MoveObjectHandle(ObjectHandleKm* a, ObjectHandleKm* othr)
+	{
+		*(long*)a = *(long*)othr;
+		*(long*)othr = 0L;
+		return a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, aa.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, aa.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ak.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, ak.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void ReleaseMetaObjectInt(metaObjIntC* a)
+	{
+		otm((metaObjectC*)a);
+	}
+
+	internal unsafe static void ReleaseExtAttrBase(mExtAttrBaseC* a)
+	{
+		otm((metaObjectC*)a);
+	}
+
+	/// <summary>
+	/// Returns the result of comparing this object's virtual data with the value from ney.
+	/// </summary>
+	internal unsafe static int CompareVirtualDataToDefault(metaObjectVirtualDataBaseC* o)
+	{
+		return otc(o, ney());
+	}
+
+	/// <summary>
+	/// Same comparison as CompareVirtualDataToDefault, but against the value from nfa.
+	/// </summary>
+	internal unsafe static int CompareVirtualDataToAlternate(metaObjectVirtualDataBaseC* o)
+	{
+		return otc(o, nfa());
+	}
+
+	internal unsafe static void ReleaseExtAttrVar(mExtAttrVarC* a)
+	{
+		otm((metaObjectC*)a);
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, at.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, at.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void DestroyModelObjectDef(ModelObjectDefHandle* a)
+	{
+		ngl(a);
+	}
+
+	internal unsafe static void DestroyPartFeatureHandle(PartFeatureHandle* a)
+	{
+		ngm(a);
+	}
+
+	internal unsafe static void DestroyModelObjectFeatureHandle(ModelObjectFeatureHandle* a)
+	{
+		ngn(a);
+	}
+
+	/// <summary>
+	/// Only clears the slot without releasing anything, so a handle still owned here would be
+	/// leaked rather than destroyed.
+	/// </summary>
+	internal unsafe static ModelObjectFeatureHandle* ResetModelObjectFeatureHandle(ModelObjectFeatureHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static Tekla.Structures.Model.ModelObject GetModelObjectFromHandle(ModelObjectHandle* a)
+	{
+		// The slot holds a GCHandle stored as a 64-bit integer. A zero slot makes the GCHandle
+		// conversion throw InvalidOperationException, so callers must not pass an empty handle.
+		nint handle = new IntPtr(*(long*)a);
+		GCHandle gCHandle = (GCHandle)handle;
+		// The cast throws InvalidCastException if the pinned target is not a ModelObject.
+		return (Tekla.Structures.Model.ModelObject)gCHandle.Target;
+	}
+
+	/// <summary>
+	/// Reinterprets the buffer itself as doubles; no copy is made.
+	/// </summary>
+	internal unsafe static double* AsDoublePointer(DoubleBuffer* a)
+	{
+		return (double*)a;
+	}
+
+	/// <summary>
+	/// The slot is cleared before nhc so it never holds stale data while being initialised from the
+	/// part feature.
+	/// </summary>
+	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromPartFeature(ModelObjectFeatureHandle* a, PartFeatureHandle* othr)
+	{
+		*(long*)a = 0L;
+		nhc(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromBaseFeature(ModelObjectFeatureHandle* a, BaseFeatureHandle* othr)
+	{
+		*(long*)a = 0L;
+		nhd(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ModelDefinitionHandle* InitModelDefinitionFromDef(ModelDefinitionHandle* a, ModelObjectDefHandle* othr)
+	{
+		*(long*)a = 0L;
+		nhe(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.ModelObjectModelDefinition* GetModelObjectModelDefinition(ModelObjectDefHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.ModelObjectModelDefinition*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.BaseComponentComponentFeatureDefinition* GetBaseComponentFeatureDefinition(BaseFeatureHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.BaseComponentComponentFeatureDefinition*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.PartComponentFeatureDefinition* GetPartComponentFeatureDefinition(PartFeatureHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.PartComponentFeatureDefinition*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cw.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, cw.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cj.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, cj.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void DestroyModelRepHandle(ModelRepHandle* a)
+	{
+		nht(a);
+	}
+
+	internal unsafe static void DestroyPartModelHandle(PartModelHandle* a)
+	{
+		nhu(a);
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static Tekla.Structures.Model.ModelObject ResolveModelObject(ModelObjectHandle* a)
+	{
+		// Same conversion as GetModelObjectFromHandle: a zero slot throws and a target of another
+		// type fails the cast.
+		nint handle = new IntPtr(*(long*)a);
+		GCHandle gCHandle = (GCHandle)handle;
+		return (Tekla.Structures.Model.ModelObject)gCHandle.Target;
+	}
+
+	/// <summary>
+	/// Clears the slot only; call DestroyModelObjectDef first if the slot still owns something.
+	/// </summary>
+	internal unsafe static ModelObjectDefHandle* ResetModelObjectDefHandle(ModelObjectDefHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	internal unsafe static ModelObjectDefHandle* InitModelDefFromPartModel(ModelObjectDefHandle* a, PartModelHandle* othr)
+	{
+		*(long*)a = 0L;
+		nia(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ModelObjectDefHandle* InitModelDefFromBaseModel(ModelObjectDefHandle* a, BaseModelDefHandle* othr)
+	{
+		*(long*)a = 0L;
+		nib(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.BaseComponentModelDefinition* GetBaseComponentModelDefinition(BaseModelDefHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.BaseComponentModelDefinition*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.PartModelDefinition* GetPartModelDefinition(PartModelHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.PartModelDefinition*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, db.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, db.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void DestroyModelRepresentation(ModelRepresentationHandle* a)
+	{
+		niy(a);
+	}
+
+	internal unsafe static ModelRepHandle* ResetModelRepHandle(ModelRepHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	internal unsafe static ModelRepHandle* InitModelRepFromRepresentation(ModelRepHandle* a, ModelRepresentationHandle* othr)
+	{
+		*(long*)a = 0L;
+		njd(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ModelRepHandle* InitModelRepFromBase(ModelRepHandle* a, abt* othr)
+	{
+		*(long*)a = 0L;
+		nje(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.PartModelRepresentation* GetPartModelRepresentation(ModelRepresentationHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.PartModelRepresentation*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cv.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, cv.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, dc.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, dc.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bv.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, bv.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void DestroyNonBrepFeatureHandle(NonBrepFeatureHandle* a)
+	{
+		njw(a);
+	}
+
+	internal unsafe static NonBrepFeatureHandle* InitNonBrepFeatureHandle(NonBrepFeatureHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartComponentFeatureDefinition* p)
+	{
+		*(long*)a = 0L;
+		njv(a, p);
+		return a;
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static Tekla.Structures.Model.Part GetPartFromHandle(PartHandle* a)
+	{
+		// The slot stores a GCHandle as an integer; a zero slot throws on conversion and a
+		// non-Part target fails the cast.
+		nint handle = new IntPtr(*(long*)a);
+		GCHandle gCHandle = (GCHandle)handle;
+		return (Tekla.Structures.Model.Part)gCHandle.Target;
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static Tekla.Structures.Model.Part ResolvePart(PartHandle* a)
+	{
+		// Same rules as GetPartFromHandle: the slot must be non-zero and hold a Part.
+		nint handle = new IntPtr(*(long*)a);
+		GCHandle gCHandle = (GCHandle)handle;
+		return (Tekla.Structures.Model.Part)gCHandle.Target;
+	}
+
+	[SpecialName]
+	internal unsafe static PartHandle* CopyAssignPart(PartHandle* a, PartHandle* r)
+	{
+		// Copying allocates a second, independent GCHandle to the same Part, so the source and the
+		// destination each own a handle and each must be freed on its own.
+		nint handle = new IntPtr(*(long*)r);
+		System.IntPtr intPtr;
+		GCHandle gCHandle = (GCHandle)handle;
+		intPtr = (nint)GCHandle.Alloc(gCHandle.Target);
+		*(long*)a = (long)intPtr.ToPointer();
+		return a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, co.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, co.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void DestroyNonBrepModelDef(NonBrepModelDefHandle* a)
+	{
+		nkh(a);
+	}
+
+	internal unsafe static NonBrepModelDefHandle* InitNonBrepModelDefHandle(NonBrepModelDefHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartModelDefinition* p)
+	{
+		*(long*)a = 0L;
+		nkg(a, p);
+		return a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, al.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, al.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void DestroyNonBrepModelRep(NonBrepModelRepHandle* a)
+	{
+		nks(a);
+	}
+
+	internal unsafe static NonBrepModelRepHandle* InitNonBrepModelRepHandle(NonBrepModelRepHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartModelRepresentation* p)
+	{
+		*(long*)a = 0L;
+		nkr(a, p);
+		return a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ca.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, ca.__clr_placement_new_t A_2)
+	{
+	}
+
+	[SpecialName]
+	internal unsafe static ModelObjectHandle* CopyAssignModelObject(ModelObjectHandle* a, ModelObjectHandle* r)
+	{
+		// As in CopyAssignPart, the copy owns a fresh GCHandle to the same target rather than
+		// sharing the source's handle.
+		nint handle = new IntPtr(*(long*)r);
+		System.IntPtr intPtr;
+		GCHandle gCHandle = (GCHandle)handle;
+		intPtr = (nint)GCHandle.Alloc(gCHandle.Target);
+		*(long*)a = (long)intPtr.ToPointer();
+		return a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, be.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, be.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void RegisterShutdownHook()
+	{
+		// Schedules nli to run at process shutdown; each call adds another registration.
+		_atexit_m((delegate*<void>)(&nli));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool IsOptionManagerSet(OptionManagerHandle* a)
+	{
+		int num;
+		// A zero slot means no option manager is attached.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	internal unsafe static void DestroyOptionManagerHandle(OptionManagerHandle* a)
+	{
+		nlq(a);
+	}
+
+	internal unsafe static OptionManagerHandle* ResetOptionManagerHandle(OptionManagerHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	internal unsafe static void DestroyCadOptionCallbackHandle(CadOptionCallbackHandle* a)
+	{
+		nnc(a);
+	}
+
+	internal unsafe static void DestroyOptionsProviderHandle(OptionsProviderHandle* a)
+	{
+		nnd(a);
+	}
+
+	/// <summary>
+	/// Slots are 8 bytes wide, read from the base pointer held in the record; for example, pos 3
+	/// gives base + 24. There is no bounds check, so pos must be below the table length.
+	/// </summary>
+	internal unsafe static bdf.pageIC** GetPageSlot(NativeRecord02* a, ulong pos)
+	{
+		return (bdf.pageIC**)((long)(pos * 8) + *(long*)a);
+	}
+
+	internal unsafe static OptionsProviderHandle* ResetOptionsProviderHandle(OptionsProviderHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	/// <summary>
+	/// Same arithmetic as GetPageSlot (pos * 8 from the stored base), returned untyped.
+	/// </summary>
+	internal unsafe static void* GetPageSlotRaw(NativeRecord02* a, ulong pos)
+	{
+		return (void*)((long)(pos * 8) + *(long*)a);
+	}
+
+	internal unsafe static NativeRecord02* IdentityPageTable(NativeRecord02* _Arg)
+	{
+		return _Arg;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasCadOptionCallback(CadOptionCallbackHandle* a)
+	{
+		int num;
+		// Zero means no callback has been set.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	internal unsafe static PSolCadProxies.cadOptionCallbackC* GetCadOptionCallback(CadOptionCallbackHandle* a)
+	{
+		return (PSolCadProxies.cadOptionCallbackC*)*(long*)a;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasOptionsProvider(OptionsProviderHandle* a)
+	{
+		int num;
+		// A zero slot means no options provider has been set.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	internal unsafe static PSolCadProxies.cadOptionsProviderC* GetOptionsProvider(OptionsProviderHandle* a)
+	{
+		return (PSolCadProxies.cadOptionsProviderC*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bn.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, bn.__clr_placement_new_t A_2)
+	{
+	}
+
+	/// <summary>
+	/// The Brep is kept reachable by a normal GCHandle until that handle is freed, so this slot
+	/// owns the handle.
+	/// </summary>
+	internal unsafe static BrepHandle* CreateBrepHandle(BrepHandle* a, Tekla.Structures.Model.Brep t)
+	{
+		System.IntPtr intPtr = (nint)GCHandle.Alloc(t);
+		*(long*)a = (long)intPtr.ToPointer();
+		return a;
+	}
+
+	internal unsafe static PartFeatureHandle* InitPartFeatureFromBrepFeature(PartFeatureHandle* a, BrepFeatureHandle* othr)
+	{
+		*(long*)a = 0L;
+		nox(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static PartFeatureHandle* InitPartFeatureFromNonBrepFeature(PartFeatureHandle* a, NonBrepFeatureHandle* othr)
+	{
+		*(long*)a = 0L;
+		noy(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.NonBrepPartComponentFeatureDefinition* GetNonBrepPartComponentFeatureDefinition(NonBrepFeatureHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.NonBrepPartComponentFeatureDefinition*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.BrepComponentFeatureDefinition* GetBrepComponentFeatureDefinition(BrepFeatureHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.BrepComponentFeatureDefinition*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bq.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, bq.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static PartModelHandle* InitPartModelFromBrepModel(PartModelHandle* a, BrepModelDefHandle* othr)
+	{
+		*(long*)a = 0L;
+		npk(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static PartModelHandle* InitPartModelFromNonBrepModel(PartModelHandle* a, NonBrepModelDefHandle* othr)
+	{
+		*(long*)a = 0L;
+		npl(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.NonBrepPartModelDefinition* GetNonBrepPartModelDefinition(NonBrepModelDefHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.NonBrepPartModelDefinition*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.BrepModelDefinition* GetBrepModelDefinition(BrepModelDefHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.BrepModelDefinition*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cn.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, cn.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static ModelRepresentationHandle* InitModelRepFromBrepRep(ModelRepresentationHandle* a, BrepModelRepHandle* othr)
+	{
+		*(long*)a = 0L;
+		npz(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ModelRepresentationHandle* InitModelRepFromNonBrepRep(ModelRepresentationHandle* a, NonBrepModelRepHandle* othr)
+	{
+		*(long*)a = 0L;
+		nqa(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.NonBrepPartModelRepresentation* GetNonBrepModelRepresentation(NonBrepModelRepHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.NonBrepPartModelRepresentation*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.BrepModelRepresentation* GetBrepModelRepresentation(BrepModelRepHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.BrepModelRepresentation*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ci.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, ci.__clr_placement_new_t A_2)
+	{
+	}
+
+	/// <summary>
+	/// Wraps the given COM pointer in the dictionary object built in place at a, which is returned.
+	/// </summary>
+	internal unsafe static PSolComApi.DictionaryObj* InitDictionaryFromUnknown(PSolComApi.DictionaryObj* a, ja* iunk)
+	{
+		oqs((mzIDispatchC*)a, (mzComPtrC*)iunk);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.ImportDocument* GetImportDocumentPtr(ImportDocumentHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.ImportDocument*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.ImportDocument* GetImportDocumentRef(ImportDocumentHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.ImportDocument*)*(long*)a;
+	}
+
+	/// <summary>
+	/// Empties the slot without releasing the document it pointed to.
+	/// </summary>
+	internal unsafe static ImportDocumentHandle* ResetImportDocumentHandle(ImportDocumentHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasModelDefinitionRef(ModelDefinitionRefHandle* a)
+	{
+		int num;
+		// A zero slot means there is no model definition reference.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	internal unsafe static ModelDefinitionRefHandle* InitModelDefinitionRef(ModelDefinitionRefHandle* a, ModelDefinitionHandle* othr)
+	{
+		*(long*)a = 0L;
+		nrv(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ImportDocumentHandle* InitImportDocumentFromDocument(ImportDocumentHandle* a, DocumentHandle* othr)
+	{
+		*(long*)a = 0L;
+		nrw(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static PSolCadProxies.cadModelDefinitionC* GetCadModelDefinition(ModelDefinitionHandle* a)
+	{
+		return (PSolCadProxies.cadModelDefinitionC*)*(long*)a;
+	}
+
+	internal unsafe static PSolCadProxies.cadDocumentC* GetCadDocument(DocumentHandle* a)
+	{
+		return (PSolCadProxies.cadDocumentC*)*(long*)a;
+	}
+
+	/// <summary>
+	/// Releases a 24-byte block; the pointer must come from an allocation of that size.
+	/// </summary>
+	internal unsafe static void FreeRawBlock(void* @in)
+	{
+		@delete(@in, 24uL);
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, am.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, am.__clr_placement_new_t A_2)
+	{
+	}
+
+	/// <summary>
+	/// The whole context is the single 8-byte value returned by ous(2).
+	/// </summary>
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.PluginContext* InitPluginContext(Rentadex.BelriTia.TeklaStructures.PluginContext* a)
+	{
+		*(long*)a = ous(2);
+		return a;
+	}
+
+	/// <summary>
+	/// Nothing to release, so DisposePluginContext only has to decide whether to free the memory.
+	/// </summary>
+	internal unsafe static void ResetPluginContext(Rentadex.BelriTia.TeklaStructures.PluginContext* a)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cx.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, cx.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bz.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, bz.__clr_placement_new_t A_2)
+	{
+	}
+
+	/// <summary>
+	/// Sets up the shared terminator instance; it does not register any shutdown hook itself.
+	/// </summary>
+	internal static void InitPluginTerminator()
+	{
+		Rentadex.BelriTia.TeklaStructures.PluginTerminator.InitInstance();
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, aw.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, aw.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void DestroyProjectHandle(ProjectHandle* a)
+	{
+		nsw(a);
+	}
+
+	[SecuritySafeCritical]
+	internal unsafe static Tekla.Structures.Model.Model GetModelFromHandle(to* a)
+	{
+		// The slot must hold a non-zero GCHandle whose target is a Model; otherwise the conversion
+		// or the cast throws.
+		nint handle = new IntPtr(*(long*)a);
+		GCHandle gCHandle = (GCHandle)handle;
+		return (Tekla.Structures.Model.Model)gCHandle.Target;
+	}
+
+	internal unsafe static ModelDefinitionHandle* InitModelDefFromProject(ModelDefinitionHandle* a, ProjectHandle* othr)
+	{
+		*(long*)a = 0L;
+		nta(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.ProjectModelDefinition* GetProjectModelDefinition(ProjectHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.ProjectModelDefinition*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cm.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, cm.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static ProjectHandle* InitProjectHandle(ProjectHandle* a, Rentadex.BelriTia.TeklaStructures.ProjectModelDefinition* p)
+	{
+		*(long*)a = 0L;
+		nto(a, p);
+		return a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, au.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, au.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static ProjectModelRepHandle* InitProjectModelRepHandle(ProjectModelRepHandle* a, Rentadex.BelriTia.TeklaStructures.ProjectModelRepresentation* p)
+	{
+		*(long*)a = 0L;
+		nul(a, p);
+		return a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ck.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, ck.__clr_placement_new_t A_2)
+	{
+	}
+
+	/// <summary>
+	/// Always reports success (1) and ignores its argument.
+	/// </summary>
+	internal unsafe static int ReportSuccess(PSolCadProxies.bis* a)
+	{
+		return 1;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, br.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, br.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.ModelObjectComponentFeatureDefinition* GetModelObjectComponentFeatureDefinition(ModelObjectFeatureHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.ModelObjectComponentFeatureDefinition*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.Selection* GetSelection(SelectionRefHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.Selection*)*(long*)a;
+	}
+
+	/// <summary>
+	/// Ownership moves to the destination; zeroing the source stops both slots from releasing the
+	/// same document.
+	/// </summary>
+	internal unsafe static ImportDocumentHandle* MoveAssignImportDocument(ImportDocumentHandle* a, ImportDocumentHandle* othr)
+	{
+		*(long*)a = *(long*)othr;
+		*(long*)othr = 0L;
+		return a;
+	}
+
+	internal unsafe static SelectionRefHandle* InitSelectionFromHandle(SelectionRefHandle* a, SelectionHandle2* othr)
+	{
+		*(long*)a = 0L;
+		nxi(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromObject(ModelObjectFeatureHandle* a, ObjectHandle* othr)
+	{
+		*(long*)a = 0L;
+		nxj(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static PSolCadProxies.cadSelectionC* GetCadSelection(SelectionHandle2* a)
+	{
+		return (PSolCadProxies.cadSelectionC*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ad.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, ad.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cz.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, cz.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bw.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, bw.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static uint GetScriptingRootFlags(PSolCadProxies.cadScriptingRootC* a)
+	{
+		return ort((proxyObjectC*)a);
+	}
+
+	internal unsafe static uint GetScriptingRootCount(PSolCadProxies.cadScriptingRootC* a)
+	{
+		return oru((proxyObjectC*)a);
+	}
+
+	internal unsafe static void RegisterScriptingRootExit()
+	{
+		// Registers nxv for shutdown; repeated calls register it again.
+		_atexit_m((delegate*<void>)(&nxv));
+	}
+
+	internal unsafe static PSolCadProxies.cadDocumentWindowC* GetCadDocumentWindow(DocumentWindowHandle* a)
+	{
+		return (PSolCadProxies.cadDocumentWindowC*)*(long*)a;
+	}
+
+	internal unsafe static void DestroyDocumentWindowHandle(DocumentWindowHandle* a)
+	{
+		oba(a);
+	}
+
+	internal unsafe static void DestroySelectionManagerHandle(SelectionManagerHandle* a)
+	{
+		obb(a);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasScriptingRoot(ScriptingRootHandle* a)
+	{
+		int num;
+		// A zero slot means no scripting root is held.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	internal unsafe static ScriptingRootHandle* ResetScriptingRootHandle(ScriptingRootHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	/// <summary>
+	/// Returns 1 whatever oqt did, so callers cannot detect a failure here.
+	/// </summary>
+	internal unsafe static int ApplyEnhProperties(PSolCadProxies.kf* a, mzIDispatchC* pEnhProperties)
+	{
+		oqt(pEnhProperties);
+		return 1;
+	}
+
+	internal unsafe static PSolCadProxies.cadWindowC* GetCadWindow(CadWindowHandle* a)
+	{
+		return (PSolCadProxies.cadWindowC*)*(long*)a;
+	}
+
+	internal unsafe static CadWindowHandle* InitWindowHandle(CadWindowHandle* a, PSolCadProxies.cadWindowC* p)
+	{
+		*(long*)a = 0L;
+		obc(a, p);
+		return a;
+	}
+
+	internal unsafe static void DestroyCommandHandle(CommandHandle* a)
+	{
+		obe(a);
+	}
+
+	/// <summary>
+	/// Byte offset is pos * 8 from the stored base; pos 2 gives base + 16. The range is not checked
+	/// here.
+	/// </summary>
+	internal unsafe static kk.pageIC** GetPageSlotTyped(PageSlotTable* a, ulong pos)
+	{
+		return (kk.pageIC**)((long)(pos * 8) + *(long*)a);
+	}
+
+	/// <summary>
+	/// Untyped form of GetPageSlotTyped with the same 8-byte stride and no range check.
+	/// </summary>
+	internal unsafe static void* GetPageSlotUntyped(PageSlotTable* a, ulong pos)
+	{
+		return (void*)((long)(pos * 8) + *(long*)a);
+	}
+
+	internal unsafe static SelectionHandle* InitSelectionFromManager(SelectionHandle* a, SelectionManagerHandle* othr)
+	{
+		*(long*)a = 0L;
+		oda(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static OptionsHandle* InitOptionsFromManager(OptionsHandle* a, OptionManagerHandle* othr)
+	{
+		*(long*)a = 0L;
+		odb(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ObjectHandleKm* InitObjectFromCommandManager(ObjectHandleKm* a, CommandManagerHandle* othr)
+	{
+		*(long*)a = 0L;
+		odc(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static CommandHandle* InitCommandFromEventManager(CommandHandle* a, EventManagerHandle* othr)
+	{
+		*(long*)a = 0L;
+		odd(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static DocumentWindowHandle* InitDocumentWindowFromWindow(DocumentWindowHandle* a, CadWindowHandle* othr)
+	{
+		*(long*)a = 0L;
+		ode(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.EventManager* GetEventManager(EventManagerHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.EventManager*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.SelectionManager* GetSelectionManager(SelectionManagerHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.SelectionManager*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.CommandManager* GetCommandManager(CommandManagerHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.CommandManager*)*(long*)a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.OptionManager* GetOptionManager(OptionManagerHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.OptionManager*)*(long*)a;
+	}
+
+	internal unsafe static PSolCadProxies.cadWindowC* GetCadWindowHandle(CadWindowHandle* a)
+	{
+		return (PSolCadProxies.cadWindowC*)*(long*)a;
+	}
+
+	internal unsafe static CadWindowHandle* ResetWindowHandle(CadWindowHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	/// <summary>
+	/// The source is cleared after the copy so that the command has a single owner.
+	/// </summary>
+	internal unsafe static CommandHandle* MoveAssignCommandHandle(CommandHandle* a, CommandHandle* othr)
+	{
+		*(long*)a = *(long*)othr;
+		*(long*)othr = 0L;
+		return a;
+	}
+
+	internal unsafe static CommandHandle* ResetCommandHandle(CommandHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	internal unsafe static ObjectHandleKm* ResetObjectHandle(ObjectHandleKm* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	/// <summary>
+	/// The source is left empty so that the options object is released only through the
+	/// destination.
+	/// </summary>
+	internal unsafe static OptionsHandle* MoveAssignOptionsHandle(OptionsHandle* a, OptionsHandle* othr)
+	{
+		*(long*)a = *(long*)othr;
+		*(long*)othr = 0L;
+		return a;
+	}
+
+	internal unsafe static OptionsHandle* ResetOptionsHandle(OptionsHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	/// <summary>
+	/// Ownership moves; zeroing the source stops a double release.
+	/// </summary>
+	internal unsafe static SelectionHandle* MoveAssignSelectionHandle(SelectionHandle* a, SelectionHandle* othr)
+	{
+		*(long*)a = *(long*)othr;
+		*(long*)othr = 0L;
+		return a;
+	}
+
+	internal unsafe static SelectionHandle* ResetSelectionHandle(SelectionHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	internal unsafe static PageSlotTable* IdentityPageSlot(PageSlotTable* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bb.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, bb.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, u.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, u.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static SelectionRefHandle* InitSelectionRefFromSelection(SelectionRefHandle* a, Rentadex.BelriTia.TeklaStructures.Selection* p)
+	{
+		*(long*)a = 0L;
+		oey(a, p);
+		return a;
+	}
+
+	/// <summary>
+	/// Moves the reference and empties the source so only one slot owns it.
+	/// </summary>
+	internal unsafe static SelectionRefHandle* MoveAssignSelectionRef(SelectionRefHandle* a, SelectionRefHandle* othr)
+	{
+		*(long*)a = *(long*)othr;
+		*(long*)othr = 0L;
+		return a;
+	}
+
+	/// <summary>
+	/// Unlike the Init helpers, the slot is not zeroed first; ofs is relied on to write every byte
+	/// of it.
+	/// </summary>
+	internal unsafe static ModelRepHandleKj* CopyInitModelRepHandle(ModelRepHandleKj* a, ModelRepHandleKj* othr)
+	{
+		ofs(a, *(long*)othr);
+		return a;
+	}
+
+	/// <summary>
+	/// The destination is filled by oft alone, with no prior zeroing.
+	/// </summary>
+	internal unsafe static ObjectHandle* CopyInitObjectHandle(ObjectHandle* a, ObjectHandle* othr)
+	{
+		oft(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ObjectHandle* ResetObjectHandle(ObjectHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasModelRepresentation(ModelRepHandleKj* a)
+	{
+		int num;
+		// Zero marks an empty model representation handle.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasCadObject(ObjectHandle* a)
+	{
+		int num;
+		// Zero marks an empty object handle.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	internal unsafe static PSolCadProxies.cadObjectC* GetCadObject(ObjectHandle* a)
+	{
+		return (PSolCadProxies.cadObjectC*)*(long*)a;
+	}
+
+	internal unsafe static ObjectHandle* InitObjectFromFeature(ObjectHandle* a, ModelObjectFeatureHandle* othr)
+	{
+		*(long*)a = 0L;
+		ofx(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static FeatureHandle* InitFeatureHandle(FeatureHandle* a, ModelObjectFeatureHandle* othr)
+	{
+		*(long*)a = 0L;
+		ofy(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static ObjectHandle* InitObjectFromModelRep(ObjectHandle* a, ModelRepHandleKj* othr)
+	{
+		*(long*)a = 0L;
+		ofz(a, *(long*)othr);
+		return a;
+	}
+
+	internal unsafe static Rentadex.BelriTia.TeklaStructures.ModelObjectComponentFeatureDefinition* GetComponentFeatureDefinition(ModelObjectFeatureHandle* a)
+	{
+		return (Rentadex.BelriTia.TeklaStructures.ModelObjectComponentFeatureDefinition*)*(long*)a;
+	}
+
+	internal unsafe static PSolCadProxies.cadModelRepresentationC* GetCadModelRepresentation(ModelRepHandleKj* a)
+	{
+		return (PSolCadProxies.cadModelRepresentationC*)*(long*)a;
+	}
+
+	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bc.__clr_placement_new_t __unnamed002)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* A_0, void* A_1, bc.__clr_placement_new_t A_2)
+	{
+	}
+
+	internal unsafe static void RegisterWindowExit()
+	{
+		// Adds ogf to the shutdown list; each call adds one more entry.
+		_atexit_m((delegate*<void>)(&ogf));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool HasSelectionManager(SelectionManagerHandle* a)
+	{
+		int num;
+		// Zero means no selection manager is held.
+		if (*(long*)a == 0L)
+		{
+			num = 0;
+		}
+		else
+		{
+			num = 1;
+		}
+		return (byte)num != 0;
+	}
+
+	internal unsafe static SelectionManagerHandle* ResetSelectionManagerHandle(SelectionManagerHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	internal unsafe static void DestroySelectionQueryHandle(SelectionQueryHandle* a)
+	{
+		oib(a);
+	}
+
+	internal unsafe static SelectionQueryHandle* InitSelectionQueryHandle(SelectionQueryHandle* a, PSolCadProxies.cadSelectionQueryCallbackC* p)
+	{
+		*(long*)a = 0L;
+		oia(a, p);
+		return a;
+	}
+
+	internal unsafe static SelectionQueryHandle* ResetSelectionQueryHandle(SelectionQueryHandle* a)
+	{
+		*(long*)a = 0L;
+		return a;
+	}
+
+	internal unsafe static SelectionHandle2* InitSelectionHandleFromCad(SelectionHandle2* a, PSolCadProxies.cadSelectionC* p)
+	{
+		*(long*)a = 0L;
+		oic(a, p);
+		return a;
+	}
+}
