@@ -6,6 +6,18 @@ namespace Rentadex.BelriTia.Revit
 {
 	public class SelectionComponentQueryCallbackProxy : SelectionQueryCallbackProxy, global::Autodesk.Revit.UI.Selection.ISelectionFilter
 	{
+		public SelectionComponentQueryCallbackProxy(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot)
+		{
+		}
+
+		/// <summary>
+		/// Picks a component through this filter and answers its element id, null on cancel or error.
+		/// </summary>
+		public override string Execute(global::System.IntPtr queryPtr, global::System.IntPtr userDataPtr)
+		{
+			return ProxyUtils.Run(this, () => Helper.Invoke<string, global::System.IntPtr, global::System.IntPtr>(this, "Execute", queryPtr, userDataPtr), () => Pick(queryPtr, this).Id.ToString());
+		}
+
 		/// <summary>
 		/// Only elements whose runtime type is exactly FamilyInstance pass; a subclass of
 		/// FamilyInstance is refused, because the test compares types rather than using "is".
@@ -27,6 +39,19 @@ namespace Rentadex.BelriTia.Revit
 
 	public class SelectionModelQueryCallbackProxy : SelectionQueryCallbackProxy, global::Autodesk.Revit.UI.Selection.ISelectionFilter
 	{
+		public SelectionModelQueryCallbackProxy(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot)
+		{
+		}
+
+		/// <summary>
+		/// Picks a component through this filter and answers the name of its family (the model
+		/// definition), null on cancel or error.
+		/// </summary>
+		public override string Execute(global::System.IntPtr queryPtr, global::System.IntPtr userDataPtr)
+		{
+			return ProxyUtils.Run(this, () => Helper.Invoke<string, global::System.IntPtr, global::System.IntPtr>(this, "Execute", queryPtr, userDataPtr), () => ((global::Autodesk.Revit.DB.FamilyInstance)Pick(queryPtr, this)).Symbol.Family.Name);
+		}
+
 		/// <summary>
 		/// This matches the component filter: the runtime type must be exactly FamilyInstance.
 		/// </summary>

@@ -187,13 +187,13 @@ namespace Rentadex.BelriTia.Revit
 			PipeConnectorFunction pipeFunction = (PipeConnectorFunction)System.Enum.Parse(SourceType, sourceValue);
 			switch (pipeFunction)
 			{
-			case PipeConnectorFunction.INPUT:
+			case PipeConnectorFunction.E:
 				return global::Autodesk.Revit.DB.FlowDirectionType.In.ToString();
-			case PipeConnectorFunction.OUTPUT:
+			case PipeConnectorFunction.A:
 				return global::Autodesk.Revit.DB.FlowDirectionType.Out.ToString();
-			case PipeConnectorFunction.INOUT:
+			case PipeConnectorFunction.B:
 				return global::Autodesk.Revit.DB.FlowDirectionType.Bidirectional.ToString();
-			// Any function other than input or output is treated as bidirectional.
+			// Any function other than E (input) or A (output) is treated as bidirectional.
 			default:
 				return global::Autodesk.Revit.DB.FlowDirectionType.Bidirectional.ToString();
 			}
@@ -251,16 +251,15 @@ namespace Rentadex.BelriTia.Revit
 			PipeConnectorDesignation designation = (PipeConnectorDesignation)System.Enum.Parse(SourceType, sourceValue);
 			switch (designation)
 			{
-			case PipeConnectorDesignation.DOMESTIC_COLD_WATER:
-			// Both domestic water designations map to Fitting rather than to a water system type.
-			case PipeConnectorDesignation.DOMESTIC_HOT_WATER:
+			// The System designation maps to Fitting, which takes the system of the connected pipe.
+			case PipeConnectorDesignation.System:
 				return global::Autodesk.Revit.DB.Plumbing.PipeSystemType.Fitting.ToString();
-			case PipeConnectorDesignation.SUPPLY_HYDRONIC:
+			case PipeConnectorDesignation.Supply:
 				return global::Autodesk.Revit.DB.Plumbing.PipeSystemType.SupplyHydronic.ToString();
-			case PipeConnectorDesignation.RETURN_HYDRONIC:
+			case PipeConnectorDesignation.Return:
 				return global::Autodesk.Revit.DB.Plumbing.PipeSystemType.ReturnHydronic.ToString();
-			// GENERAL and any designation without its own case map to OtherPipe.
-			case PipeConnectorDesignation.GENERAL:
+			// Global and any designation without its own case map to OtherPipe.
+			case PipeConnectorDesignation.Global:
 			default:
 				return global::Autodesk.Revit.DB.Plumbing.PipeSystemType.OtherPipe.ToString();
 			}
@@ -442,17 +441,16 @@ namespace Rentadex.BelriTia.Revit
 			HvacConnectorDesignation designation = (HvacConnectorDesignation)System.Enum.Parse(SourceType, sourceValue);
 			switch (designation)
 			{
-			case HvacConnectorDesignation.DOMESTIC_COLD_WATER:
-			// As with pipes, both domestic water designations map to Fitting.
-			case HvacConnectorDesignation.DOMESTIC_HOT_WATER:
+			// As with pipes, the System designation maps to Fitting.
+			case HvacConnectorDesignation.System:
 				return global::Autodesk.Revit.DB.Mechanical.DuctSystemType.Fitting.ToString();
-			case HvacConnectorDesignation.SUPPLY_AIR:
+			case HvacConnectorDesignation.Supply:
 				return global::Autodesk.Revit.DB.Mechanical.DuctSystemType.SupplyAir.ToString();
-			case HvacConnectorDesignation.RETURN_AIR:
+			case HvacConnectorDesignation.Return:
 				return global::Autodesk.Revit.DB.Mechanical.DuctSystemType.ReturnAir.ToString();
-			case HvacConnectorDesignation.EXHAUST_AIR:
+			case HvacConnectorDesignation.Exhaust:
 				return global::Autodesk.Revit.DB.Mechanical.DuctSystemType.ExhaustAir.ToString();
-			// Designations without their own air case map to OtherAir.
+			// Global and designations without their own air case map to OtherAir.
 			default:
 				return global::Autodesk.Revit.DB.Mechanical.DuctSystemType.OtherAir.ToString();
 			}

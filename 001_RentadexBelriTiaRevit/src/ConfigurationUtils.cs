@@ -124,5 +124,56 @@ namespace Rentadex.BelriTia.Revit
 		{
 			return GetIntCreationOption(metaObject, key, 0);
 		}
+
+		/// <summary>
+		/// Reads a creation option of the meta document as text; a missing key gives defaultValue.
+		/// </summary>
+		public static unsafe string GetStringCreationOption(mDocumentC* metaObject, string key, string defaultValue)
+		{
+			string text = Module1.GetMetaOption(metaObject, key);
+			return text ?? defaultValue;
+		}
+
+		public static unsafe string GetStringCreationOption(mDocumentC* metaObject, string key)
+		{
+			return GetStringCreationOption(metaObject, key, string.Empty);
+		}
+
+		public static unsafe string GetStringCreationOption(m3dDocumentC* metaObject, string key, string defaultValue)
+		{
+			return GetStringCreationOption((mDocumentC*)metaObject, key, defaultValue);
+		}
+
+		public static unsafe int GetIntCreationOption(m3dDocumentC* metaObject, string key, int defaultValue)
+		{
+			return GetIntCreationOption((mDocumentC*)metaObject, key, defaultValue);
+		}
+
+		public static unsafe int GetIntCreationOption(m3dAsmC* metaObject, string key, int defaultValue)
+		{
+			return GetIntCreationOption((mDocumentC*)metaObject, key, defaultValue);
+		}
+
+		public static unsafe int GetIntCreationOption(m3dPartC* metaObject, string key, int defaultValue)
+		{
+			return GetIntCreationOption((mDocumentC*)metaObject, key, defaultValue);
+		}
+
+		/// <summary>
+		/// Keys of a section of the global options that start with prefix, in the order of the
+		/// settings file.
+		/// </summary>
+		public static System.Collections.Generic.IList<string> GetGlobalOptionKeys(string section, string prefix)
+		{
+			return Module1.GetGlobalOptionKeys(section, prefix);
+		}
+
+		/// <summary>
+		/// Value of a global option; null when the section has no such key.
+		/// </summary>
+		public static string GetGlobalOption(string section, string key)
+		{
+			return Module1.GetGlobalOption(section, key);
+		}
 	}
 }

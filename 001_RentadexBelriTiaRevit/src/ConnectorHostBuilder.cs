@@ -39,6 +39,25 @@ namespace Rentadex.BelriTia.Revit
             set { alignment = value; }
         }
 
+        /// <summary>Creates a 10 mm host block behind the center and a pipe connector on its face along the direction; needs an open transaction.</summary>
+        public ConnectorElement Construct()
+        {
+            double size = UnitUtils.ConvertToInternalUnits(10.0, UnitTypeId.Millimeters);
+            XYZ side = direction.CrossProduct(alignment);
+            Transform frame = Transform.Identity;
+            frame.BasisX = alignment;
+            frame.BasisY = side;
+            frame.BasisZ = direction;
+            frame.Origin = center - (alignment + side).Multiply(size / 2.0) - direction.Multiply(size);
+            Extrusion host = new CuboidBuilder(document) { Position = frame, Extents = new XYZ(size, size, size) }.Construct();
+            foreach (GeometryObject geometry in host.get_Geometry(new Options { ComputeReferences = true }))
+                if (geometry is Solid)
+                    foreach (Face face in ((Solid)geometry).Faces)
+                        if (face is PlanarFace && ((PlanarFace)face).FaceNormal.IsAlmostEqualTo(direction))
+                            return ConnectorElement.CreatePipeConnector(document, Autodesk.Revit.DB.Plumbing.PipeSystemType.OtherPipe, face.Reference);
+            throw new System.InvalidOperationException("The connector host has no face along the connector's direction.");
+        }
+
         private Document document;
         private XYZ center;
         private XYZ direction;

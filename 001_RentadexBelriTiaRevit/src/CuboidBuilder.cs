@@ -22,5 +22,36 @@ namespace Rentadex.BelriTia.Revit
 			extents = new XYZ(1.0, 1.0, 1.0);
 			isVoid = false;
 		}
+
+		/// <summary>
+		/// Gets or sets the frame of the box's lower corner; the box spans the extents along its axes.
+		/// </summary>
+		public Transform Position
+		{
+			get { return position; }
+			set { position = value; }
+		}
+
+		public XYZ Extents
+		{
+			get { return extents; }
+			set { extents = value; }
+		}
+
+		public bool IsVoid
+		{
+			get { return isVoid; }
+			set { isVoid = value; }
+		}
+
+		/// <summary>
+		/// Creates the box as an extrusion; needs an open transaction.
+		/// </summary>
+		public Extrusion Construct()
+		{
+			SketchBuilder sketch = new SketchBuilder(position, 0.0);
+			sketch.AddPolygon(new[] { XYZ.Zero, new XYZ(extents.X, 0.0, 0.0), new XYZ(extents.X, extents.Y, 0.0), new XYZ(0.0, extents.Y, 0.0) });
+			return new ExtrusionBuilder(document) { Position = position, Profile = sketch.Sketch, Length = extents.Z, IsVoid = isVoid }.Construct();
+		}
 	}
 }

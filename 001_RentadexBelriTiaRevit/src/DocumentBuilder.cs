@@ -15,6 +15,24 @@ namespace Rentadex.BelriTia.Revit
 
 		public abstract Document Construct();
 
+		/// <summary>
+		/// Gets or sets the folder the built document is saved into.
+		/// </summary>
+		public string TargetFolder
+		{
+			get { return targetFolder; }
+			set { targetFolder = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the file name the built document is saved under.
+		/// </summary>
+		public string TargetFile
+		{
+			get { return targetFile; }
+			set { targetFile = value; }
+		}
+
 		public DocumentBuilder(UIApplication _application)
 		{
 			application = _application;

@@ -36,6 +36,49 @@ namespace Rentadex.BelriTia.Revit
         private System.IntPtr sourceDocument = System.IntPtr.Zero;
         private Document targetDocument;
         private View targetView;
+
+        /// <summary>
+        /// Gets or sets the path of the meta drawing (creation options TemplateFolder, Template, Symbol).
+        /// </summary>
+        public string SourcePath
+        {
+            get { return sourcePath; }
+            set { sourcePath = value; }
+        }
+
+        /// <summary>
+        /// Creates the family from the drawing's template, draws the source into it and saves it under the target path.
+        /// </summary>
+        public unsafe override Document Construct()
+        {
+            DrawingContext context = new DrawingContext();
+            mDocumentC* source = Module1.LoadMetaDocument( sourcePath );
+            sourceDocument = (System.IntPtr)source;
+            try
+            {
+                context.TemplateFolder = ConfigurationUtils.GetStringCreationOption( source, "TemplateFolder", string.Empty );
+                context.TargetTemplate = ConfigurationUtils.GetStringCreationOption( source, "Template", "Metric Detail Item.rft" );
+                context.TargetSymbol = ConfigurationUtils.GetStringCreationOption( source, "Symbol", string.Empty );
+                context.TargetFolder = targetFolder;
+                context.TargetFile = targetFile.Length > 0 ? targetFile : System.IO.Path.GetFileNameWithoutExtension( sourcePath ) + ".rfa";
+                targetDocument = application.Application.NewFamilyDocument( context.TargetTemplatePath );
+                targetView = targetDocument.ActiveView;
+                context.SetTarget( targetDocument, targetView );
+                Transaction transaction = TransactionUtils.CreateDefaultTransaction( "Drawing", targetDocument, new DrawingFailuresPreprocessor( context ) );
+                transaction.Start();
+                if ( context.TargetSymbol.Length > 0 )
+                    targetDocument.FamilyManager.NewType( context.TargetSymbol );
+                MetaReader.Execute( Module1.GetMetaRoot( source ), context );
+                transaction.Commit();
+                targetDocument.SaveAs( context.TargetFilePath, new Autodesk.Revit.DB.SaveAsOptions { OverwriteExistingFile = true } );
+                return targetDocument;
+            }
+            finally
+            {
+                Module1.ReleaseMetaDocument( source );
+                sourceDocument = System.IntPtr.Zero;
+            }
+        }
     }
 
     /// <summary>
@@ -68,5 +111,23 @@ namespace Rentadex.BelriTia.Revit
         }
 
         private static metaReaderC* impl;
+
+        /// <summary>
+        /// The reader the engine hands over.
+        /// </summary>
+        public static metaReaderC* Reader
+        {
+            get { return impl; }
+        }
+
+        /// <summary>
+        /// Runs the engine over a node, handing the context to the executors as their data.
+        /// </summary>
+        public static void Execute( metaTreePtrT* node, object context )
+        {
+            System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc( context );
+            try { Module1.ExecuteNode( impl, node, (void*)System.Runtime.InteropServices.GCHandle.ToIntPtr( handle ) ); }
+            finally { handle.Free(); }
+        }
     }
 }

@@ -46,7 +46,7 @@ namespace Rentadex.BelriTia.Revit
         {
             // Joins the template folder and the template name; with an empty folder the path is
             // just the name, which makes it relative.
-            get { return FileSystemPath.Create( templateFolder ).Append( targetTemplate ).op_Implicit(); }
+            get { return (string)FileSystemPath.Create( templateFolder ).Append( targetTemplate ); }
         }
 
         /// <summary>Gets or sets the folder to save the resulting family into.</summary>
@@ -66,7 +66,7 @@ namespace Rentadex.BelriTia.Revit
         /// <summary>Gets the absolute or relative path to the drawing file for the drawing.</summary>
         public string TargetFilePath
         {
-            get { return FileSystemPath.Create( targetFolder ).Append( targetFile ).op_Implicit(); }
+            get { return (string)FileSystemPath.Create( targetFolder ).Append( targetFile ); }
         }
 
         /// <summary>Gets or sets the name of the default symbol to create and populate with geometry in the drawing.</summary>
@@ -113,6 +113,34 @@ namespace Rentadex.BelriTia.Revit
         {
             get { return errors.AsReadOnly(); }
         }
+
+        /// <summary>Sets the document and view the drawing is created within.</summary>
+        public void SetTarget( Document document, View view )
+        {
+            targetDocument = document;
+            targetView     = view;
+        }
+
+        /// <summary>Makes a frame the current coordinate system until it is popped.</summary>
+        public void PushFrame( Transform frame ) { frames.Add( frame ); }
+
+        public void PopFrame() { frames.RemoveAt( frames.Count-1 ); }
+
+        /// <summary>Makes a sketch plane the draw plane until it is popped.</summary>
+        public void PushDrawPlane( SketchPlane plane ) { drawPlanes.Add( plane ); }
+
+        public void PopDrawPlane() { drawPlanes.RemoveAt( drawPlanes.Count-1 ); }
+
+        /// <summary>Draws a curve given in the current frame onto the draw plane and adds it to the items.</summary>
+        public Element Draw( Curve curve )
+        {
+            Element item = targetDocument.FamilyCreate.NewModelCurve( curve.CreateTransformed( CurrentFrame ), DrawPlane );
+            items.Add( item );
+            return item;
+        }
+
+        /// <summary>Records an error occurred while building the drawing.</summary>
+        public void AddError( String error ) { errors.Add( error ); }
 
         private string templateFolder;
         private string targetTemplate;

@@ -18,6 +18,27 @@ namespace Rentadex.BelriTia.Revit
             insertFront = false;
             zOffset     = _zOffset;
         }
+
+        /// <summary>Gets the loops drawn so far, in Revit coordinates.</summary>
+        public CurveArrArray Sketch
+        {
+            get { return sketch; }
+        }
+
+        /// <summary>Adds a closed loop of lines through points given in local sketch coordinates.</summary>
+        /// <param name="points">Corner points, in order.</param>
+        public void AddPolygon(System.Collections.Generic.IList<XYZ> points)
+        {
+            loop = new CurveArray();
+            for (int i = 0; i < points.Count; ++i)
+                loop.Append(Line.CreateBound(Place(points[i]), Place(points[(i + 1) % points.Count])));
+            sketch.Append(loop);
+        }
+
+        private XYZ Place(XYZ point)
+        {
+            return position.OfPoint(new XYZ(point.X, point.Y, point.Z + zOffset));
+        }
         
         private Transform position;
         private CurveArrArray sketch;
@@ -50,6 +71,39 @@ namespace Rentadex.BelriTia.Revit
             length   = 1.0;
             direction = Direction.AlignedNormal;
             isVoid   = false;
+        }
+
+        /// <summary>Gets or sets the frame whose XY plane holds the profile; the extrusion runs along its Z.</summary>
+        public Transform Position
+        {
+            get { return position; }
+            set { position = value; }
+        }
+
+        /// <summary>Gets or sets the profile loops, in Revit coordinates on the position's XY plane.</summary>
+        public CurveArrArray Profile
+        {
+            get { return profile; }
+            set { profile = value; }
+        }
+
+        public double Length
+        {
+            get { return length; }
+            set { length = value; }
+        }
+
+        public bool IsVoid
+        {
+            get { return isVoid; }
+            set { isVoid = value; }
+        }
+
+        /// <summary>Creates the extrusion in the document; needs an open transaction.</summary>
+        public Extrusion Construct()
+        {
+            SketchPlane plane = SketchPlane.Create(document, Plane.CreateByOriginAndBasis(position.Origin, position.BasisX, position.BasisY));
+            return document.FamilyCreate.NewExtrusion(!isVoid, profile, plane, length);
         }
 
         private Document document;

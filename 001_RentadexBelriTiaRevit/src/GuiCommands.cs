@@ -6,6 +6,22 @@ namespace Rentadex.BelriTia.Revit
 {
   using global::Rentadex.BelriTia.Revit.Properties;
 
+  [Transaction(TransactionMode.Manual)]
+  public class GuiCommandExecute34 : IExternalCommand
+  {
+    virtual public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+    {
+      ApplicationContext.BindContext(commandData.Application, true);
+
+      GuiManager.Instance().ExecuteCommand(34);
+      GuiManager.Instance().ExecuteDelayedTasks();
+
+      ApplicationContext.BindContext(null, false);
+
+      return Autodesk.Revit.UI.Result.Succeeded;
+    }
+  }
+
   /// <summary>
   /// Availability check for command 34; Revit calls this repeatedly to enable or grey out the
   /// ribbon button, so it must stay cheap and must not touch a document.

@@ -92,6 +92,83 @@ namespace Rentadex.BelriTia.Revit
       ReleaseAdapter();
     }
 
+    /// <summary>
+    /// The adapter calls CreateRibbonPanel and CreateRibbonButton while it is created, so the
+    /// dictionaries exist before it. A browser pane that cannot start is reported and start-up goes on.
+    /// </summary>
+    private unsafe GuiManager(UIControlledApplication _app, Guid _paneGuid)
+    {
+      app = _app;
+      paneGuid = _paneGuid;
+      paneTitle = ApplicationContext.PluginName;
+
+      panels = new Dictionary<String, RibbonPanel>();
+      buttons = new Dictionary<String, PushButton>();
+      delayedTasks = new List<GuiDelayedTask>();
+
+      adapter = Module1.CreateGuiAdapter(this);
+
+      CreateBrowserPane();
+
+      try
+      {
+        browserPane.Initialize();
+      }
+      catch (Exception exception)
+      {
+        ShowAbortMessageBox("Der eingebettete Browser ist im Moment nicht verfügbar\n" + exception.Message);
+      }
+    }
+
+    private unsafe void ReleaseAdapter()
+    {
+      if (adapter != null)
+      {
+        Module1.ReleaseGuiAdapter(adapter);
+        adapter = null;
+      }
+    }
+
+    public void ShowAbortMessageBox(string message)
+    {
+      TaskDialog.Show(paneTitle, message);
+    }
+
+    #region Ribbon
+    public RibbonPanel CreateRibbonPanel(string panelName)
+    {
+      RibbonPanel panel = app.CreateRibbonPanel(panelName);
+      panels[panelName] = panel;
+      return panel;
+    }
+
+    /// <summary>
+    /// Revit binds a button to a class, so slot N gets GuiCommandExecuteN and GuiCommandCanExecuteN.
+    /// </summary>
+    public PushButton CreateRibbonButton(string panelName, string buttonName, string text, int slot)
+    {
+      PushButtonData data = new PushButtonData(buttonName, text, typeof(GuiManager).Assembly.Location,
+        "Rentadex.BelriTia.Revit.GuiCommandExecute" + slot);
+      data.AvailabilityClassName = "Rentadex.BelriTia.Revit.GuiCommandCanExecute" + slot;
+
+      PushButton button = (PushButton)panels[panelName].AddItem(data);
+      buttons[buttonName] = button;
+      return button;
+    }
+    #endregion
+
+    #region Commands
+    public unsafe bool CanExecuteCommand(int slot)
+    {
+      return adapter != null && Module1.GuiAdapterCanExecute(adapter, slot);
+    }
+
+    public unsafe void ExecuteCommand(int slot)
+    {
+      Module1.GuiAdapterExecute(adapter, slot);
+    }
+    #endregion
+
     public bool IsLocked
     {
       get { return m_lock; }

@@ -10,6 +10,34 @@ namespace Rentadex.BelriTia.Revit
 	/// </summary>
 	public class InteractiveProgressItem : ProgressItem
     {
+		public unsafe InteractiveProgressItem()
+		{
+			adapter = Module1.CreateProgressAdapter(true);
+		}
+
+		~InteractiveProgressItem()
+		{
+			Dispose(false);
+		}
+
+		public unsafe override void SetMessage(string message)
+		{
+			Module1.ProgressSetMessage(adapter, message);
+		}
+
+		public unsafe override void SetRange(double minValue, double maxValue)
+		{
+			Module1.ProgressSetRange(adapter, minValue, maxValue);
+		}
+
+		/// <summary>
+		/// Moves the display to value within the range.
+		/// </summary>
+		public unsafe override void SetRange(double value)
+		{
+			Module1.ProgressSetPosition(adapter, value);
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected unsafe override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
         {

@@ -40,5 +40,22 @@ namespace Rentadex.BelriTia.Revit
 			get { return converterArg; }
 			set { converterArg = value; }
 		}
+
+		/// <summary>
+		/// Creates the setter named by Setter, given the system name.
+		/// </summary>
+		public MaterialValueSetter CreateSetter()
+		{
+			return (MaterialValueSetter)Activator.CreateInstance(Type.GetType(setter, true), systemName);
+		}
+
+		/// <summary>
+		/// Creates the converter named by Converter, given the argument when there is one.
+		/// </summary>
+		public MaterialValueConverter CreateConverter()
+		{
+			object[] args = string.IsNullOrEmpty(converterArg) ? new object[0] : new object[] { converterArg };
+			return (MaterialValueConverter)Activator.CreateInstance(Type.GetType(converter, true), args);
+		}
 	}
 }

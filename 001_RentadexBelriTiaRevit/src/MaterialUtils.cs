@@ -36,5 +36,25 @@ namespace Rentadex.BelriTia.Revit
 				throw new Exception(string.Format("Thermal Asset {0} Creation From Template {1} Failed\n{2}", name, templateName, message));
 			}
 		}
+
+		/// <summary>
+		/// Paints the element's face with the material in its own transaction, so it must not be
+		/// called while another transaction is open on the document.
+		/// </summary>
+		public static void SetMaterial(Document document, Element element, Face face, Material material)
+		{
+			Transaction transaction = TransactionUtils.CreateDefaultTransaction("SetMaterial", document, null);
+			try
+			{
+				transaction.Start();
+				document.Paint(element.Id, face, material.Id);
+				transaction.Commit();
+			}
+			catch (Exception)
+			{
+				transaction.RollBack();
+				throw;
+			}
+		}
 	}
 }

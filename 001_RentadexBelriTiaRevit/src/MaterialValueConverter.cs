@@ -10,4 +10,15 @@ namespace Rentadex.BelriTia.Revit
 	{
 		public abstract string Convert(Document document, string orgValue);
 	}
+
+	/// <summary>
+	/// Passes the value through unchanged.
+	/// </summary>
+	public class MaterialIdentityValueConverter : MaterialValueConverter
+	{
+		public override string Convert(Document document, string orgValue)
+		{
+			return orgValue;
+		}
+	}
 }

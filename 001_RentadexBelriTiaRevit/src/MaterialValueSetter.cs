@@ -6,5 +6,22 @@ namespace Rentadex.BelriTia.Revit
 	public abstract class MaterialValueSetter
 	{
 		public abstract void SetValue(MaterialContext context, string value);
+
+		/// <summary>
+		/// Sets the element's named parameter from text: numbers are read invariantly (doubles in
+		/// internal units), an element id or unknown storage goes through SetValueString.
+		/// </summary>
+		protected static void SetParameter(Autodesk.Revit.DB.Element element, string name, string value)
+		{
+			Autodesk.Revit.DB.Parameter parameter = element.LookupParameter(name);
+			if (parameter == null) throw new System.ArgumentException(string.Format("Parameter {0} not found on {1}", name, element.Name));
+			switch (parameter.StorageType)
+			{
+				case Autodesk.Revit.DB.StorageType.Double: parameter.Set(double.Parse(value, System.Globalization.CultureInfo.InvariantCulture)); break;
+				case Autodesk.Revit.DB.StorageType.Integer: parameter.Set(int.Parse(value, System.Globalization.CultureInfo.InvariantCulture)); break;
+				case Autodesk.Revit.DB.StorageType.String: parameter.Set(value); break;
+				default: parameter.SetValueString(value); break;
+			}
+		}
 	}
 }

@@ -14,6 +14,12 @@ namespace Rentadex.BelriTia.Revit
         protected ScriptingRootProxy scriptingRoot;
         protected Autodesk.Revit.DB.Document document;
 
+        public ModelDefinitionProxy(ScriptingRootProxy _scriptingRoot, Autodesk.Revit.DB.Document _document) : base(_scriptingRoot.Helper)
+        {
+            scriptingRoot = _scriptingRoot;
+            document = _document;
+        }
+
         /// <summary>
         /// Marshalled as a one-byte boolean for native callers.
         /// </summary>

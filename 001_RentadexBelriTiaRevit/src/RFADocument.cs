@@ -28,6 +28,20 @@ namespace Rentadex.BelriTia.Revit
             : base(_application)
         {
         }
+
+        /// <summary>
+        /// The variant's type, its geometry (plain, or as a content sub-family with the creation option
+        /// Hierarchical=1) and its connectors.
+        /// </summary>
+        protected override unsafe void CreateContents(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+        {
+            CreateSymbol(context, context.TargetSymbol);
+            if (ConfigurationUtils.GetIntCreationOption(pMetaDocument, "Hierarchical", 0) != 0)
+                CreateContentGeometryHierarchical(context, pMetaDocument);
+            else
+                CreateContentGeometryPlain(context, pMetaDocument);
+            CreateConnectors(context, pMetaDocument, context.TargetFamily);
+        }
     }
 
     /// <summary>
@@ -210,6 +224,7 @@ namespace Rentadex.BelriTia.Revit
 
         private bool FBatchMode;
         private bool FRollBackOnError;
+        private StaticDocumentBuilder FBuilder;
 
         public StaticDocumentContext()
         {
@@ -425,6 +440,15 @@ namespace Rentadex.BelriTia.Revit
         {
             get { return FRollBackOnError; }
             set { FRollBackOnError = value; }
+        }
+
+        /// <summary>
+        /// The builder running the steps; the executors position content through it.
+        /// </summary>
+        public StaticDocumentBuilder Builder
+        {
+            get { return FBuilder; }
+            set { FBuilder = value; }
         }
 
         public IList<string> Variables

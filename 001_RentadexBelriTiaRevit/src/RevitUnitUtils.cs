@@ -65,8 +65,8 @@ namespace Rentadex.BelriTia.Revit
             converters["cm"] = new RevitUnitConversion(UnitTypeId.Centimeters, 1.0, 0.0);
             converters["mm"] = new RevitUnitConversion(UnitTypeId.Millimeters, 1.0, 0.0);
             // Micrometres reuse millimetres with a factor. The entry's value is read as
-            // millimetres and then multiplied by 1000.
-            converters["µm"] = new RevitUnitConversion(UnitTypeId.Millimeters, 1000.0, 0.0);
+            // millimetres and then multiplied by 0.001, so 500 µm becomes 0.5 mm.
+            converters["µm"] = new RevitUnitConversion(UnitTypeId.Millimeters, 0.001, 0.0);
             converters["feet"] = new RevitUnitConversion(UnitTypeId.Feet, 1.0, 0.0);
             converters["inch"] = new RevitUnitConversion(UnitTypeId.Inches, 1.0, 0.0);
             converters["inch/10"] = new RevitUnitConversion(UnitTypeId.Inches, 0.1, 0.0);
@@ -91,12 +91,12 @@ namespace Rentadex.BelriTia.Revit
             converters["sqin"] = new RevitUnitConversion(UnitTypeId.SquareInches, 1.0, 0.0);
             converters["km^3"] = new RevitUnitConversion(UnitTypeId.CubicMeters, 1000000000.0, 0.0);
             converters["m^3"] = new RevitUnitConversion(UnitTypeId.CubicMeters, 1.0, 0.0);
-            converters["dm^3"] = new RevitUnitConversion(UnitTypeId.CubicCentimeters, 100.0, 0.0);
+            converters["dm^3"] = new RevitUnitConversion(UnitTypeId.CubicCentimeters, 1000.0, 0.0);
             converters["cm^3"] = new RevitUnitConversion(UnitTypeId.CubicCentimeters, 1.0, 0.0);
             converters["mm^3"] = new RevitUnitConversion(UnitTypeId.CubicMillimeters, 1.0, 0.0);
             converters["km3"] = new RevitUnitConversion(UnitTypeId.CubicMeters, 1000000000.0, 0.0);
             converters["m3"] = new RevitUnitConversion(UnitTypeId.CubicMeters, 1.0, 0.0);
-            converters["dm3"] = new RevitUnitConversion(UnitTypeId.CubicCentimeters, 10000.0, 0.0);
+            converters["dm3"] = new RevitUnitConversion(UnitTypeId.CubicCentimeters, 1000.0, 0.0);
             converters["cm3"] = new RevitUnitConversion(UnitTypeId.CubicCentimeters, 1.0, 0.0);
             converters["mm3"] = new RevitUnitConversion(UnitTypeId.CubicMillimeters, 1.0, 0.0);
             converters["cuft"] = new RevitUnitConversion(UnitTypeId.CubicFeet, 1.0, 0.0);
@@ -114,7 +114,7 @@ namespace Rentadex.BelriTia.Revit
             converters["lb"] = new RevitUnitConversion(UnitTypeId.PoundsMass, 1.0, 0);
             converters["lb."] = new RevitUnitConversion(UnitTypeId.PoundsMass, 1.0, 0);
 
-            converters["weeks"] = new RevitUnitConversion(UnitTypeId.Hours, 288.0, 0.0);
+            converters["weeks"] = new RevitUnitConversion(UnitTypeId.Hours, 168.0, 0.0);
             converters["days"] = new RevitUnitConversion(UnitTypeId.Hours, 24.0, 0.0);
             converters["hrs"] = new RevitUnitConversion(UnitTypeId.Hours, 1.0, 0.0);
             converters["std"] = new RevitUnitConversion(UnitTypeId.Hours, 1.0, 0.0);
@@ -149,7 +149,7 @@ namespace Rentadex.BelriTia.Revit
             converters["m w.c."] = new RevitUnitConversion(UnitTypeId.Bars, 0.0980665, 0.0);
             converters["mmws"] = new RevitUnitConversion(UnitTypeId.Bars, 0.0000980665, 0.0);
             converters["mm w.c."] = new RevitUnitConversion(UnitTypeId.Bars, 0.0000980665, 0.0);
-            converters["N/mm^2"] = new RevitUnitConversion(UnitTypeId.Pascals, 0.000001, 0.0);
+            converters["n/mm^2"] = new RevitUnitConversion(UnitTypeId.Pascals, 1000000.0, 0.0);
             converters["km/h"] = new RevitUnitConversion(UnitTypeId.KilometersPerHour, 1.0, 0.0);
             converters["m/s"] = new RevitUnitConversion(UnitTypeId.MetersPerSecond, 1.0, 0.0);
             converters["m/sec"] = new RevitUnitConversion(UnitTypeId.MetersPerSecond, 1.0, 0.0);
@@ -196,7 +196,7 @@ namespace Rentadex.BelriTia.Revit
             converters["1/h"] = new RevitUnitConversion(UnitTypeId.CyclesPerSecond, 1.0 / 3600.0, 0.0);
             converters["1/min"] = new RevitUnitConversion(UnitTypeId.CyclesPerSecond, 1.0 / 60.0, 0.0);
             converters["1/s"] = new RevitUnitConversion(UnitTypeId.CyclesPerSecond, 1.0, 0.0);
-            converters["U/min"] = new RevitUnitConversion(UnitTypeId.CyclesPerSecond, 1.0 / 60.0, 0.0);
+            converters["u/min"] = new RevitUnitConversion(UnitTypeId.CyclesPerSecond, 1.0 / 60.0, 0.0);
             converters["sec-1"] = new RevitUnitConversion(UnitTypeId.CyclesPerSecond, 1.0, 0.0);
             converters["cp"] = new RevitUnitConversion(UnitTypeId.Centipoises, 1.0, 0.0);
             converters["kg/m s"] = new RevitUnitConversion(UnitTypeId.Centipoises, 1000.0, 0.0);
@@ -204,7 +204,7 @@ namespace Rentadex.BelriTia.Revit
             converters["n s/m²"] = new RevitUnitConversion(UnitTypeId.Centipoises, 1000.0, 0.0);
             converters["10^-6kg/m s"] = new RevitUnitConversion(UnitTypeId.Centipoises, 0.001, 0.0);
             converters["cst"] = new RevitUnitConversion(UnitTypeId.Centipoises, 1.0, 0.0);
-            converters["m2/s"] = new RevitUnitConversion(UnitTypeId.Centipoises, 0.000001, 0.0);
+            converters["m2/s"] = new RevitUnitConversion(UnitTypeId.Centipoises, 1000000.0, 0.0);
             converters["mm2/s"] = new RevitUnitConversion(UnitTypeId.Centipoises, 1.0, 0.0);
             converters["a"] = new RevitUnitConversion(UnitTypeId.Amperes, 1.0, 0.0);
             converters["v"] = new RevitUnitConversion(UnitTypeId.Volts, 1.0, 0.0);
@@ -215,11 +215,11 @@ namespace Rentadex.BelriTia.Revit
             converters["btu/h"] = new RevitUnitConversion(UnitTypeId.BritishThermalUnitsPerHour, 1.0, 0.0);
             converters["btu/s"] = new RevitUnitConversion(UnitTypeId.BritishThermalUnitsPerSecond, 1.0, 0.0);
             converters["w/m k"] = new RevitUnitConversion(UnitTypeId.WattsPerMeterKelvin, 1.0, 0.0);
-            converters["mw/m k"] = new RevitUnitConversion(UnitTypeId.WattsPerMeterKelvin, 1000.0, 0.0);
-            converters["10^-3w/m k"] = new RevitUnitConversion(UnitTypeId.WattsPerMeterKelvin, 1000.0, 0.0);
+            converters["mw/m k"] = new RevitUnitConversion(UnitTypeId.WattsPerMeterKelvin, 0.001, 0.0);
+            converters["10^-3w/m k"] = new RevitUnitConversion(UnitTypeId.WattsPerMeterKelvin, 0.001, 0.0);
             converters["w/m2 k"] = new RevitUnitConversion(UnitTypeId.WattsPerSquareMeterKelvin, 1.0, 0.0);
-            converters["mw/m2 k"] = new RevitUnitConversion(UnitTypeId.WattsPerSquareMeterKelvin, 1000.0, 0.0);
-            converters["10^-3w/m2 k"] = new RevitUnitConversion(UnitTypeId.WattsPerSquareMeterKelvin, 1000.0, 0.0);
+            converters["mw/m2 k"] = new RevitUnitConversion(UnitTypeId.WattsPerSquareMeterKelvin, 0.001, 0.0);
+            converters["10^-3w/m2 k"] = new RevitUnitConversion(UnitTypeId.WattsPerSquareMeterKelvin, 0.001, 0.0);
             converters["n/m"] = new RevitUnitConversion(UnitTypeId.NewtonsPerMeter, 1.0, 0.0);
             converters["kj/(m2*k)"] = new RevitUnitConversion(UnitTypeId.KilojoulesPerSquareMeterKelvin, 1.0, 0.0);
             converters["w/(m2*k)"] = new RevitUnitConversion(UnitTypeId.WattsPerSquareMeterKelvin, 1.0, 0.0);
@@ -234,7 +234,7 @@ namespace Rentadex.BelriTia.Revit
             converters["dm"] = new RevitUnitConversion(UnitTypeId.Decimeters, 1.0, 0.0);
             converters["cm"] = new RevitUnitConversion(UnitTypeId.Centimeters, 1.0, 0.0);
             converters["mm"] = new RevitUnitConversion(UnitTypeId.Millimeters, 1.0, 0.0);
-            converters["µm"] = new RevitUnitConversion(UnitTypeId.Millimeters, 1000.0, 0.0);
+            converters["µm"] = new RevitUnitConversion(UnitTypeId.Millimeters, 0.001, 0.0);
             converters["feet"] = new RevitUnitConversion(UnitTypeId.Feet, 1.0, 0.0);
             converters["inch"] = new RevitUnitConversion(UnitTypeId.Inches, 1.0, 0.0);
             converters["inch/10"] = new RevitUnitConversion(UnitTypeId.Inches, 0.1, 0.0);
@@ -327,7 +327,7 @@ namespace Rentadex.BelriTia.Revit
             parameterTypes["m w.c."] = "PipingPressure";
             parameterTypes["mmws"] = "PipingPressure";
             parameterTypes["mm w.c."] = "PipingPressure";
-            parameterTypes["N/mm^2"] = "PipingPressure";
+            parameterTypes["n/mm^2"] = "PipingPressure";
             parameterTypes["km/h"] = "Speed";
             parameterTypes["m/s"] = "Speed";
             parameterTypes["m/sec"] = "Speed";
@@ -369,7 +369,7 @@ namespace Rentadex.BelriTia.Revit
             parameterTypes["1/h"] = "Rotation";
             parameterTypes["1/min"] = "Rotation";
             parameterTypes["1/s"] = "Rotation";
-            parameterTypes["U/min"] = "Rotation";
+            parameterTypes["u/min"] = "Rotation";
             parameterTypes["sec-1"] = "Rotation";
             parameterTypes["cp"] = "PipingViscosity";
             parameterTypes["kg/m s"] = "PipingViscosity";
@@ -403,8 +403,8 @@ namespace Rentadex.BelriTia.Revit
 
         /// <summary>
         /// Converts a catalog value given in pUnitSymbol to Revit internal units. A null symbol
-        /// throws on ToLowerInvariant. An unknown symbol, including one that only matches a key
-        /// containing upper-case letters, returns the value unchanged.
+        /// throws on ToLowerInvariant. An unknown symbol returns the value unchanged; keys are
+        /// stored in lower case, so "N/mm^2" finds "n/mm^2".
         /// </summary>
         public static Double ConvertToInternalUnits(string pUnitSymbol, Double value)
         {

@@ -24,5 +24,33 @@ namespace Rentadex.BelriTia.Revit
       position = Transform.Identity;
       source = string.Empty;
     }
+
+    /// <summary>
+    /// Gets or sets the SAT file to import.
+    /// </summary>
+    public String Source
+    {
+      get { return source; }
+      set { source = value; }
+    }
+
+    public Transform Position
+    {
+      get { return position; }
+      set { position = value; }
+    }
+
+    /// <summary>
+    /// Imports the source and moves it to the position (turned about Z); needs an open transaction.
+    /// </summary>
+    public Element Construct()
+    {
+      ElementId id = document.Import(source, new SATImportOptions { Placement = ImportPlacement.Origin }, document.ActiveView);
+      double angle = Math.Atan2(position.BasisX.Y, position.BasisX.X);
+      if (Math.Abs(angle) > 1.0E-09)
+        ElementTransformUtils.RotateElement(document, id, Line.CreateBound(XYZ.Zero, XYZ.BasisZ), angle);
+      ElementTransformUtils.MoveElement(document, id, position.Origin);
+      return document.GetElement(id);
+    }
   }
 }

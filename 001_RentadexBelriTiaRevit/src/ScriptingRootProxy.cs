@@ -4,6 +4,10 @@ namespace Rentadex.BelriTia.Revit
 {
     public class ScriptingRootProxy : ContextObject, IDisposable
     {
+        public ScriptingRootProxy(Autodesk.Revit.UI.UIControlledApplication application) : base(application)
+        {
+        }
+
         private void ReleaseApplication()
         {
             // The application is released before the reference is cleared; KeepAlive keeps this

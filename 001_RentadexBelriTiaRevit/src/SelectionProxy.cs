@@ -14,5 +14,21 @@ namespace Rentadex.BelriTia.Revit
         public SelectionProxy(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot.Helper)
         {
         }
+
+        public SelectionProxy(ScriptingRootProxy _scriptingRoot, ModelRepresentationProxy _context, ContextObject _object) : this(_scriptingRoot)
+        {
+            context = _context;
+            @object = _object;
+        }
+
+        public ModelRepresentationProxy GetContext()
+        {
+            return context;
+        }
+
+        public ContextObject GetObject()
+        {
+            return @object;
+        }
     }
 }

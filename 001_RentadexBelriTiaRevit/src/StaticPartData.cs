@@ -82,7 +82,7 @@ namespace Rentadex.BelriTia.Revit
         /// Order matters: a void only cuts the combinations built from solids dequeued before it,
         /// so a void queued ahead of a solid never cuts that solid.
         /// </summary>
-        private void MergeAllPrimitives()
+        public void Merge()
         {
             if (primitives.Count == 0) return;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
@@ -59,6 +60,118 @@ namespace Rentadex.BelriTia.Revit
 			buildBarredAreas = true;
 			buildSnapPoints = true;
 			buildSymbols = true;
+		}
+
+		/// <summary>
+		/// Gets or sets the path of the 3D meta document to build.
+		/// </summary>
+		public string SourcePath
+		{
+			get { return sourcePath; }
+			set { sourcePath = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the family name; empty takes the source's file name. It names the target file unless TargetFile is set.
+		/// </summary>
+		public string TargetFamily
+		{
+			get { return targetFamily; }
+			set { targetFamily = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the type created in the family (with BuildSymbols); empty creates none.
+		/// </summary>
+		public string TargetSymbol
+		{
+			get { return targetSymbol; }
+			set { targetSymbol = value; }
+		}
+
+		/// <summary>
+		/// Loads the source, runs the steps, saves the family under the target path and returns it.
+		/// </summary>
+		public override unsafe Document Construct()
+		{
+			m3dDocumentC* source = (m3dDocumentC*)Module1.LoadMetaDocument(sourcePath);
+			sourceDocument = (IntPtr)source;
+			try
+			{
+				StaticDocumentContext context = BuildSteps(source);
+				SaveTarget(context);
+				return context.TargetDocument;
+			}
+			finally
+			{
+				Module1.ReleaseMetaDocument((mDocumentC*)source);
+				sourceDocument = IntPtr.Zero;
+			}
+		}
+
+		protected override unsafe StaticDocumentContext CreateCreationContext(m3dDocumentC* pMetaDocument)
+		{
+			StaticDocumentContext context = NewContext(pMetaDocument);
+			context.TargetFamily = targetFamily.Length > 0 ? targetFamily : System.IO.Path.GetFileNameWithoutExtension(sourcePath);
+			context.TargetSymbol = targetSymbol;
+			if (context.TargetFile.Length == 0)
+				context.TargetFile = context.TargetFamily + ".rfa";
+			return context;
+		}
+
+		/// <summary>
+		/// The content is moved within the family by the creation option Position.
+		/// </summary>
+		protected override unsafe void CalculateContentPosition(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+		{
+			context.ContentTransform = OptionPosition(pMetaDocument);
+			context.MemberTransform = context.ContentTransform;
+		}
+
+		/// <summary>
+		/// With BuildSymbols, creates the family type of that name when it is missing.
+		/// </summary>
+		protected void CreateSymbol(StaticDocumentContext context, string symbolName)
+		{
+			FamilyManager manager = context.TargetDocument.FamilyManager;
+			if (!buildSymbols || symbolName.Length == 0)
+				return;
+			Transaction transaction = StartTransaction("CreateSymbol", context.TargetDocument);
+			foreach (FamilyType type in manager.Types)
+				if (type.Name == symbolName)
+					manager.CurrentType = type;
+			if (manager.CurrentType == null || manager.CurrentType.Name != symbolName)
+				manager.NewType(symbolName);
+			transaction.Commit();
+		}
+
+		/// <summary>
+		/// With BuildConnectors, a pipe connector on a small host in the target for each CONNECTOR child of the
+		/// document's root (values name, type, x..rz with the connector facing local Z, diameter in millimetres).
+		/// </summary>
+		protected unsafe IList<ConnectorDesc> CreateConnectors(StaticDocumentContext context, m3dDocumentC* pMetaDocument, string instanceName)
+		{
+			List<ConnectorDesc> connectors = new List<ConnectorDesc>();
+			metaReaderC* reader = MetaReader.Reader;
+			metaTreePtrT* root = Module1.GetMetaRoot((mDocumentC*)pMetaDocument);
+			if (!buildConnectors)
+				return connectors;
+			for (int i = 0; i < Module1.GetChildCount(reader, root); ++i)
+			{
+				metaTreePtrT* node = Module1.GetChild(reader, root, i);
+				if (Module1.GetClassKey(reader, node) != "CONNECTOR")
+					continue;
+				Transform position = context.ContentTransform.Multiply(NodePosition(reader, node));
+				ConnectorDesc desc = new ConnectorDesc(Module1.GetValue(reader, node, "name") ?? string.Empty, new ConnectorTypeDesc(Module1.GetValue(reader, node, "type") ?? string.Empty), instanceName, position, false);
+				string diameter = Module1.GetValue(reader, node, "diameter") ?? "0";
+				desc.Parameters.Add(new ConnectorParameterValue { Name = "CONNECTOR_DIAMETER", Value = diameter, Units = "mm" });
+				Transaction transaction = StartTransaction("CreateConnector", context.TargetDocument);
+				ConnectorElement connector = new ConnectorHostBuilder(context.TargetDocument) { Center = position.Origin, Direction = position.BasisZ, Alignment = position.BasisX }.Construct();
+				connector.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).Set(UnitUtils.ConvertToInternalUnits(double.Parse(diameter, System.Globalization.CultureInfo.InvariantCulture), UnitTypeId.Millimeters));
+				transaction.Commit();
+				connectors.Add(desc);
+			}
+			return connectors;
 		}
 	}
 }

@@ -12,6 +12,13 @@ namespace Rentadex.BelriTia.Revit
         protected UIView uiView;
         protected View view;
 
+        public DocumentWindowProxy(ScriptingRootProxy _scriptingRoot, UIDocument _uiDocument, UIView _uiView, View _view) : base(_scriptingRoot)
+        {
+            uiDocument = _uiDocument;
+            uiView = _uiView;
+            view = _view;
+        }
+
 		/// <summary>
 		/// Exposes the UI document handed to the constructor, not a copy.
 		/// </summary>
@@ -28,6 +35,47 @@ namespace Rentadex.BelriTia.Revit
         public abstract DocumentProxy GetDocument();
 
         public abstract ModelRepresentationProxy GetActiveRepresentation();
+
+        /// <summary>
+        /// Closes the view's window; returns 0, or -1 on error (stored in Helper.Error).
+        /// </summary>
+        public override int Close()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<int>(this, "Close"), () => { uiView.Close(); return 0; }, -1);
+        }
+
+        /// <summary>
+        /// Makes the view the active one; returns 0, or -1 on error.
+        /// </summary>
+        public override int Raise()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<int>(this, "Raise"), () => { uiDocument.ActiveView = view; return 0; }, -1);
+        }
+
+        public override int GetX()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<int>(this, "GetX"), () => uiView.GetWindowRectangle().Left);
+        }
+
+        public override int GetY()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<int>(this, "GetY"), () => uiView.GetWindowRectangle().Top);
+        }
+
+        public override int GetWidth()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<int>(this, "GetWidth"), () => { Rectangle r = uiView.GetWindowRectangle(); return r.Right - r.Left; });
+        }
+
+        public override int GetHeight()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<int>(this, "GetHeight"), () => { Rectangle r = uiView.GetWindowRectangle(); return r.Bottom - r.Top; });
+        }
+
+        public override DocumentProxy GetDocument()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<DocumentProxy>(this, "GetDocument"), () => new RevitDocumentProxy(scriptingRoot, uiDocument.Document));
+        }
     }
 
 	/// <summary>
@@ -39,6 +87,22 @@ namespace Rentadex.BelriTia.Revit
         : base(_scriptingRoot, _uiDocument, _uiView, _view)
         {
         }
+
+        /// <summary>
+        /// The type of the first selected family instance, null when none is selected.
+        /// </summary>
+        public override ModelRepresentationProxy GetActiveRepresentation()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<ModelRepresentationProxy>(this, "GetActiveRepresentation"), () =>
+            {
+                foreach (ElementId id in uiDocument.Selection.GetElementIds())
+                {
+                    FamilyInstance instance = uiDocument.Document.GetElement(id) as FamilyInstance;
+                    if (instance != null) return new FamilySymbolProxy(scriptingRoot, uiDocument.Document, instance.Symbol);
+                }
+                return null;
+            });
+        }
     }
 
     /// <summary>
@@ -49,6 +113,18 @@ namespace Rentadex.BelriTia.Revit
         public FamilyDocumentWindow(ScriptingRootProxy _scriptingRoot, UIDocument _uiDocument, UIView _uiView, View _view)
         : base(_scriptingRoot, _uiDocument, _uiView, _view)
         {
+        }
+
+        /// <summary>
+        /// The family's current type.
+        /// </summary>
+        public override ModelRepresentationProxy GetActiveRepresentation()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<ModelRepresentationProxy>(this, "GetActiveRepresentation"), () =>
+            {
+                FamilyType familyType = uiDocument.Document.FamilyManager.CurrentType;
+                return familyType == null ? null : new FamilyTypeProxy(scriptingRoot, uiDocument.Document, familyType);
+            });
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -15,6 +17,11 @@ namespace Rentadex.BelriTia.Revit
         protected ScriptingRootProxy scriptingRoot;
         protected unsafe PSolCadProxies.cadCommandC* command;
 
+		public Command(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot.Helper)
+		{
+			scriptingRoot = _scriptingRoot;
+		}
+
 		public abstract Command Clone();
 
 		public abstract int Execute();
@@ -28,12 +35,38 @@ namespace Rentadex.BelriTia.Revit
             this.command = command;
         }
 
+		/// <summary>
+		/// The named argument of the bound native command, or null when it has none.
+		/// </summary>
+		protected unsafe string GetArgument(string name)
+		{
+			return Module1.GetCommandArgument(command, name);
+		}
+
 	}
 
     public class RevitCheckMasterLicenseCommandNet : Command
     {
         public RevitCheckMasterLicenseCommandNet(ScriptingRootProxy scriptingRoot) : base(scriptingRoot)
 		{
+		}
+
+		public override Command Clone()
+		{
+			return new RevitCheckMasterLicenseCommandNet(scriptingRoot);
+		}
+
+		/// <summary>
+		/// Returns 0 only when the engine accepts the master licence; a refusal is shown and gives 1.
+		/// </summary>
+		public override int Execute()
+		{
+			if (Module1.CheckMasterLicense())
+			{
+				return 0;
+			}
+			TaskDialog.Show(PluginName, "Die Master-Lizenz ist nicht gültig.");
+			return 1;
 		}
 	}
 
@@ -49,6 +82,20 @@ namespace Rentadex.BelriTia.Revit
         public DisplayDocumentCommand(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot)
 		{
 		}
+
+		public override Command Clone()
+		{
+			return new DisplayDocumentCommand(scriptingRoot);
+		}
+
+		/// <summary>
+		/// Opens the document file named by "Path" and makes it the active one.
+		/// </summary>
+		public override int Execute()
+		{
+			ApplicationContext.UIContext.OpenAndActivateDocument(GetArgument("Path"));
+			return 0;
+		}
 	}
 
 	public class PlaceDocumentCommand : Command
@@ -56,12 +103,113 @@ namespace Rentadex.BelriTia.Revit
         public PlaceDocumentCommand(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot)
 		{
 		}
+
+		public override Command Clone()
+		{
+			return new PlaceDocumentCommand(scriptingRoot);
+		}
+
+		/// <summary>
+		/// Loads the family file named by "Path" into the active project (a family already there is
+		/// kept) and places its type named by "Type", or its first type, at "X", "Y", "Z" in feet
+		/// (0 when absent). Returns 1 when the family can be neither loaded nor found.
+		/// </summary>
+		public override int Execute()
+		{
+			Document document = ApplicationContext.UIContext.ActiveUIDocument.Document;
+			string path = GetArgument("Path");
+			string typeName = GetArgument("Type");
+			XYZ point = new XYZ(GetNumber("X"), GetNumber("Y"), GetNumber("Z"));
+			Transaction transaction = TransactionUtils.CreateDefaultTransaction("PlaceDocument", document, null);
+			try
+			{
+				transaction.Start();
+				Family family;
+				if (!document.LoadFamily(path, new FamilyLoadOptionsKeepExisting(), out family) || family == null)
+				{
+					string familyName = System.IO.Path.GetFileNameWithoutExtension(path);
+					family = new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == familyName);
+				}
+				if (family == null)
+				{
+					transaction.RollBack();
+					return 1;
+				}
+				List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select(id => (FamilySymbol)document.GetElement(id)).ToList();
+				FamilySymbol symbol = symbols.FirstOrDefault(s => s.Name == typeName) ?? symbols.First();
+				if (!symbol.IsActive)
+				{
+					symbol.Activate();
+				}
+				document.Create.NewFamilyInstance(point, symbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+				transaction.Commit();
+			}
+			catch (Exception)
+			{
+				transaction.RollBack();
+				throw;
+			}
+			return 0;
+		}
+
+		private double GetNumber(string name)
+		{
+			string text = GetArgument(name);
+			return string.IsNullOrEmpty(text) ? 0.0 : double.Parse(text, CultureInfo.InvariantCulture);
+		}
 	}
 
 	public class ReplaceComponentsCommand : Command
     {
         public ReplaceComponentsCommand(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot)
 		{
+		}
+
+		public override Command Clone()
+		{
+			return new ReplaceComponentsCommand(scriptingRoot);
+		}
+
+		/// <summary>
+		/// Gives every selected family instance the family type named by "Type" (of the family named
+		/// by "Family" when given). Returns 1 when the active document has no such type.
+		/// </summary>
+		public override int Execute()
+		{
+			UIDocument uiDocument = ApplicationContext.UIContext.ActiveUIDocument;
+			Document document = uiDocument.Document;
+			string typeName = GetArgument("Type");
+			string familyName = GetArgument("Family");
+			FamilySymbol symbol = new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
+				.FirstOrDefault(s => s.Name == typeName && (familyName == null || s.Family.Name == familyName));
+			if (symbol == null)
+			{
+				return 1;
+			}
+			Transaction transaction = TransactionUtils.CreateDefaultTransaction("ReplaceComponents", document, null);
+			try
+			{
+				transaction.Start();
+				if (!symbol.IsActive)
+				{
+					symbol.Activate();
+				}
+				foreach (ElementId id in uiDocument.Selection.GetElementIds())
+				{
+					FamilyInstance instance = document.GetElement(id) as FamilyInstance;
+					if (instance != null)
+					{
+						instance.Symbol = symbol;
+					}
+				}
+				transaction.Commit();
+			}
+			catch (Exception)
+			{
+				transaction.RollBack();
+				throw;
+			}
+			return 0;
 		}
 	}
 
@@ -82,6 +230,66 @@ namespace Rentadex.BelriTia.Revit
         {
             return new ReplaceInstanceAttributeValuesCommand(scriptingRoot);
         }
+
+		/// <summary>
+		/// Runs the steps below in their order on the active family document, for its type named by
+		/// "Type" (the current type when absent). "Attributes" lists family parameters as
+		/// "name|value|parameterType|group|units" and "SharedAttributes" shared parameters as
+		/// "name|value|origin|group|units", entries separated by ';', trailing fields optional.
+		/// Returns 1 when the active document is no family document or has no such type.
+		/// </summary>
+		public override int Execute()
+		{
+			Autodesk.Revit.DB.Document rDocument = ApplicationContext.UIContext.ActiveUIDocument.Document;
+			if (!rDocument.IsFamilyDocument)
+			{
+				return 1;
+			}
+			Autodesk.Revit.DB.Family rFamily = rDocument.OwnerFamily;
+			string typeName = GetArgument("Type");
+			Autodesk.Revit.DB.FamilyType rFamilyType = rDocument.FamilyManager.CurrentType;
+			foreach (Autodesk.Revit.DB.FamilyType familyType in rDocument.FamilyManager.Types)
+			{
+				if (familyType.Name == typeName)
+				{
+					rFamilyType = familyType;
+				}
+			}
+			if (rFamilyType == null || (typeName != null && rFamilyType.Name != typeName))
+			{
+				return 1;
+			}
+			List<MetaAttributeDesc> familyInfos = new List<MetaAttributeDesc>();
+			foreach (string[] f in SplitList(GetArgument("Attributes")))
+			{
+				familyInfos.Add(new MetaAttributeDesc(f[0]) { Value = Field(f, 1, string.Empty), ParameterType = Field(f, 2, "Text"), Group = Field(f, 3, "PG_DATA"), Units = Field(f, 4, string.Empty) });
+			}
+			List<ClassifiedAttributeDesc> sharedInfos = new List<ClassifiedAttributeDesc>();
+			foreach (string[] f in SplitList(GetArgument("SharedAttributes")))
+			{
+				sharedInfos.Add(new ClassifiedAttributeDesc(f[0]) { Value = Field(f, 1, string.Empty), Origin = Field(f, 2, string.Empty), Group = Field(f, 3, "PG_DATA"), Units = Field(f, 4, string.Empty) });
+			}
+
+			ActivateFamilyType(rDocument, rFamilyType);
+			IEnumerable<string> existingNames = GetExistingFamilyParameterNames(rDocument, rFamily).ToList();
+			AddNewFamilyParameters(rDocument, rFamily, familyInfos.Where(info => !existingNames.Contains(info.Name)));
+			UpdateFamilyParameters(rDocument, rFamily, rFamilyType, familyInfos);
+			ShareNewClassifiedFamilyParameters(rDocument, rFamily, sharedInfos);
+			AddNewSharedParameters(rDocument, rFamily, sharedInfos);
+			UpdateSharedParameters(rDocument, rFamily, rFamilyType, sharedInfos);
+			ClearObsoleteParameters(rDocument, rFamilyType, familyInfos, sharedInfos);
+			return 0;
+		}
+
+		private static IEnumerable<string[]> SplitList(string list)
+		{
+			return (list ?? string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(entry => entry.Split('|'));
+		}
+
+		private static string Field(string[] fields, int index, string absent)
+		{
+			return fields.Length > index && fields[index].Length > 0 ? fields[index] : absent;
+		}
 
         private void ActivateFamilyType(Autodesk.Revit.DB.Document rDocument, Autodesk.Revit.DB.FamilyType rFamilyType)
 		{
@@ -233,6 +441,21 @@ namespace Rentadex.BelriTia.Revit
     {
         public BrowserNavigateCommand(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot)
 		{
+		}
+
+		public override Command Clone()
+		{
+			return new BrowserNavigateCommand(scriptingRoot);
+		}
+
+		/// <summary>
+		/// Sends the pane to "Url" and has it opened once the command has finished.
+		/// </summary>
+		public override int Execute()
+		{
+			GuiManager.Instance().BrowserPaneNavigate(GetArgument("Url"));
+			GuiManager.Instance().PostOpenBrowserPane();
+			return 0;
 		}
 	}
 }

@@ -12,6 +12,11 @@ namespace Rentadex.BelriTia.Revit
 	{
         protected Autodesk.Revit.DB.Family family;
 
+        public FamilyProxy(ScriptingRootProxy _scriptingRoot, Autodesk.Revit.DB.Document _document, Autodesk.Revit.DB.Family _family) : base(_scriptingRoot, _document)
+		{
+			family = _family;
+		}
+
         [return: MarshalAs(UnmanagedType.U1)]
         public abstract bool IsEmbedded();
 
@@ -60,6 +65,37 @@ namespace Rentadex.BelriTia.Revit
 			}
 			return result;
 		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool IsValid()
+		{
+			return family != null && family.IsValidObject;
+		}
+
+		public override string GetName()
+		{
+			return ProxyUtils.Run(this, () => Helper.Invoke<string>(this, "GetName"), () => family.Name);
+		}
+
+		public override DocumentProxy GetDocument()
+		{
+			return new RevitDocumentProxy(scriptingRoot, document);
+		}
+
+		public override string GetDefaultRepresentationName()
+		{
+			ModelRepresentationProxy representation = GetDefaultRepresentation();
+			return representation == null ? null : representation.GetName();
+		}
+
+		public override ModelRepresentationProxy GetRepresentationByName(string name)
+		{
+			foreach (ModelRepresentationProxy representation in GetRepresentations())
+			{
+				if (representation.GetName() == name) return representation;
+			}
+			return null;
+		}
 	}
 
 	/// <summary>
@@ -76,6 +112,42 @@ namespace Rentadex.BelriTia.Revit
 		public  override bool IsEmbedded()
         {
             return true;
+		}
+
+		/// <summary>
+		/// A loaded family is changed in its own document, so this always fails (null, Helper.Error set).
+		/// </summary>
+		public override AttributeProxy AddAttribute(string name, int attributeClass, int attributeType, object value, IDictionary<string, object> subKeyVals)
+		{
+			return ProxyUtils.Run<AttributeProxy>(this, () => Helper.Invoke<AttributeProxy, string, int, int, object, IDictionary<string, object>>(this, "AddAttribute", name, attributeClass, attributeType, value, subKeyVals), () =>
+			{
+				throw new InvalidOperationException("Attributes can only be added to a family in its own document");
+			});
+		}
+
+		/// <summary>
+		/// The family's first type.
+		/// </summary>
+		public override ModelRepresentationProxy GetDefaultRepresentation()
+		{
+			foreach (ModelRepresentationProxy representation in GetRepresentations())
+			{
+				return representation;
+			}
+			return null;
+		}
+
+		public override IEnumerable<ModelRepresentationProxy> GetRepresentations()
+		{
+			return ProxyUtils.Run(this, () => Helper.Invoke<IEnumerable<ModelRepresentationProxy>>(this, "GetRepresentations"), () =>
+			{
+				List<ModelRepresentationProxy> list = new List<ModelRepresentationProxy>();
+				foreach (ElementId id in family.GetFamilySymbolIds())
+				{
+					list.Add(new FamilySymbolProxy(scriptingRoot, document, (FamilySymbol)document.GetElement(id)));
+				}
+				return list;
+			});
 		}
 	}
 	

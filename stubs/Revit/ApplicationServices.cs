@@ -1,0 +1,171 @@
+// Stands in for Revit's API (RevitAPI.dll): Autodesk.Revit.ApplicationServices (Application, ControlledApplication),
+// Autodesk.Revit.Attributes and the exporters' options, written from the add-in's calls. One Application is the
+// session: it holds the open documents and the documents saved in this session (so a saved family can be loaded
+// or opened again).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.ApplicationServices
+{
+    public enum LanguageType { Unknown = -1, English_USA = 0, German = 1, Spanish = 2, French = 3, Italian = 4 }
+    public enum ProductType { Unknown, Revit, MEP, Architecture, Structure, LT }
+
+    public partial class Application
+    {
+        internal readonly List<Document> documents = new List<Document>();
+        internal readonly Dictionary<string, Document> saved = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The host program creates the session.</summary>
+        public Application() { Create = new Autodesk.Revit.Creation.Application(); }
+        public Autodesk.Revit.Creation.Application Create { get; }
+        public string VersionNumber => "2024";
+        public string VersionName => "Autodesk Revit 2024";
+        public string VersionBuild => "24.0.0.0";
+        public string SubVersionNumber => "2024.0";
+        public LanguageType Language => LanguageType.English_USA;
+        public ProductType Product => ProductType.Revit;
+        public string Username { get; set; } = Environment.UserName;
+        public string FamilyTemplatePath { get; set; } = string.Empty;
+        public string SharedParametersFilename { get; set; } = string.Empty;
+        public DocumentSet Documents { get { var s = new DocumentSet(); foreach (var d in documents) s.Insert(d); return s; } }
+
+        public DefinitionFile OpenSharedParameterFile()
+        {
+            if (string.IsNullOrEmpty(SharedParametersFilename)) return null;
+            return DefinitionFile.Read(SharedParametersFilename);
+        }
+
+        public Document NewProjectDocument(UnitSystem unitSystem) => Created(new Document(this, false, null));
+        public Document NewProjectDocument(string templateFileName) => Created(new Document(this, false, null));
+        public Document NewFamilyDocument(string templateFileName)
+        {
+            var d = new Document(this, true, null);
+            d.InitFamilyTemplate();
+            return Created(d);
+        }
+        private Document Created(Document d) { DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(d)); return d; }
+
+        public Document OpenDocumentFile(string fileName)
+        {
+            var d = OpenSaved(fileName);
+            if (d == null) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The file does not exist or is not a Revit file: " + fileName);
+            if (!documents.Contains(d)) documents.Add(d);
+            DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(d));
+            return d;
+        }
+        /// <summary>The document saved at path in this session, or a new empty one for another existing .rvt/.rfa file; null if none.</summary>
+        internal Document OpenSaved(string path)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            var full = Path.GetFullPath(path);
+            if (saved.TryGetValue(full, out var d)) return d;
+            if (!File.Exists(full)) return null;
+            bool family = string.Equals(Path.GetExtension(full), ".rfa", StringComparison.OrdinalIgnoreCase);
+            d = new Document(this, family, full);
+            if (family) d.InitFamilyTemplate();
+            documents.Remove(d);
+            return saved[full] = d;
+        }
+
+        public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing;
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
+        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated;
+        public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
+        public event EventHandler<DocumentClosedEventArgs> DocumentClosed;
+        internal void RaiseFailuresProcessing(FailuresProcessingEventArgs a) => FailuresProcessing?.Invoke(this, a);
+        internal void RaiseClosing(Document d) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(d));
+        internal void RaiseClosed(Document d) => DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(d.GetHashCode()));
+    }
+
+    /// <summary>The session as an IExternalApplication sees it at startup; events go to the session.</summary>
+    public partial class ControlledApplication
+    {
+        private readonly Application app;
+        public ControlledApplication(Application app) { this.app = app; }
+        internal Application Session => app;
+        public Autodesk.Revit.Creation.Application Create => app.Create;
+        public string VersionNumber => app.VersionNumber;
+        public string VersionName => app.VersionName;
+        public string VersionBuild => app.VersionBuild;
+        public string SubVersionNumber => app.SubVersionNumber;
+        public LanguageType Language => app.Language;
+        public string SharedParametersFilename { get => app.SharedParametersFilename; set => app.SharedParametersFilename = value; }
+        public DefinitionFile OpenSharedParameterFile() => app.OpenSharedParameterFile();
+        public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing { add => app.FailuresProcessing += value; remove => app.FailuresProcessing -= value; }
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add => app.DocumentOpened += value; remove => app.DocumentOpened -= value; }
+        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated { add => app.DocumentCreated += value; remove => app.DocumentCreated -= value; }
+        public event EventHandler<DocumentClosingEventArgs> DocumentClosing { add => app.DocumentClosing += value; remove => app.DocumentClosing -= value; }
+        public event EventHandler<DocumentClosedEventArgs> DocumentClosed { add => app.DocumentClosed += value; remove => app.DocumentClosed -= value; }
+    }
+}
+
+namespace Autodesk.Revit.DB
+{
+    public partial class DocumentSet : APIObjectSet<Document> { }
+
+    public partial class Document
+    {
+        /// <summary>What a family template gives a new family: the two centre reference planes.</summary>
+        internal void InitFamilyTemplate()
+        {
+            building = true;
+            new ReferencePlane(this, new XYZ(0, -1, 0), new XYZ(0, 1, 0), XYZ.BasisZ) { Name = "Center (Left/Right)" };
+            new ReferencePlane(this, new XYZ(-1, 0, 0), new XYZ(1, 0, 0), XYZ.BasisZ.Negate()) { Name = "Center (Front/Back)" };
+            building = false;
+        }
+
+        // Export writes the file: a plain text listing of each solid's faces and their vertices.
+        public bool Export(string folder, string name, SATExportOptions options) => WriteExport(folder, name, ".sat", "SAT", options?.ids);
+        public bool Export(string folder, string name, ICollection<ElementId> views, DWGExportOptions options) => WriteExport(folder, name, ".dwg", "DWG", null);
+        public bool Export(string folder, string name, ICollection<ElementId> views, SATExportOptions options) => WriteExport(folder, name, ".sat", "SAT", null);
+        private bool WriteExport(string folder, string name, string ext, string format, ICollection<ElementId> only)
+        {
+            if (!Directory.Exists(folder)) throw new Autodesk.Revit.Exceptions.ArgumentException("The folder does not exist: " + folder);
+            var path = Path.Combine(folder, Path.GetExtension(name).Length > 0 ? name : name + ext);
+            using (var w = new StreamWriter(path))
+            {
+                w.WriteLine("{0} export of {1}", format, Title);
+                foreach (var e in elements.Values.OrderBy(x => x.Id.Value))
+                {
+                    if (only != null && !only.Contains(e.Id)) continue;
+                    if (e is CombinableElement c && c.Combination != null) continue;
+                    var g = e.get_Geometry(new Options());
+                    if (g == null) continue;
+                    foreach (var s in g.OfType<Solid>())
+                    {
+                        w.WriteLine("body {0} {1} faces {2}", e.Id, e.GetType().Name, s.Faces.Size);
+                        foreach (Face f in s.Faces)
+                            foreach (var p in f.Triangulate().Vertices)
+                                w.WriteLine("  v {0} {1} {2}", FamilyUtils.Invariant(p.X), FamilyUtils.Invariant(p.Y), FamilyUtils.Invariant(p.Z));
+                    }
+                }
+            }
+            return true;
+        }
+    }
+
+    public partial class SATExportOptions { internal ICollection<ElementId> ids; }
+    public partial class DWGExportOptions { public bool MergedViews { get; set; } public bool SharedCoords { get; set; } }
+
+    public static partial class FamilyUtils
+    {
+        internal static string Invariant(double d) => d.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+    }
+}
+
+namespace Autodesk.Revit.Attributes
+{
+    public enum TransactionMode { Automatic, Manual, ReadOnly }
+    public enum RegenerationOption { Automatic, Manual }
+    public enum JournalingMode { UsingCommandData, NoCommandData }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public partial class TransactionAttribute : Attribute { public TransactionAttribute(TransactionMode mode) { Mode = mode; } public TransactionMode Mode { get; } }
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public partial class RegenerationAttribute : Attribute { public RegenerationAttribute(RegenerationOption option) { Option = option; } public RegenerationOption Option { get; } }
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public partial class JournalingAttribute : Attribute { public JournalingAttribute(JournalingMode mode) { Mode = mode; } public JournalingMode Mode { get; } }
+}

@@ -1,0 +1,380 @@
+// Stands in for Revit's API (RevitAPI.dll): Document, ElementId, Element, Reference, Category and the
+// element sets, written from the add-in's calls. Plain and in memory.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class ElementId : IEquatable<ElementId>, IComparable<ElementId>
+    {
+        public static readonly ElementId InvalidElementId = new ElementId(-1);
+        public ElementId(int id) { Value = id; }
+        public ElementId(long id) { Value = id; }
+        public ElementId(BuiltInParameter p) { Value = (long)p; }
+        public ElementId(BuiltInCategory c) { Value = (long)c; }
+        public long Value { get; }
+        public int IntegerValue => (int)Value;
+        public bool Equals(ElementId o) => !ReferenceEquals(o, null) && o.Value == Value;
+        public override bool Equals(object o) => Equals(o as ElementId);
+        public override int GetHashCode() => Value.GetHashCode();
+        public int CompareTo(ElementId o) => Value.CompareTo(o.Value);
+        public override string ToString() => Value.ToString();
+        public static bool operator ==(ElementId a, ElementId b) => ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+        public static bool operator !=(ElementId a, ElementId b) => !(a == b);
+        public static bool operator <(ElementId a, ElementId b) => a.Value < b.Value;
+        public static bool operator >(ElementId a, ElementId b) => a.Value > b.Value;
+    }
+
+    public partial class Element : IDisposable
+    {
+        internal Document doc;
+        internal readonly List<Parameter> parameters = new List<Parameter>();
+        internal GeometryElement geometry;
+        private string name = string.Empty;
+        protected Element() { }
+        internal Element(Document d) { d?.AddElement(this); }
+        public Document Document => doc;
+        public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
+        public string UniqueId { get; internal set; } = Guid.NewGuid().ToString();
+        public virtual string Name { get => name; set => name = value ?? string.Empty; }
+        public Category Category { get; set; }
+        public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
+        public ElementId GroupId { get; internal set; } = ElementId.InvalidElementId;
+        internal ElementId typeId = ElementId.InvalidElementId;
+        public ElementId GetTypeId() => typeId;
+        public virtual bool IsValidObject => doc != null && doc.elements.ContainsKey(Id) && doc.elements[Id] == this;
+        public ParameterSet Parameters { get { var s = new ParameterSet(); foreach (var p in parameters) s.Insert(p); return s; } }
+        public IList<Parameter> GetOrderedParameters() => parameters.ToList();
+        public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
+        public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
+        public Parameter get_Parameter(BuiltInParameter p) => parameters.FirstOrDefault(q => q.Definition is InternalDefinition d && d.BuiltInParameter == p);
+        public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(q => q.IsShared && q.GUID == guid);
+        public Parameter get_Parameter(Definition d) => parameters.FirstOrDefault(q => q.Definition == d || q.Definition.Name == d.Name);
+        /// <summary>Adds (or returns) a parameter of this element; the stand-in's way to give elements Revit's built-in parameters.</summary>
+        internal Parameter AddParameter(Definition d, object value = null)
+        {
+            var p = get_Parameter(d);
+            if (p == null) { p = new Parameter(this, d); parameters.Add(p); }
+            if (value != null) p.value = value;
+            return p;
+        }
+        internal Parameter AddParameter(BuiltInParameter bip, string name, StorageType st, object value, bool readOnly = false)
+            => get_Parameter(bip) ?? AddParameter(new InternalDefinition(name, bip, st) { readOnly = readOnly }, value);
+        /// <summary>The element's solid (null if it has no geometry); the geometry element wraps it.</summary>
+        internal virtual Solid GetSolid() => null;
+        internal virtual void Invalidate() { geometry = null; }
+        public virtual GeometryElement get_Geometry(Options options)
+        {
+            if (geometry == null)
+            {
+                var s = GetSolid();
+                if (s == null) return null;
+                geometry = new GeometryElement(new List<GeometryObject> { s });
+            }
+            return geometry;
+        }
+        public GeometryObject GetGeometryObjectFromReference(Reference reference) => reference?.geometryObject;
+        public virtual BoundingBoxXYZ get_BoundingBox(View view) => GetSolid()?.GetBoundingBox();
+        public void Dispose() { }
+        internal virtual void OnDeleted() { }
+        /// <summary>Elements deleted with this one (Revit deletes dependents too).</summary>
+        internal virtual IEnumerable<Element> Dependents() => Enumerable.Empty<Element>();
+    }
+
+    public partial class Reference
+    {
+        internal GeometryObject geometryObject;
+        public Reference(Element element) { ElementId = element.Id; }
+        internal Reference(ElementId id, GeometryObject obj) { ElementId = id; geometryObject = obj; }
+        public ElementId ElementId { get; }
+        public ElementId LinkedElementId => ElementId.InvalidElementId;
+        public XYZ GlobalPoint { get; internal set; }
+        public UV UVPoint { get; internal set; }
+        public ElementReferenceType ElementReferenceType => geometryObject is Face ? ElementReferenceType.REFERENCE_TYPE_SURFACE : ElementReferenceType.REFERENCE_TYPE_NONE;
+        public string ConvertToStableRepresentation(Document document) => ElementId + (geometryObject == null ? "" : ":" + geometryObject.GetHashCode());
+    }
+
+    public enum ElementReferenceType { REFERENCE_TYPE_NONE, REFERENCE_TYPE_LINEAR, REFERENCE_TYPE_SURFACE, REFERENCE_TYPE_FOREIGN, REFERENCE_TYPE_INSTANCE, REFERENCE_TYPE_CUT_EDGE, REFERENCE_TYPE_MESH, REFERENCE_TYPE_SUBELEMENT }
+
+    public partial class Category
+    {
+        private static readonly Dictionary<BuiltInCategory, Category> builtIns = new Dictionary<BuiltInCategory, Category>();
+        internal readonly Dictionary<string, Category> subs = new Dictionary<string, Category>();
+        internal Category(string name, ElementId id, Category parent = null) { Name = name; Id = id; Parent = parent; }
+        public string Name { get; set; }
+        public ElementId Id { get; }
+        public Category Parent { get; }
+        public Material Material { get; set; }
+        public bool AllowsBoundParameters => true;
+        public CategoryNameMap SubCategories { get { var m = new CategoryNameMap(); foreach (var kv in subs) m.Insert(kv.Key, kv.Value); return m; } }
+        public BuiltInCategory BuiltInCategory => Enum.IsDefined(typeof(BuiltInCategory), (int)Id.Value) ? (BuiltInCategory)(int)Id.Value : BuiltInCategory.INVALID;
+        public static Category GetCategory(Document document, BuiltInCategory c) => Get(c);
+        public static Category GetCategory(Document document, ElementId id) => Enum.IsDefined(typeof(BuiltInCategory), (int)id.Value) ? Get((BuiltInCategory)(int)id.Value) : document.categories.Values.FirstOrDefault(x => x.Id == id);
+        internal static Category Get(BuiltInCategory c)
+        {
+            lock (builtIns)
+            {
+                if (!builtIns.TryGetValue(c, out var cat))
+                {
+                    var n = c.ToString(); if (n.StartsWith("OST_")) n = n.Substring(4);
+                    builtIns[c] = cat = new Category(n, new ElementId(c));
+                }
+                return cat;
+            }
+        }
+    }
+
+    public partial class CategoryNameMap : IEnumerable<Category>
+    {
+        private readonly Dictionary<string, Category> map = new Dictionary<string, Category>();
+        public int Size => map.Count;
+        public bool IsEmpty => map.Count == 0;
+        public bool Contains(string name) => map.ContainsKey(name);
+        public Category get_Item(string name) => map.TryGetValue(name, out var c) ? c : null;
+        public bool Insert(string name, Category c) { if (map.ContainsKey(name)) return false; map[name] = c; return true; }
+        public IEnumerator<Category> GetEnumerator() => map.Values.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Plain set with Revit's Insert/Contains/Size; the base of the stand-in's *Set classes.</summary>
+    public partial class APIObjectSet<T> : IEnumerable<T>
+    {
+        internal readonly List<T> items = new List<T>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public bool Insert(T item) { if (items.Contains(item)) return false; items.Add(item); return true; }
+        public bool Erase(T item) => items.Remove(item);
+        public bool Contains(T item) => items.Contains(item);
+        public void Clear() => items.Clear();
+        public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+    public partial class CategorySet : APIObjectSet<Category> { }
+    public partial class ElementSet : APIObjectSet<Element> { }
+    public partial class ParameterSet : APIObjectSet<Parameter> { }
+
+    public partial class SaveAsOptions { public bool OverwriteExistingFile { get; set; } public bool Compact { get; set; } public int MaximumBackups { get; set; } }
+
+    public partial class Document : IDisposable
+    {
+        private static int nextId = 1000;
+        internal readonly Dictionary<ElementId, Element> elements = new Dictionary<ElementId, Element>();
+        internal readonly Dictionary<string, Category> categories = new Dictionary<string, Category>();
+        internal readonly Dictionary<(ElementId, Face), ElementId> paint = new Dictionary<(ElementId, Face), ElementId>();
+        internal readonly List<FailureMessage> failures = new List<FailureMessage>();
+        internal Transaction transaction;
+        private bool building;
+        internal readonly List<Document> loadedFrom = new List<Document>();
+        private FamilyManager familyManager;
+        private Family ownerFamily;
+
+        internal Document(Application app, bool isFamily, string path)
+        {
+            Application = app;
+            IsFamilyDocument = isFamily;
+            PathName = path ?? string.Empty;
+            app?.documents.Add(this);
+            building = true;
+            if (isFamily)
+            {
+                familyManager = new FamilyManager(this);
+                ownerFamily = new Family(this, Path.GetFileNameWithoutExtension(PathName));
+            }
+            var v = new View3D(this) { Name = "{3D}" };
+            ActiveView = v;
+            building = false;
+        }
+        public Application Application { get; }
+        public bool IsFamilyDocument { get; }
+        public bool IsReadOnly => false;
+        public bool IsModified { get; internal set; }
+        public bool IsModifiable => transaction != null && transaction.GetStatus() == TransactionStatus.Started;
+        public bool IsValidObject => Application == null || Application.documents.Contains(this);
+        public string PathName { get; private set; }
+        public string Title => PathName.Length == 0 ? (IsFamilyDocument ? "Family1" : "Project1") : Path.GetFileNameWithoutExtension(PathName);
+        public FamilyManager FamilyManager => IsFamilyDocument ? familyManager : throw new InvalidOperationException("Not a family document.");
+        public Family OwnerFamily => ownerFamily;
+        public Autodesk.Revit.Creation.FamilyItemFactory FamilyCreate => IsFamilyDocument ? new Autodesk.Revit.Creation.FamilyItemFactory(this) : null;
+        public Autodesk.Revit.Creation.Document Create => new Autodesk.Revit.Creation.Document(this);
+        public View ActiveView { get; internal set; }
+
+        internal void AddElement(Element e)
+        {
+            CheckModifiable();
+            e.doc = this;
+            e.Id = new ElementId(System.Threading.Interlocked.Increment(ref nextId));
+            elements[e.Id] = e;
+            Journal(true, e);
+            IsModified = true;
+        }
+        internal void CheckModifiable()
+        {
+            if (!building && !IsModifiable) throw new Autodesk.Revit.Exceptions.ModificationOutsideTransactionException("Attempt to modify the model outside of transaction.");
+        }
+        internal IEnumerable<Element> AllElements => elements.Values;
+
+        public Element GetElement(ElementId id) => id != null && elements.TryGetValue(id, out var e) ? e : null;
+        public Element GetElement(Reference r) => r == null ? null : GetElement(r.ElementId);
+        public Element GetElement(string uniqueId) => elements.Values.FirstOrDefault(e => e.UniqueId == uniqueId);
+
+        public ICollection<ElementId> Delete(ElementId id) => Delete(new List<ElementId> { id });
+        public ICollection<ElementId> Delete(ICollection<ElementId> ids)
+        {
+            CheckModifiable();
+            var done = new List<ElementId>();
+            var stack = new Stack<Element>(ids.Select(GetElement).Where(e => e != null));
+            if (stack.Count == 0 && ids.Count > 0) throw new Autodesk.Revit.Exceptions.ArgumentException("The element does not exist in the document.");
+            while (stack.Count > 0)
+            {
+                var e = stack.Pop();
+                if (!elements.Remove(e.Id)) continue;
+                done.Add(e.Id);
+                Journal(false, e);
+                e.OnDeleted();
+                foreach (var d in e.Dependents()) stack.Push(d);
+            }
+            IsModified = true;
+            return done;
+        }
+        internal void Restore(Element e) { elements[e.Id] = e; e.doc = this; }
+
+        public FailureMessageKey PostFailure(FailureMessage m) { failures.Add(m); return new FailureMessageKey(failures.Count); }
+
+        public void Regenerate() { CheckModifiable(); foreach (var e in elements.Values) e.Invalidate(); }
+        public bool AutoJoinElements() => true;
+
+        // Paint: keyed by element and face (faces come from the element's cached solid).
+        public void Paint(ElementId elementId, Face face, ElementId materialId)
+        {
+            CheckModifiable();
+            if (GetElement(elementId) == null || face == null) throw new Autodesk.Revit.Exceptions.ArgumentException("The element or face is not valid for painting.");
+            paint[(elementId, face)] = materialId;
+        }
+        public void Paint(ElementId elementId, Face face, FamilyParameter familyParameter) => Paint(elementId, face, familyParameter?.Id ?? ElementId.InvalidElementId);
+        public bool IsPainted(ElementId elementId, Face face) => paint.ContainsKey((elementId, face));
+        public void RemovePaint(ElementId elementId, Face face) { CheckModifiable(); paint.Remove((elementId, face)); }
+        public ElementId GetPaintedMaterial(ElementId elementId, Face face) => paint.TryGetValue((elementId, face), out var m) ? m : ElementId.InvalidElementId;
+
+        public GeomCombination CombineElements(CombinableElementArray members)
+        {
+            CheckModifiable();
+            if (!IsFamilyDocument || members == null || members.Size < 2) throw new Autodesk.Revit.Exceptions.ArgumentException("Combining needs at least two elements of a family document.");
+            var list = members.Cast<CombinableElement>().ToList();
+            var boxes = list.Select(m => m.get_BoundingBox(null)).ToList();
+            bool disjoint = true;
+            for (int i = 0; i < boxes.Count && disjoint; i++)
+                for (int j = i + 1; j < boxes.Count; j++)
+                    if (boxes[i] != null && boxes[j] != null && Overlap(boxes[i], boxes[j])) { disjoint = false; break; }
+            if (disjoint)
+                PostFailure(new FailureMessage(BuiltInFailures.JoinElementsFailures.JoiningDisjointWarn).SetFailingElements(list.Select(m => m.Id).ToList()));
+            return new GeomCombination(this, list);
+        }
+        private static bool Overlap(BoundingBoxXYZ a, BoundingBoxXYZ b) =>
+            a.Min.X <= b.Max.X && b.Min.X <= a.Max.X && a.Min.Y <= b.Max.Y && b.Min.Y <= a.Max.Y && a.Min.Z <= b.Max.Z && b.Min.Z <= a.Max.Z;
+
+        // Saving writes a small text file listing the elements; loading a family reads the saved document back from memory.
+        public void Save() { if (PathName.Length == 0) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has no path."); WriteTo(PathName); }
+        public void SaveAs(string filepath) => SaveAs(filepath, new SaveAsOptions());
+        public void SaveAs(string filepath, SaveAsOptions options)
+        {
+            if (transaction != null && transaction.GetStatus() == TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is open.");
+            if (File.Exists(filepath) && !(options?.OverwriteExistingFile ?? false)) throw new Autodesk.Revit.Exceptions.FileArgumentAlreadyExistsException("The file already exists: " + filepath);
+            WriteTo(filepath);
+            PathName = Path.GetFullPath(filepath);
+        }
+        private void WriteTo(string path)
+        {
+            using (var w = new StreamWriter(path))
+            {
+                w.WriteLine((IsFamilyDocument ? "RevitFamily " : "RevitProject ") + Title);
+                foreach (var e in elements.Values.OrderBy(x => x.Id.Value))
+                    w.WriteLine("{0}\t{1}\t{2}", e.Id, e.GetType().Name, e.Name);
+            }
+            Application.saved[Path.GetFullPath(path)] = this;
+            IsModified = false;
+        }
+        public bool Close() => Close(false);
+        public bool Close(bool saveModified)
+        {
+            if (saveModified && IsModified && PathName.Length > 0) Save();
+            Application?.documents.Remove(this);
+            return true;
+        }
+        public void Dispose() { }
+
+        public Family LoadFamily(Document targetDocument) => LoadFamily(targetDocument, null);
+        public Family LoadFamily(Document targetDocument, IFamilyLoadOptions options)
+        {
+            if (!IsFamilyDocument) throw new Autodesk.Revit.Exceptions.InvalidOperationException("Only a family document can be loaded.");
+            return targetDocument.LoadFamilyFrom(this, options);
+        }
+        public bool LoadFamily(string filename) => LoadFamily(filename, null, out _);
+        public bool LoadFamily(string filename, out Family family) => LoadFamily(filename, null, out family);
+        public bool LoadFamily(string filename, IFamilyLoadOptions options, out Family family)
+        {
+            family = null;
+            var src = Application.OpenSaved(filename);
+            if (src == null) return false;
+            family = LoadFamilyFrom(src, options);
+            return family != null;
+        }
+        internal Family LoadFamilyFrom(Document src, IFamilyLoadOptions options)
+        {
+            CheckModifiable();
+            string name = src.OwnerFamily.Name.Length > 0 ? src.OwnerFamily.Name : src.Title;
+            var existing = elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == name);
+            if (existing != null)
+            {
+                bool overwrite = false;
+                FamilySource source = FamilySource.Family;
+                if (options == null || !options.OnFamilyFound(true, out overwrite)) return existing;
+                if (!overwrite) return existing;
+                existing.CopyFrom(src, true);
+                return existing;
+            }
+            var fam = new Family(this, name);
+            fam.CopyFrom(src, false);
+            return fam;
+        }
+        public Document EditFamily(Family loadedFamily)
+        {
+            if (IsModifiable) throw new Autodesk.Revit.Exceptions.InvalidOperationException("EditFamily is not allowed during a transaction.");
+            if (loadedFamily?.source == null) throw new Autodesk.Revit.Exceptions.ArgumentException("The family cannot be edited.");
+            var d = loadedFamily.source;
+            if (!Application.documents.Contains(d)) Application.documents.Add(d);
+            return d;
+        }
+
+        public bool Import(string file, DWGImportOptions options, View pDBView, out ElementId elementId)
+        {
+            CheckModifiable();
+            elementId = ElementId.InvalidElementId;
+            if (!File.Exists(file)) return false;
+            var inst = new ImportInstance(this, file, options?.Placement ?? ImportPlacement.Origin);
+            elementId = inst.Id;
+            return true;
+        }
+        public ElementId Import(string file, SATImportOptions options, View pDBView)
+        {
+            CheckModifiable();
+            if (!File.Exists(file)) throw new Autodesk.Revit.Exceptions.FileNotFoundException(file);
+            return new ImportInstance(this, file, options?.Placement ?? ImportPlacement.Origin).Id;
+        }
+    }
+}
+
+namespace Autodesk.Revit.Exceptions
+{
+    public partial class ApplicationException : System.ApplicationException { public ApplicationException(string m) : base(m) { } }
+    public partial class InvalidOperationException : ApplicationException { public InvalidOperationException(string m) : base(m) { } }
+    public partial class ModificationOutsideTransactionException : InvalidOperationException { public ModificationOutsideTransactionException(string m) : base(m) { } }
+    public partial class ArgumentException : ApplicationException { public ArgumentException(string m) : base(m) { } }
+    public partial class ArgumentNullException : ArgumentException { public ArgumentNullException(string m) : base(m) { } }
+    public partial class FileArgumentAlreadyExistsException : ArgumentException { public FileArgumentAlreadyExistsException(string m) : base(m) { } }
+    public partial class FileNotFoundException : ArgumentException { public FileNotFoundException(string m) : base(m) { } }
+    public partial class OperationCanceledException : ApplicationException { public OperationCanceledException(string m) : base(m) { } }
+}

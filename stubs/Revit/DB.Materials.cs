@@ -1,0 +1,195 @@
+// Stands in for Revit's API (RevitAPI.dll): Material, property set (thermal/structural asset) elements,
+// appearance assets and Autodesk.Revit.DB.Visual, written from the add-in's calls. Plain and in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Visual;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Color
+    {
+        public Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; }
+        public byte Red { get; set; }
+        public byte Green { get; set; }
+        public byte Blue { get; set; }
+        public bool IsValid => true;
+        public static Color InvalidColorValue => new Color(0, 0, 0);
+    }
+
+    public partial class Material : Element
+    {
+        internal Material(Document d, string name) : base(d)
+        {
+            Name = name;
+            Category = Category.Get(BuiltInCategory.OST_Materials);
+            AddParameter(BuiltInParameter.ALL_MODEL_DESCRIPTION, "Description", StorageType.String, string.Empty);
+            AddParameter(BuiltInParameter.ALL_MODEL_MANUFACTURER, "Manufacturer", StorageType.String, string.Empty);
+            AddParameter(BuiltInParameter.ALL_MODEL_MODEL, "Model", StorageType.String, string.Empty);
+            AddParameter(BuiltInParameter.ALL_MODEL_URL, "URL", StorageType.String, string.Empty);
+            AddParameter(BuiltInParameter.ALL_MODEL_MARK, "Mark", StorageType.String, string.Empty);
+            AddParameter(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS, "Comments", StorageType.String, string.Empty);
+        }
+        public static ElementId Create(Document document, string name)
+        {
+            if (document.AllElements.OfType<Material>().Any(m => m.Name == name)) throw new Autodesk.Revit.Exceptions.ArgumentException("A material named '" + name + "' already exists.");
+            return new Material(document, name).Id;
+        }
+        public static bool IsNameUnique(Document document, string name) => !document.AllElements.OfType<Material>().Any(m => m.Name == name);
+        public Material Duplicate(string name)
+        {
+            var m = new Material(doc, name)
+            {
+                Color = Color, Transparency = Transparency, Shininess = Shininess, Smoothness = Smoothness, MaterialClass = MaterialClass, MaterialCategory = MaterialCategory,
+                UseRenderAppearanceForShading = UseRenderAppearanceForShading, AppearanceAssetId = AppearanceAssetId, StructuralAssetId = StructuralAssetId, ThermalAssetId = ThermalAssetId
+            };
+            foreach (var p in parameters) m.AddParameter(p.Definition, p.value);
+            return m;
+        }
+        public Color Color { get; set; } = new Color(127, 127, 127);
+        public int Transparency { get; set; }
+        public int Shininess { get; set; } = 64;
+        public int Smoothness { get; set; } = 50;
+        public string MaterialClass { get; set; } = string.Empty;
+        public string MaterialCategory { get; set; } = string.Empty;
+        public bool UseRenderAppearanceForShading { get; set; }
+        public ElementId AppearanceAssetId { get; set; } = ElementId.InvalidElementId;
+        public ElementId StructuralAssetId { get; set; } = ElementId.InvalidElementId;
+        public ElementId ThermalAssetId { get; set; } = ElementId.InvalidElementId;
+        public ElementId SurfaceForegroundPatternId { get; set; } = ElementId.InvalidElementId;
+        public ElementId CutForegroundPatternId { get; set; } = ElementId.InvalidElementId;
+        public void SetMaterialAspectByPropertySet(MaterialAspect aspect, ElementId propertySetId)
+        {
+            doc?.CheckModifiable();
+            if (aspect == MaterialAspect.Thermal) ThermalAssetId = propertySetId; else StructuralAssetId = propertySetId;
+        }
+        public void SetMaterialAspectToIndependent(MaterialAspect aspect)
+        {
+            if (aspect == MaterialAspect.Thermal) ThermalAssetId = ElementId.InvalidElementId; else StructuralAssetId = ElementId.InvalidElementId;
+        }
+    }
+
+    public enum MaterialAspect { Structural, Thermal }
+    public enum ThermalMaterialType { Undefined, Solid, Liquid, Gas }
+    public enum StructuralAssetClass { Undefined, Basic, Generic, Metal, Concrete, Wood, Liquid, Gas, Plastic }
+    public enum StructuralBehavior { Isotropic, Orthotropic, TransverseIsotropic }
+
+    /// <summary>Thermal asset; its values become the parameters of the property set element made from it.</summary>
+    public partial class ThermalAsset
+    {
+        public ThermalAsset(string name, ThermalMaterialType type) { Name = name; ThermalMaterialType = type; }
+        public string Name { get; set; }
+        public ThermalMaterialType ThermalMaterialType { get; }
+        public StructuralBehavior Behavior { get; set; }
+        public double ThermalConductivity { get; set; }
+        public double SpecificHeat { get; set; }
+        public double Density { get; set; }
+        public double Emissivity { get; set; }
+        public double Permeability { get; set; }
+        public double Porosity { get; set; }
+        public double Reflectivity { get; set; }
+        public double ElectricalResistivity { get; set; }
+        public bool TransmitsLight { get; set; }
+        public ThermalAsset Copy() => (ThermalAsset)MemberwiseClone();
+    }
+
+    public partial class StructuralAsset
+    {
+        public StructuralAsset(string name, StructuralAssetClass assetClass) { Name = name; StructuralAssetClass = assetClass; }
+        public string Name { get; set; }
+        public StructuralAssetClass StructuralAssetClass { get; }
+        public StructuralBehavior Behavior { get; set; }
+        public double Density { get; set; }
+        public double ThermalExpansionCoefficient1 { get; set; }
+        public double YoungModulus1 { get; set; }
+        public double PoissonRatio1 { get; set; }
+        public double ShearModulus1 { get; set; }
+        public double MinimumYieldStress { get; set; }
+        public double MinimumTensileStrength { get; set; }
+        public StructuralAsset Copy() => (StructuralAsset)MemberwiseClone();
+    }
+
+    public partial class PropertySetElement : Element
+    {
+        private static readonly string[] thermalNames = { "Thermal Conductivity:ThermalConductivity", "Specific Heat:SpecificHeat", "Density:Density", "Emissivity:Emissivity",
+            "Permeability:Permeability", "Porosity:Porosity", "Reflectivity:Reflectivity", "Electrical Resistivity:ElectricalResistivity" };
+        private static readonly string[] structuralNames = { "Density:Density", "Thermal Expansion Coefficient:ThermalExpansionCoefficient1", "Young Modulus:YoungModulus1",
+            "Poisson Ratio:PoissonRatio1", "Shear Modulus:ShearModulus1", "Minimum Yield Stress:MinimumYieldStress", "Minimum Tensile Strength:MinimumTensileStrength" };
+        private ThermalAsset thermal;
+        private StructuralAsset structural;
+        private PropertySetElement(Document d, string name) : base(d) { Name = name; }
+        public static PropertySetElement Create(Document document, ThermalAsset asset)
+        {
+            var e = new PropertySetElement(document, asset.Name) { thermal = asset.Copy() };
+            e.Mirror(thermalNames, e.thermal);
+            return e;
+        }
+        public static PropertySetElement Create(Document document, StructuralAsset asset)
+        {
+            var e = new PropertySetElement(document, asset.Name) { structural = asset.Copy() };
+            e.Mirror(structuralNames, e.structural);
+            return e;
+        }
+        private void Mirror(string[] names, object asset)
+        {
+            foreach (var n in names)
+            {
+                var parts = n.Split(':');
+                AddParameter(new InternalDefinition(parts[0], BuiltInParameter.INVALID, StorageType.Double), (double)asset.GetType().GetProperty(parts[1]).GetValue(asset));
+            }
+        }
+        private T Read<T>(string[] names, T asset) where T : class
+        {
+            if (asset == null) return null;
+            foreach (var n in names)
+            {
+                var parts = n.Split(':');
+                asset.GetType().GetProperty(parts[1]).SetValue(asset, LookupParameter(parts[0]).AsDouble());
+            }
+            return asset;
+        }
+        public ThermalAsset GetThermalAsset() => Read(thermalNames, thermal?.Copy());
+        public StructuralAsset GetStructuralAsset() => Read(structuralNames, structural?.Copy());
+        public void SetThermalAsset(ThermalAsset a) { doc?.CheckModifiable(); thermal = a.Copy(); foreach (var n in thermalNames) { var p = n.Split(':'); LookupParameter(p[0])?.Set((double)a.GetType().GetProperty(p[1]).GetValue(a)); } }
+        public void SetStructuralAsset(StructuralAsset a) { doc?.CheckModifiable(); structural = a.Copy(); foreach (var n in structuralNames) { var p = n.Split(':'); LookupParameter(p[0])?.Set((double)a.GetType().GetProperty(p[1]).GetValue(a)); } }
+    }
+
+    public partial class AppearanceAssetElement : Element
+    {
+        private Asset asset;
+        private AppearanceAssetElement(Document d, string name, Asset a) : base(d) { Name = name; asset = a; }
+        public static AppearanceAssetElement Create(Document document, string name, Asset asset) => new AppearanceAssetElement(document, name, asset ?? new Asset(name));
+        public static AppearanceAssetElement GetAppearanceAssetElementByName(Document document, string name) => document.AllElements.OfType<AppearanceAssetElement>().FirstOrDefault(a => a.Name == name);
+        public Asset GetRenderingAsset() => asset;
+        public void SetRenderingAsset(Asset a) { doc?.CheckModifiable(); asset = a; }
+        public AppearanceAssetElement Duplicate(string name) => new AppearanceAssetElement(doc, name, asset);
+    }
+}
+
+namespace Autodesk.Revit.DB.Visual
+{
+    public enum AssetPropertyType { Unknown, Boolean, Enumeration, Integer, Float, Double1, Double2, Double3, Double4, Double44, String, Time, DoubleArray2d, DoubleArray3d, DoubleArray4d, Asset, Reference, Properties, Longlong, ULonglong, Float3, List }
+
+    public partial class AssetProperty
+    {
+        internal AssetProperty(string name, AssetPropertyType type) { Name = name; Type = type; }
+        public string Name { get; }
+        public AssetPropertyType Type { get; }
+    }
+    public partial class AssetPropertyString : AssetProperty { public AssetPropertyString(string name, string value) : base(name, AssetPropertyType.String) { Value = value; } public string Value { get; set; } }
+    public partial class AssetPropertyDouble : AssetProperty { public AssetPropertyDouble(string name, double value) : base(name, AssetPropertyType.Double1) { Value = value; } public double Value { get; set; } }
+    public partial class AssetPropertyInteger : AssetProperty { public AssetPropertyInteger(string name, int value) : base(name, AssetPropertyType.Integer) { Value = value; } public int Value { get; set; } }
+    public partial class AssetPropertyBoolean : AssetProperty { public AssetPropertyBoolean(string name, bool value) : base(name, AssetPropertyType.Boolean) { Value = value; } public bool Value { get; set; } }
+
+    public partial class Asset : AssetProperty
+    {
+        internal readonly List<AssetProperty> properties = new List<AssetProperty>();
+        public Asset(string name) : base(name, AssetPropertyType.Asset) { }
+        public int Size => properties.Count;
+        public string LibraryName { get; set; } = string.Empty;
+        public string Title { get; set; } = string.Empty;
+        public AssetProperty this[int index] => properties[index];
+        public AssetProperty FindByName(string name) => properties.FirstOrDefault(p => p.Name == name);
+        public void AddProperty(AssetProperty p) { properties.RemoveAll(q => q.Name == p.Name); properties.Add(p); }
+    }
+}

@@ -1,0 +1,281 @@
+// Stands in for Revit's API (RevitAPI.dll): Parameter, definitions and the shared parameter file, written
+// from the add-in's calls. Values are kept in Revit's internal units (feet, radians); display strings use
+// millimetres for lengths and degrees for angles.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract partial class Definition
+    {
+        internal ForgeTypeId spec;
+        internal ForgeTypeId group;
+        internal BuiltInParameterGroup parameterGroup = BuiltInParameterGroup.INVALID;
+        protected Definition(string name, ForgeTypeId spec) { Name = name; this.spec = spec; }
+        public string Name { get; internal set; }
+        public BuiltInParameterGroup ParameterGroup => parameterGroup;
+        public ForgeTypeId GetGroupTypeId() => group ?? new ForgeTypeId(string.Empty);
+        public ForgeTypeId GetDataType() => spec ?? new ForgeTypeId(string.Empty);
+        internal virtual StorageType StorageType => StorageFor(spec);
+        internal static StorageType StorageFor(ForgeTypeId spec)
+        {
+            if (spec == null) return StorageType.String;
+            if (spec == SpecTypeId.String.Text || spec == SpecTypeId.String.Url) return StorageType.String;
+            if (spec == SpecTypeId.Boolean.YesNo) return StorageType.Integer;
+            var t = (spec.TypeId ?? string.Empty).ToLowerInvariant();
+            if (t.Length == 0 || t.Contains("string") || t.Contains("text") || t.Contains("url")) return StorageType.String;
+            if (t.Contains("int") || t.Contains("bool")) return StorageType.Integer;
+            if (t.Contains("reference") || t.Contains("material")) return StorageType.ElementId;
+            return StorageType.Double;
+        }
+    }
+
+    public partial class InternalDefinition : Definition
+    {
+        internal StorageType? storage;
+        internal bool readOnly;
+        internal InternalDefinition(string name, ForgeTypeId spec) : base(name, spec) { }
+        internal InternalDefinition(string name, BuiltInParameter bip, StorageType st) : base(name, null) { BuiltInParameter = bip; storage = st; }
+        public BuiltInParameter BuiltInParameter { get; } = BuiltInParameter.INVALID;
+        public bool Visible => true;
+        internal override StorageType StorageType => storage ?? base.StorageType;
+    }
+
+    public partial class ExternalDefinition : Definition
+    {
+        internal ExternalDefinition(string name, ForgeTypeId spec, Guid guid, DefinitionGroup owner) : base(name, spec) { GUID = guid; OwnerGroup = owner; }
+        public Guid GUID { get; }
+        public DefinitionGroup OwnerGroup { get; }
+        public bool Visible { get; internal set; } = true;
+        public string Description { get; internal set; } = string.Empty;
+        public bool UserModifiable { get; internal set; } = true;
+        internal string dataType;
+    }
+
+    public partial class ExternalDefinitionCreationOptions
+    {
+        public ExternalDefinitionCreationOptions(string name, ForgeTypeId dataType) { Name = name; Type = dataType; }
+        public string Name { get; set; }
+        public ForgeTypeId Type { get; set; }
+        public Guid GUID { get; set; } = Guid.Empty;
+        public bool Visible { get; set; } = true;
+        public bool UserModifiable { get; set; } = true;
+        public string Description { get; set; } = string.Empty;
+    }
+
+    public partial class Definitions : IEnumerable<Definition>
+    {
+        internal readonly DefinitionGroup group;
+        internal readonly List<ExternalDefinition> list = new List<ExternalDefinition>();
+        internal Definitions(DefinitionGroup g) { group = g; }
+        public int Size => list.Count;
+        public bool IsEmpty => list.Count == 0;
+        public Definition get_Item(string name) => list.FirstOrDefault(d => d.Name == name);
+        public bool Contains(Definition d) => list.Contains(d as ExternalDefinition);
+        public Definition Create(ExternalDefinitionCreationOptions o)
+        {
+            if (get_Item(o.Name) != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A definition named '" + o.Name + "' already exists.");
+            var d = new ExternalDefinition(o.Name, o.Type, o.GUID == Guid.Empty ? Guid.NewGuid() : o.GUID, group)
+            { Visible = o.Visible, Description = o.Description ?? string.Empty, UserModifiable = o.UserModifiable, dataType = DefinitionFile.DataTypeName(o.Type) };
+            list.Add(d);
+            group.file.Write();
+            return d;
+        }
+        public IEnumerator<Definition> GetEnumerator() => list.Cast<Definition>().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class DefinitionGroup
+    {
+        internal readonly DefinitionFile file;
+        internal DefinitionGroup(DefinitionFile f, int id, string name) { file = f; Id = id; Name = name; Definitions = new Definitions(this); }
+        internal int Id { get; }
+        public string Name { get; }
+        public Definitions Definitions { get; }
+    }
+
+    public partial class DefinitionGroups : IEnumerable<DefinitionGroup>
+    {
+        internal readonly DefinitionFile file;
+        internal readonly List<DefinitionGroup> list = new List<DefinitionGroup>();
+        internal DefinitionGroups(DefinitionFile f) { file = f; }
+        public int Size => list.Count;
+        public bool IsEmpty => list.Count == 0;
+        public DefinitionGroup get_Item(string name) => list.FirstOrDefault(g => g.Name == name);
+        public DefinitionGroup Create(string name)
+        {
+            if (get_Item(name) != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A group named '" + name + "' already exists.");
+            var g = new DefinitionGroup(file, list.Count == 0 ? 1 : list.Max(x => x.Id) + 1, name);
+            list.Add(g);
+            file.Write();
+            return g;
+        }
+        public IEnumerator<DefinitionGroup> GetEnumerator() => list.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Revit's tab-separated shared parameter file (*META, *GROUP, *PARAM sections), read and written in place.</summary>
+    public partial class DefinitionFile
+    {
+        internal DefinitionFile(string path) { Filename = path; Groups = new DefinitionGroups(this); }
+        public string Filename { get; }
+        public DefinitionGroups Groups { get; }
+
+        internal static DefinitionFile Read(string path)
+        {
+            var f = new DefinitionFile(path);
+            if (!File.Exists(path)) return null;
+            foreach (var line in File.ReadAllLines(path))
+            {
+                var c = line.Split('\t');
+                if (c[0] == "GROUP" && c.Length >= 3) f.Groups.list.Add(new DefinitionGroup(f, int.Parse(c[1], CultureInfo.InvariantCulture), c[2]));
+                else if (c[0] == "PARAM" && c.Length >= 6)
+                {
+                    var g = f.Groups.list.FirstOrDefault(x => x.Id.ToString(CultureInfo.InvariantCulture) == c[5]);
+                    if (g == null || !Guid.TryParse(c[1], out var guid)) continue;
+                    g.Definitions.list.Add(new ExternalDefinition(c[2], SpecFor(c[3]), guid, g)
+                    {
+                        dataType = c[3], Visible = c.Length <= 6 || c[6] != "0",
+                        Description = c.Length > 7 ? c[7] : string.Empty, UserModifiable = c.Length <= 8 || c[8] != "0"
+                    });
+                }
+            }
+            return f;
+        }
+        internal void Write()
+        {
+            using (var w = new StreamWriter(Filename))
+            {
+                w.WriteLine("# This is a Revit shared parameter file.\n# Do not edit manually.\n*META\tVERSION\tMINVERSION\nMETA\t2\t1\n*GROUP\tID\tNAME");
+                foreach (var g in Groups.list) w.WriteLine("GROUP\t{0}\t{1}", g.Id, g.Name);
+                w.WriteLine("*PARAM\tGUID\tNAME\tDATATYPE\tDATACATEGORY\tGROUP\tVISIBLE\tDESCRIPTION\tUSERMODIFIABLE\tHIDEWHENNOEXPRESSION");
+                foreach (var g in Groups.list)
+                    foreach (var d in g.Definitions.list)
+                        w.WriteLine("PARAM\t{0}\t{1}\t{2}\t\t{3}\t{4}\t{5}\t{6}\t0", d.GUID, d.Name, d.dataType, g.Id, d.Visible ? 1 : 0, d.Description, d.UserModifiable ? 1 : 0);
+            }
+        }
+        private static readonly string[,] dataTypes = { { "TEXT", "Text" }, { "URL", "Url" }, { "YESNO", "YesNo" }, { "INTEGER", "Integer" }, { "NUMBER", "Number" },
+            { "LENGTH", "Length" }, { "AREA", "Area" }, { "VOLUME", "Volume" }, { "ANGLE", "Angle" }, { "MATERIAL", "Material" } };
+        internal static ForgeTypeId SpecFor(string dataType)
+        {
+            switch (dataType)
+            {
+                case "TEXT": return SpecTypeId.String.Text;
+                case "URL": return SpecTypeId.String.Url;
+                case "YESNO": return SpecTypeId.Boolean.YesNo;
+            }
+            for (int i = 0; i < dataTypes.GetLength(0); i++)
+                if (dataTypes[i, 0] == dataType)
+                {
+                    var p = typeof(SpecTypeId).GetProperty(dataTypes[i, 1]);
+                    if (p != null) return (ForgeTypeId)p.GetValue(null);
+                }
+            return new ForgeTypeId(dataType);
+        }
+        internal static string DataTypeName(ForgeTypeId spec)
+        {
+            if (spec == SpecTypeId.String.Text) return "TEXT";
+            if (spec == SpecTypeId.String.Url) return "URL";
+            if (spec == SpecTypeId.Boolean.YesNo) return "YESNO";
+            for (int i = 0; i < dataTypes.GetLength(0); i++)
+            {
+                var p = typeof(SpecTypeId).GetProperty(dataTypes[i, 1]);
+                if (p != null && spec == (ForgeTypeId)p.GetValue(null)) return dataTypes[i, 0];
+            }
+            return spec?.TypeId ?? "TEXT";
+        }
+    }
+
+    public partial class Parameter
+    {
+        internal readonly Element owner;
+        internal object value;
+        internal bool readOnly;
+        internal Parameter(Element e, Definition d) { owner = e; Definition = d; readOnly = (d as InternalDefinition)?.readOnly ?? false; }
+        public Definition Definition { get; }
+        public Element Element => owner;
+        public ElementId Id => Definition is InternalDefinition i && i.BuiltInParameter != BuiltInParameter.INVALID ? new ElementId(i.BuiltInParameter) : ElementId.InvalidElementId;
+        public StorageType StorageType => Definition.StorageType;
+        public bool IsReadOnly => readOnly;
+        public bool IsShared => Definition is ExternalDefinition;
+        public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter is not shared.");
+        public bool HasValue => value != null;
+        public bool UserModifiable => !readOnly;
+        public ForgeTypeId GetUnitTypeId() => Definition.GetDataType();
+
+        public double AsDouble() => value is double d ? d : value is int i ? i : 0.0;
+        public int AsInteger() => value is int i ? i : 0;
+        public string AsString() => StorageType == StorageType.String ? value as string : null;
+        public ElementId AsElementId() => value as ElementId ?? ElementId.InvalidElementId;
+        public string AsValueString() => Format(value, Definition);
+
+        private bool Store(object v, StorageType st)
+        {
+            if (readOnly) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter is read-only.");
+            if (StorageType != st) return false;
+            owner?.doc?.CheckModifiable();
+            value = v;
+            owner?.Invalidate();
+            return true;
+        }
+        public bool Set(double v) => Store(v, StorageType.Double);
+        public bool Set(int v) => Store(v, StorageType.Integer);
+        public bool Set(string v) => Store(v ?? string.Empty, StorageType.String);
+        public bool Set(ElementId v) => Store(v, StorageType.ElementId);
+        public bool SetValueString(string text) => TryParse(text, Definition, out var v) && Store(v, StorageType);
+
+        internal static object Default(StorageType st) =>
+            st == StorageType.Double ? 0.0 : st == StorageType.Integer ? 0 : st == StorageType.ElementId ? (object)ElementId.InvalidElementId : string.Empty;
+
+        private static readonly (string unit, double toFeet)[] lengthUnits =
+            { ("mm", 1 / 304.8), ("cm", 1 / 30.48), ("m", 1 / 0.3048), ("km", 1000 / 0.3048), ("in", 1 / 12.0), ("\"", 1 / 12.0), ("ft", 1.0), ("'", 1.0) };
+        private static string Kind(Definition d) { var t = (d?.GetDataType().TypeId ?? string.Empty).ToLowerInvariant(); return t.Contains("length") ? "length" : t.Contains("angle") ? "angle" : string.Empty; }
+
+        internal static string Format(object v, Definition d)
+        {
+            if (v == null) return null;
+            if (v is double x)
+            {
+                switch (Kind(d))
+                {
+                    case "length": return (x * 304.8).ToString("0.###", CultureInfo.InvariantCulture) + " mm";
+                    case "angle": return (x * 180.0 / Math.PI).ToString("0.###", CultureInfo.InvariantCulture) + "°";
+                    default: return x.ToString("0.######", CultureInfo.InvariantCulture);
+                }
+            }
+            if (v is int i) return d?.GetDataType() == SpecTypeId.Boolean.YesNo ? (i != 0 ? "Yes" : "No") : i.ToString(CultureInfo.InvariantCulture);
+            return v.ToString();
+        }
+
+        internal static bool TryParse(string text, Definition d, out object v)
+        {
+            v = null;
+            text = (text ?? string.Empty).Trim();
+            switch (d.StorageType)
+            {
+                case StorageType.String: v = text; return true;
+                case StorageType.ElementId:
+                    if (!long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var id)) return false;
+                    v = new ElementId(id); return true;
+                case StorageType.Integer:
+                    if (string.Equals(text, "yes", StringComparison.OrdinalIgnoreCase) || string.Equals(text, "true", StringComparison.OrdinalIgnoreCase)) { v = 1; return true; }
+                    if (string.Equals(text, "no", StringComparison.OrdinalIgnoreCase) || string.Equals(text, "false", StringComparison.OrdinalIgnoreCase)) { v = 0; return true; }
+                    if (!int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var n)) return false;
+                    v = n; return true;
+            }
+            string kind = Kind(d);
+            double factor = kind == "length" ? 1 / 304.8 : kind == "angle" ? Math.PI / 180.0 : 1.0;
+            if (kind == "length")
+                foreach (var (unit, toFeet) in lengthUnits)
+                    if (text.EndsWith(unit, StringComparison.OrdinalIgnoreCase)) { text = text.Substring(0, text.Length - unit.Length).Trim(); factor = toFeet; break; }
+            if (kind == "angle" && text.EndsWith("°")) text = text.Substring(0, text.Length - 1).Trim();
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var x)) return false;
+            v = x * factor;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,307 @@
+// Stands in for Revit's API (RevitAPI.dll): transactions, failure handling (preprocessors, FailuresAccessor,
+// FailuresProcessing event) and the DB events, written from the add-in's calls. A transaction keeps a journal
+// of the elements it created and deleted; rolling back undoes it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.DB
+{
+    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Pending, Error, Proceed }
+    public enum FailureProcessingResult { Continue, ProceedWithCommit, WaitForUserInput, ProceedWithRollBack }
+    public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
+
+    public partial class FailureHandlingOptions
+    {
+        private IFailuresPreprocessor preprocessor;
+        private bool clearAfterRollback, forcedModal = true, delayedMiniWarnings;
+        internal FailureHandlingOptions Copy() => (FailureHandlingOptions)MemberwiseClone();
+        public FailureHandlingOptions SetFailuresPreprocessor(IFailuresPreprocessor p) { preprocessor = p; return this; }
+        public IFailuresPreprocessor GetFailuresPreprocessor() => preprocessor;
+        public FailureHandlingOptions SetClearAfterRollback(bool v) { clearAfterRollback = v; return this; }
+        public bool GetClearAfterRollback() => clearAfterRollback;
+        public FailureHandlingOptions SetForcedModalHandling(bool v) { forcedModal = v; return this; }
+        public bool GetForcedModalHandling() => forcedModal;
+        public FailureHandlingOptions SetDelayedMiniWarnings(bool v) { delayedMiniWarnings = v; return this; }
+        public bool GetDelayedMiniWarnings() => delayedMiniWarnings;
+    }
+
+    public partial interface IFailuresPreprocessor
+    {
+        FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor);
+    }
+
+    public partial class FailureDefinitionId
+    {
+        internal readonly FailureSeverity severity;
+        internal readonly string description;
+        public FailureDefinitionId(Guid guid) : this(guid, FailureSeverity.Warning, string.Empty) { }
+        internal FailureDefinitionId(Guid guid, FailureSeverity s, string text) { Guid = guid; severity = s; description = text; }
+        public Guid Guid { get; }
+        public bool IsValidObject => true;
+        public override bool Equals(object o) => o is FailureDefinitionId f && f.Guid == Guid;
+        public override int GetHashCode() => Guid.GetHashCode();
+        public static bool operator ==(FailureDefinitionId a, FailureDefinitionId b) => ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+        public static bool operator !=(FailureDefinitionId a, FailureDefinitionId b) => !(a == b);
+    }
+
+    public static partial class BuiltInFailures
+    {
+        public static partial class JoinElementsFailures
+        {
+            public static FailureDefinitionId JoiningDisjoint { get; } = new FailureDefinitionId(new Guid("5ea2b7b1-07a2-4a9f-9a8e-0f6b4c1d2e01"), FailureSeverity.Error, "The elements cannot be joined: they do not intersect.");
+            public static FailureDefinitionId JoiningDisjointWarn { get; } = new FailureDefinitionId(new Guid("5ea2b7b1-07a2-4a9f-9a8e-0f6b4c1d2e02"), FailureSeverity.Warning, "Joined elements do not intersect.");
+        }
+    }
+
+    public partial class FailureMessageKey
+    {
+        internal FailureMessageKey(int n) { Number = n; }
+        internal int Number { get; }
+    }
+
+    public partial class FailureMessage
+    {
+        internal readonly List<ElementId> failing = new List<ElementId>();
+        public FailureMessage(FailureDefinitionId id) { Id = id; Severity = id.severity; }
+        internal FailureDefinitionId Id { get; }
+        internal FailureSeverity Severity { get; set; }
+        public FailureDefinitionId GetFailureDefinitionId() => Id;
+        public string GetDescriptionText() => Id.description;
+        public FailureMessage SetFailingElement(ElementId id) { failing.Add(id); return this; }
+        public FailureMessage SetFailingElements(ICollection<ElementId> ids) { failing.AddRange(ids); return this; }
+        public ICollection<ElementId> GetFailingElements() => failing.ToList();
+    }
+
+    public partial class FailureMessageAccessor
+    {
+        internal readonly FailureMessage message;
+        internal FailureMessageAccessor(FailureMessage m) { message = m; }
+        public FailureDefinitionId GetFailureDefinitionId() => message.Id;
+        public string GetDescriptionText() => message.GetDescriptionText();
+        public FailureSeverity GetSeverity() => message.Severity;
+        public ICollection<ElementId> GetFailingElementIds() => message.GetFailingElements();
+        public bool HasResolutions() => message.Severity == FailureSeverity.Error;
+        public bool IsValidObject => true;
+    }
+
+    public partial class FailuresAccessor
+    {
+        private readonly Document doc;
+        private readonly Transaction transaction;
+        internal readonly List<FailureMessage> messages;
+        internal bool rollBackRequested;
+        internal FailuresAccessor(Document d, Transaction t, List<FailureMessage> m) { doc = d; transaction = t; messages = m; }
+        public Document GetDocument() => doc;
+        public string GetTransactionName() => transaction.GetName();
+        public bool IsTransactionBeingCommitted() => true;
+        public bool IsValidObject => true;
+        public IList<FailureMessageAccessor> GetFailureMessages() => messages.Select(m => new FailureMessageAccessor(m)).ToList();
+        public IList<FailureMessageAccessor> GetFailureMessages(FailureSeverity s) => messages.Where(m => m.Severity == s).Select(m => new FailureMessageAccessor(m)).ToList();
+        public FailureSeverity GetSeverity() => messages.Count == 0 ? FailureSeverity.None : messages.Max(m => m.Severity);
+        public void DeleteAllWarnings() => messages.RemoveAll(m => m.Severity == FailureSeverity.Warning);
+        public void DeleteWarning(FailureMessageAccessor m)
+        {
+            if (m.GetSeverity() != FailureSeverity.Warning) throw new Autodesk.Revit.Exceptions.ArgumentException("The failure is not a warning.");
+            messages.Remove(m.message);
+        }
+        public void ResolveFailure(FailureMessageAccessor m) => messages.Remove(m.message);
+        public void RollBackPendingTransaction() { rollBackRequested = true; }
+        public FailureHandlingOptions GetFailureHandlingOptions() => transaction.GetFailureHandlingOptions();
+        public void SetFailureHandlingOptions(FailureHandlingOptions o) => transaction.SetFailureHandlingOptions(o);
+    }
+
+    public partial class Transaction : IDisposable
+    {
+        internal readonly List<(bool added, Element element)> journal = new List<(bool, Element)>();
+        private readonly Document doc;
+        private string name;
+        private TransactionStatus status = TransactionStatus.Uninitialized;
+        private FailureHandlingOptions options = new FailureHandlingOptions();
+        public Transaction(Document document) : this(document, null) { }
+        public Transaction(Document document, string name) { doc = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document"); this.name = name; }
+        public bool IsValidObject => true;
+        public string GetName() => name;
+        public void SetName(string n) => name = n;
+        public TransactionStatus GetStatus() => status;
+        public bool HasStarted() => status != TransactionStatus.Uninitialized;
+        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
+        public FailureHandlingOptions GetFailureHandlingOptions() => options.Copy();
+        public void SetFailureHandlingOptions(FailureHandlingOptions o) => options = o.Copy();
+
+        public TransactionStatus Start(string n) { name = n; return Start(); }
+        public TransactionStatus Start()
+        {
+            if (HasStarted()) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has already been started.");
+            if (string.IsNullOrEmpty(name)) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has no name.");
+            if (doc.transaction != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("Starting a new transaction is not permitted: another transaction is open in the document.");
+            doc.transaction = this;
+            doc.failures.Clear();
+            return status = TransactionStatus.Started;
+        }
+
+        public TransactionStatus Commit() => Commit(options);
+        public TransactionStatus Commit(FailureHandlingOptions o)
+        {
+            if (status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started or has already ended.");
+            options = o.Copy();
+            var accessor = new FailuresAccessor(doc, this, doc.failures.ToList());
+            var result = FailureProcessingResult.Continue;
+            if (accessor.messages.Count > 0)
+            {
+                var pre = options.GetFailuresPreprocessor();
+                if (pre != null) result = pre.PreprocessFailures(accessor);
+                if (result != FailureProcessingResult.ProceedWithRollBack && !accessor.rollBackRequested && accessor.messages.Count > 0)
+                {
+                    var args = new FailuresProcessingEventArgs(accessor);
+                    doc.Application?.RaiseFailuresProcessing(args);
+                    if (args.GetProcessingResult() == FailureProcessingResult.ProceedWithRollBack) result = FailureProcessingResult.ProceedWithRollBack;
+                }
+            }
+            if (result == FailureProcessingResult.ProceedWithRollBack || accessor.rollBackRequested || accessor.GetSeverity() >= FailureSeverity.Error)
+            {
+                Undo();
+                return status = TransactionStatus.RolledBack;
+            }
+            End();
+            doc.groups.LastOrDefault()?.journal.AddRange(journal);
+            return status = TransactionStatus.Committed;
+        }
+
+        public TransactionStatus RollBack() => RollBack(options);
+        public TransactionStatus RollBack(FailureHandlingOptions o)
+        {
+            if (status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started or has already ended.");
+            options = o.Copy();
+            Undo();
+            return status = TransactionStatus.RolledBack;
+        }
+        private void Undo() { Document.Undo(doc, journal, 0); End(); }
+        private void End() { doc.transaction = null; doc.failures.Clear(); }
+        public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
+    }
+
+    public partial class SubTransaction : IDisposable
+    {
+        private readonly Document doc;
+        private Transaction owner;
+        private int mark;
+        private TransactionStatus status = TransactionStatus.Uninitialized;
+        public SubTransaction(Document document) { doc = document; }
+        public bool IsValidObject => true;
+        public TransactionStatus GetStatus() => status;
+        public bool HasStarted() => status != TransactionStatus.Uninitialized;
+        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
+        public TransactionStatus Start()
+        {
+            owner = doc.transaction ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("A sub-transaction needs an open transaction.");
+            mark = owner.journal.Count;
+            return status = TransactionStatus.Started;
+        }
+        public TransactionStatus Commit() => status = TransactionStatus.Committed;
+        public TransactionStatus RollBack() { Document.Undo(doc, owner.journal, mark); return status = TransactionStatus.RolledBack; }
+        public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
+    }
+
+    public partial class TransactionGroup : IDisposable
+    {
+        private readonly Document doc;
+        private string name;
+        private TransactionStatus status = TransactionStatus.Uninitialized;
+        internal readonly List<(bool added, Element element)> journal = new List<(bool, Element)>();
+        public TransactionGroup(Document document) : this(document, null) { }
+        public TransactionGroup(Document document, string name) { doc = document; this.name = name; }
+        public bool IsValidObject => true;
+        public bool IsFailureHandlingForcedModal { get; set; }
+        public string GetName() => name;
+        public void SetName(string n) => name = n;
+        public TransactionStatus GetStatus() => status;
+        public bool HasStarted() => status != TransactionStatus.Uninitialized;
+        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
+        public TransactionStatus Start(string n) { name = n; return Start(); }
+        public TransactionStatus Start()
+        {
+            if (doc.transaction != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is open.");
+            doc.groups.Add(this);
+            return status = TransactionStatus.Started;
+        }
+        private TransactionStatus Close(TransactionStatus s)
+        {
+            if (status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The group has not been started or has already ended.");
+            doc.groups.Remove(this);
+            if (s == TransactionStatus.Committed) doc.groups.LastOrDefault()?.journal.AddRange(journal);
+            else Document.Undo(doc, journal, 0);
+            return status = s;
+        }
+        public TransactionStatus Commit() => Close(TransactionStatus.Committed);
+        public TransactionStatus Assimilate() => Close(TransactionStatus.Committed);
+        public TransactionStatus RollBack() => Close(TransactionStatus.RolledBack);
+        public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
+    }
+
+    public partial class Document
+    {
+        internal readonly List<TransactionGroup> groups = new List<TransactionGroup>();
+        internal void Journal(bool added, Element e) => transaction?.journal.Add((added, e));
+        internal static void Undo(Document doc, List<(bool added, Element element)> journal, int mark)
+        {
+            for (int i = journal.Count - 1; i >= mark; i--)
+            {
+                var (added, e) = journal[i];
+                if (added) doc.elements.Remove(e.Id); else doc.Restore(e);
+            }
+            journal.RemoveRange(mark, journal.Count - mark);
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB.Events
+{
+    public enum RevitAPIEventStatus { Cancelled = -1, Failed = 0, Succeeded = 1 }
+
+    public partial class RevitAPIEventArgs : EventArgs { }
+    public partial class RevitAPIPreEventArgs : RevitAPIEventArgs
+    {
+        public bool Cancellable => true;
+        public bool IsCancelled() => cancelled;
+        public void Cancel() => cancelled = true;
+        private bool cancelled;
+    }
+    public partial class RevitAPIPostEventArgs : RevitAPIEventArgs
+    {
+        public RevitAPIEventStatus Status { get; internal set; } = RevitAPIEventStatus.Succeeded;
+    }
+
+    public partial class FailuresProcessingEventArgs : RevitAPIPreEventArgs
+    {
+        private readonly FailuresAccessor accessor;
+        private FailureProcessingResult result = FailureProcessingResult.Continue;
+        internal FailuresProcessingEventArgs(FailuresAccessor a) { accessor = a; }
+        public FailuresAccessor GetFailuresAccessor() => accessor;
+        public FailureProcessingResult GetProcessingResult() => result;
+        public void SetProcessingResult(FailureProcessingResult r) => result = r;
+    }
+
+    public partial class DocumentOpenedEventArgs : RevitAPIPostEventArgs
+    {
+        internal DocumentOpenedEventArgs(Document d) { Document = d; }
+        public Document Document { get; }
+    }
+    public partial class DocumentCreatedEventArgs : RevitAPIPostEventArgs
+    {
+        internal DocumentCreatedEventArgs(Document d) { Document = d; }
+        public Document Document { get; }
+    }
+    public partial class DocumentClosingEventArgs : RevitAPIPreEventArgs
+    {
+        internal DocumentClosingEventArgs(Document d) { Document = d; }
+        public Document Document { get; }
+        public int DocumentId => Document.GetHashCode();
+    }
+    public partial class DocumentClosedEventArgs : RevitAPIPostEventArgs
+    {
+        internal DocumentClosedEventArgs(int id) { DocumentId = id; }
+        public int DocumentId { get; }
+    }
+}
