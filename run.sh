@@ -25,8 +25,12 @@ layout() {
 case "${1:-test}" in
   test)
     build
+    rc=0
     xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
-      tests/bin/$cfg/net48/RentadexBelriTia.Tests.dll -parallel none -noshadow ;;
+      tests/bin/$cfg/net48/RentadexBelriTia.Tests.dll -parallel none -noshadow -xml tests/bin/results.xml || rc=$?
+    # The plain closing line: "N passed, N failed, N skipped".
+    sed -n 's/.*<assembly .* passed="\([0-9]*\)" failed="\([0-9]*\)" skipped="\([0-9]*\)".*/\1 passed, \2 failed, \3 skipped/p' tests/bin/results.xml
+    exit $rc ;;
   start)
     build && layout
     cd out/Revit && exec xvfb-run -a mono RevitHost.exe RentadexBelriTia.addin ;;

@@ -24,5 +24,30 @@ namespace Rentadex.BelriTia.Revit
         }
 
         static private IList<ConnectorTypeDesc> connectorTypes;
+
+        /// <summary>
+        /// Builds the descriptor of one catalog connector class from the option section
+        /// "CPClassMapping.[classMapping]"; each key of its "Parameters" section is a Revit connector
+        /// parameter, valued with the catalog variable and typed by the section beneath it.
+        /// Absent options keep the descriptor's defaults.
+        /// </summary>
+        static public ConnectorTypeDesc CreateConnectorType(String classMapping)
+        {
+            String section = "CPClassMapping." + classMapping;
+            ConnectorTypeDesc connectorType = new ConnectorTypeDesc(classMapping);
+            connectorType.Classification = ConfigurationUtils.GetGlobalOption(section, "Classification") ?? connectorType.Classification;
+            connectorType.Class = ConfigurationUtils.GetGlobalOption(section, "Class") ?? connectorType.Class;
+            connectorType.SystemType = ConfigurationUtils.GetGlobalOption(section, "SystemType") ?? connectorType.SystemType;
+            foreach (String name in ConfigurationUtils.GetGlobalOptionKeys(section + ".Parameters", ""))
+            {
+                String parameterSection = section + ".Parameters." + name;
+                ConnectorParameterDesc parameter = new ConnectorParameterDesc(name);
+                parameter.Variable = ConfigurationUtils.GetGlobalOption(section + ".Parameters", name) ?? parameter.Variable;
+                parameter.SystemType = ConfigurationUtils.GetGlobalOption(parameterSection, "SystemType") ?? parameter.SystemType;
+                parameter.VariableType = ConfigurationUtils.GetGlobalOption(parameterSection, "VariableType") ?? parameter.VariableType;
+                connectorType.Parameters.Add(parameter);
+            }
+            return connectorType;
+        }
     }
 }

@@ -8,12 +8,14 @@ namespace Rentadex.BelriTia.Revit
 		public abstract void SetValue(MaterialContext context, string value);
 
 		/// <summary>
-		/// Sets the element's named parameter from text: numbers are read invariantly (doubles in
-		/// internal units), an element id or unknown storage goes through SetValueString.
+		/// Sets the element's parameter, named by a BuiltInParameter member or by its name, from
+		/// text: numbers are read invariantly (doubles in internal units), other storage goes
+		/// through SetValueString.
 		/// </summary>
 		protected static void SetParameter(Autodesk.Revit.DB.Element element, string name, string value)
 		{
-			Autodesk.Revit.DB.Parameter parameter = element.LookupParameter(name);
+			Autodesk.Revit.DB.BuiltInParameter builtIn;
+			Autodesk.Revit.DB.Parameter parameter = System.Enum.TryParse(name, out builtIn) ? element.get_Parameter(builtIn) : element.LookupParameter(name);
 			if (parameter == null) throw new System.ArgumentException(string.Format("Parameter {0} not found on {1}", name, element.Name));
 			switch (parameter.StorageType)
 			{

@@ -137,7 +137,7 @@ namespace Rentadex.BelriTia.Revit
   // position through DocumentBuilder.ComposeTransform, relative to the enclosing Assembly/Part):
   //   Assembly: x..rz; Part: name, material (+ the MatClass parameter names of MaterialParameters), x..rz;
   //   ITEMS: children only; PLANE: name, x..rz (plane = local XY), axis (X|Y|Z|A = content reference/attachment),
-  //   direction (ReferenceDirection 0-3), orientation (ReferenceOrientation 0-3);
+  //   direction (ReferenceDirection 0-2: X, Y, Z axis), orientation (ReferenceOrientation 0-1: aligned, unaligned);
   //   SKETCH: x..rz, points ("x,y;x,y;..." closed loop; model lines, or a profile loop of its BASE/CUT parent);
   //   BASE (solid) / CUT (void): x..rz, points (profile in local XY), height (along local Z);
   //   SWEEP: x..rz, path ("x,y;..." in local XY), points (profile: x across the path, y along local Z), void (0/1);

@@ -303,6 +303,107 @@ namespace Rentadex.BelriTia.Revit
         }
 
         /// <summary>
+        /// The 3D meta documents of the contents (creation options Content, Symbol, Configuration, MIdent, LOD, and
+        /// Attributes naming options whose values are the configuration's attributes); none builds SourcePath as the only one.
+        /// </summary>
+        public IList<string> InputFilePathes
+        {
+            get { return inputFilePathes; }
+        }
+
+        protected override unsafe StaticDocumentContext CreateCreationContext(m3dDocumentC* pMetaDocument)
+        {
+            StaticDocumentContext context = base.CreateCreationContext(pMetaDocument);
+            if (FFileNameIsFamilyName)
+                context.TargetFile = context.TargetFamily + ".rfa";
+            return context;
+        }
+
+        /// <summary>
+        /// Each input becomes a content sub-family placed in the configurator; then the symbols, attributes and
+        /// configurations are made family parameters and types.
+        /// </summary>
+        protected override unsafe void CreateContents(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+        {
+            IList<string> inputs = inputFilePathes.Count > 0 ? inputFilePathes : new List<string> { sourcePath };
+            for (int i = 0; i < inputs.Count; ++i)
+                CreateContent(context, inputs[i], i == 0);
+            CreateConfigurations(context);
+        }
+
+        private unsafe void CreateContent(StaticDocumentContext context, string path, bool mainContent)
+        {
+            m3dDocumentC* input = (m3dDocumentC*)Module1.LoadMetaDocument(path);
+            try
+            {
+                string name = Option(input, "Content", System.IO.Path.GetFileNameWithoutExtension(path));
+                string lod = Option(input, "LOD", "CMF");
+                LODContent content = new LODContent { MainContent = mainContent, SourceFilePath = path, SymbolName = Option(input, "Symbol", name), MIdent = Option(input, "MIdent", string.Empty) };
+                content.VisibleInCoarse = lod.Contains("C");
+                content.VisibleInMedium = lod.Contains("M");
+                content.VisibleInFine = lod.Contains("F");
+                StaticSubFamilyDocumentBuilder builder = new StaticSubFamilyDocumentBuilder(application) { SourceDocument = (System.IntPtr)input, TemplateFolder = context.TemplateFolder, TargetFolder = context.TargetFolder, TargetFamily = name, TargetSymbol = content.SymbolName, TargetPosition = context.ContentTransform, HostDocument = context.TargetDocument, UseContentIn2D = UseContentIn2D, UseBoundingBoxIn2D = UseBoundingBoxIn2D };
+                content.DocumentPath = builder.Construct().PathName;
+                content.FamilySymbol = builder.Instance.Symbol;
+                context.CreatedFiles.Add(content.DocumentPath);
+                contents[name] = content;
+                contentInstances[name] = new LODInstance { InstanceName = name, SymbolName = content.SymbolName, MIdent = content.MIdent, FamilyParameterName = content.SymbolName, Position = context.ContentTransform, FamilyInstance = builder.Instance };
+                SymbolContent symbol;
+                if (!symbols.TryGetValue(content.SymbolName, out symbol))
+                    symbols[content.SymbolName] = symbol = new SymbolContent { SymbolName = content.SymbolName, MIdent = content.MIdent };
+                symbol.LODs.Add(name);
+                string configurationName = Option(input, "Configuration", content.SymbolName);
+                ConfigurationContent configuration;
+                if (!configurations.TryGetValue(configurationName, out configuration))
+                    configurations[configurationName] = configuration = new ConfigurationContent { ConfigurationName = configurationName, MIdent = content.MIdent };
+                if (!configuration.Symbols.Contains(content.SymbolName))
+                    configuration.Symbols.Add(content.SymbolName);
+                foreach (string attribute in Option(input, "Attributes", string.Empty).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+                {
+                    configuration.MetaAttributes[attribute] = Option(input, attribute, string.Empty);
+                    if (!metaAttributes.ContainsKey(attribute))
+                        metaAttributes[attribute] = new MetaAttributeDefinition { Name = attribute, Group = "PG_DATA", ParameterType = "Text", StorageType = "String" };
+                }
+                connectors[name] = CreateConnectors(context, input, name);
+            }
+            finally
+            {
+                Module1.ReleaseMetaDocument((mDocumentC*)input);
+            }
+        }
+
+        /// <summary>
+        /// With BuildSymbols each symbol gets a Yes/No parameter showing its contents; each configuration becomes a
+        /// family type that shows its symbols and holds its attribute values.
+        /// </summary>
+        private void CreateConfigurations(StaticDocumentContext context)
+        {
+            Autodesk.Revit.DB.FamilyManager manager = context.TargetDocument.FamilyManager;
+            Autodesk.Revit.DB.Transaction transaction = StartTransaction("CreateConfigurations", context.TargetDocument);
+            if (BuildSymbols)
+                foreach (SymbolContent symbol in symbols.Values)
+                {
+                    SymbolInstance instance = new SymbolInstance { InstanceName = symbol.SymbolName, SymbolName = symbol.SymbolName, MIdent = symbol.MIdent, FamilyParameterName = symbol.SymbolName, LODs = symbol.LODs };
+                    instance.FamilyParameter = manager.AddParameter(symbol.SymbolName, Autodesk.Revit.DB.GroupTypeId.Visibility, Autodesk.Revit.DB.SpecTypeId.Boolean.YesNo, false);
+                    foreach (string lod in symbol.LODs)
+                        manager.AssociateElementParameterToFamilyParameter(contentInstances[lod].FamilyInstance.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.IS_VISIBLE_PARAM), instance.FamilyParameter);
+                    symbolInstances[symbol.SymbolName] = instance;
+                    visibilityParameters.Add(symbol.SymbolName);
+                }
+            foreach (MetaAttributeDefinition attribute in metaAttributes.Values)
+                attribute.Parameter = manager.AddParameter(attribute.Name, Autodesk.Revit.DB.GroupTypeId.Data, Autodesk.Revit.DB.SpecTypeId.String.Text, false);
+            foreach (ConfigurationContent configuration in configurations.Values)
+            {
+                manager.NewType(configuration.ConfigurationName);
+                foreach (SymbolInstance instance in symbolInstances.Values)
+                    manager.Set(instance.FamilyParameter, configuration.Symbols.Contains(instance.SymbolName) ? 1 : 0);
+                foreach (KeyValuePair<string, string> attribute in configuration.MetaAttributes)
+                    manager.Set(metaAttributes[attribute.Key].Parameter, attribute.Value);
+            }
+            transaction.Commit();
+        }
+
+        /// <summary>
         /// Two connector families count as equal in diameter only if both connector elements exist
         /// and both carry the pipe diameter parameter. Every key in lhs.ParameterValues must also
         /// be in rhs, and for each key both descriptions must have a CONNECTOR_DIAMETER value with

@@ -59,12 +59,12 @@ namespace Rentadex.BelriTia.Revit
             }
 
             TypeConversionUtils.AddTypeConversions(Injector.InstantiateImplementors<TypeConversion>());
-            FileExportUtils.Register(Injector.InstantiateImplementors<FileExporter>());
+            FileExportUtils.Register(Injector.InstantiateImplementors<FileExporter>(), app);
 
             GuiManager.InitInstance(app, paneGuid);
         }
 
-        protected virtual void Dispose(bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -75,7 +75,7 @@ namespace Rentadex.BelriTia.Revit
 
                 foreach (MetaComExecutor executor in executors)
                 {
-                    executor.Dispose();
+                    Module1.ReleaseMetaComAdapter(executor.Adapter);
                 }
                 executors.Clear();
 

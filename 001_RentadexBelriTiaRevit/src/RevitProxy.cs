@@ -297,12 +297,14 @@ namespace Rentadex.BelriTia.Revit
         }
 
         /// <summary>
-        /// Reads the value in sourceUnit and returns it in internal units, both as invariant text.
+        /// Reads the value in sourceUnit, the name of a UnitTypeId member (e.g. "Megapascals"), and
+        /// returns it in internal units, both as invariant text.
         /// </summary>
         public override string Convert(Document document, string orgValue)
         {
             double value = double.Parse(orgValue, System.Globalization.CultureInfo.InvariantCulture);
-            return RevitUnitUtils.ConvertToInternalUnits(sourceUnit, value).ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+            ForgeTypeId unit = (ForgeTypeId)typeof(UnitTypeId).GetProperty(sourceUnit).GetValue(null);
+            return UnitUtils.ConvertToInternalUnits(value, unit).ToString("R", System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

@@ -150,9 +150,9 @@ namespace Rentadex.BelriTia.Revit
 					planes[i].Name = names[i];
 				}
 			transaction.Commit();
-			context.ContentXReference = new ReferencePlaneDesc(ReferenceDirection.RD_AXIAL, ReferenceOrientation.RO_VERTICLE, planes[0].GetReference());
-			context.ContentYReference = new ReferencePlaneDesc(ReferenceDirection.RD_LATERL, ReferenceOrientation.RO_VERTICLE, planes[1].GetReference());
-			context.ContentZReference = new ReferencePlaneDesc(ReferenceDirection.RD_NONE, ReferenceOrientation.RO_HORIZONTL, planes[2].GetReference());
+			context.ContentXReference = new ReferencePlaneDesc(ReferenceDirection.XAxis, ReferenceOrientation.Aligned, planes[0].GetReference());
+			context.ContentYReference = new ReferencePlaneDesc(ReferenceDirection.YAxis, ReferenceOrientation.Aligned, planes[1].GetReference());
+			context.ContentZReference = new ReferencePlaneDesc(ReferenceDirection.ZAxis, ReferenceOrientation.Aligned, planes[2].GetReference());
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace Rentadex.BelriTia.Revit
 		{
 			ReferencePlane plane = FindReferencePlane(context.TargetDocument, XYZ.BasisZ);
 			if (plane != null)
-				context.ContentAttachmentPlane = new ReferencePlaneDesc(ReferenceDirection.RD_BOTH, ReferenceOrientation.RO_HORIZONTL, plane.GetReference());
+				context.ContentAttachmentPlane = new ReferencePlaneDesc(ReferenceDirection.ZAxis, ReferenceOrientation.Aligned, plane.GetReference());
 		}
 
 		/// <summary>

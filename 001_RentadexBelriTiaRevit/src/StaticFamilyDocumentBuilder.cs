@@ -55,7 +55,7 @@ namespace Rentadex.BelriTia.Revit
 		/// <summary>
 		/// Builds the document's parts right into the target family, then its bounding box in plan with UseBoundingBoxIn2D.
 		/// </summary>
-		protected override unsafe void CreateContentGeometryPlain(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+		protected unsafe void BuildContentPlain(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
 		{
 			context.ContentDocument = context.TargetDocument;
 			MetaReader.Execute(Module1.GetMetaRoot((mDocumentC*)pMetaDocument), context);
@@ -67,7 +67,7 @@ namespace Rentadex.BelriTia.Revit
 		/// Builds the document's parts as a content sub-family placed in the target at the content transform; with
 		/// BuildCrossLinks the content instance's parameters are driven by target parameters of the same names.
 		/// </summary>
-		protected override unsafe void CreateContentGeometryHierarchical(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+		protected unsafe void BuildContentHierarchical(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
 		{
 			StaticSubFamilyDocumentBuilder content = new StaticSubFamilyDocumentBuilder(application);
 			content.SourceDocument = (IntPtr)pMetaDocument;

@@ -109,6 +109,16 @@ namespace Rentadex.BelriTia.Revit
 			}
 		}
 
+		protected override unsafe void CreateContentGeometryPlain(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+		{
+			BuildContentPlain(context, pMetaDocument);
+		}
+
+		protected override unsafe void CreateContentGeometryHierarchical(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+		{
+			BuildContentHierarchical(context, pMetaDocument);
+		}
+
 		protected override unsafe StaticDocumentContext CreateCreationContext(m3dDocumentC* pMetaDocument)
 		{
 			StaticDocumentContext context = NewContext(pMetaDocument);

@@ -107,6 +107,16 @@ namespace Rentadex.BelriTia.Revit
             return context.TargetDocument;
         }
 
+        protected override unsafe void CreateContentGeometryPlain(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+        {
+            BuildContentPlain(context, pMetaDocument);
+        }
+
+        protected override unsafe void CreateContentGeometryHierarchical(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
+        {
+            BuildContentHierarchical(context, pMetaDocument);
+        }
+
         protected override unsafe StaticDocumentContext CreateCreationContext(m3dDocumentC* pMetaDocument)
         {
             StaticDocumentContext context = NewContext(pMetaDocument);

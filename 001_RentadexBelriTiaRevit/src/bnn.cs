@@ -71,11 +71,6 @@ namespace Rentadex.BelriTia.Revit
         {
             return ProxyUtils.Run(this, () => Helper.Invoke<int>(this, "GetHeight"), () => { Rectangle r = uiView.GetWindowRectangle(); return r.Bottom - r.Top; });
         }
-
-        public override DocumentProxy GetDocument()
-        {
-            return ProxyUtils.Run(this, () => Helper.Invoke<DocumentProxy>(this, "GetDocument"), () => new RevitDocumentProxy(scriptingRoot, uiDocument.Document));
-        }
     }
 
 	/// <summary>
@@ -86,6 +81,11 @@ namespace Rentadex.BelriTia.Revit
         public ProjectDocumentWindow(ScriptingRootProxy _scriptingRoot, UIDocument _uiDocument, UIView _uiView, View _view)
         : base(_scriptingRoot, _uiDocument, _uiView, _view)
         {
+        }
+
+        public override DocumentProxy GetDocument()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<DocumentProxy>(this, "GetDocument"), () => new RevitDocumentProxy(scriptingRoot, uiDocument.Document));
         }
 
         /// <summary>
@@ -113,6 +113,11 @@ namespace Rentadex.BelriTia.Revit
         public FamilyDocumentWindow(ScriptingRootProxy _scriptingRoot, UIDocument _uiDocument, UIView _uiView, View _view)
         : base(_scriptingRoot, _uiDocument, _uiView, _view)
         {
+        }
+
+        public override DocumentProxy GetDocument()
+        {
+            return ProxyUtils.Run(this, () => Helper.Invoke<DocumentProxy>(this, "GetDocument"), () => new RevitDocumentProxy(scriptingRoot, uiDocument.Document));
         }
 
         /// <summary>

@@ -75,6 +75,27 @@ namespace Rentadex.BelriTia.Revit
         public LoadPS3Command(ScriptingRootProxy _scriptingRoot) : base(_scriptingRoot)
 		{
 		}
+
+		public override Command Clone()
+		{
+			return new LoadPS3Command(scriptingRoot);
+		}
+
+		/// <summary>
+		/// Builds the family of the catalog part whose meta document "Path" names, with the family name
+		/// "Family" and type "Type" when given, and saves it into "TargetFolder" (the meta document's
+		/// folder when absent).
+		/// </summary>
+		public override int Execute()
+		{
+			string path = GetArgument("Path");
+			SingleVariantFamilyDocumentBuilder builder = new SingleVariantFamilyDocumentBuilder(ApplicationContext.UIContext);
+			builder.SourcePath = path;
+			builder.TargetFolder = GetArgument("TargetFolder") ?? System.IO.Path.GetDirectoryName(path);
+			builder.TargetFamily = GetArgument("Family") ?? string.Empty;
+			builder.TargetSymbol = GetArgument("Type") ?? string.Empty;
+			return builder.Construct() != null ? 0 : 1;
+		}
 	}
 
 	public class DisplayDocumentCommand : Command

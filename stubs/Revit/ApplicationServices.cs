@@ -11,9 +11,6 @@ using Autodesk.Revit.DB.Events;
 
 namespace Autodesk.Revit.ApplicationServices
 {
-    public enum LanguageType { Unknown = -1, English_USA = 0, German = 1, Spanish = 2, French = 3, Italian = 4 }
-    public enum ProductType { Unknown, Revit, MEP, Architecture, Structure, LT }
-
     public partial class Application
     {
         internal readonly List<Document> documents = new List<Document>();
@@ -22,15 +19,7 @@ namespace Autodesk.Revit.ApplicationServices
         public Application() { Create = new Autodesk.Revit.Creation.Application(); }
         public Autodesk.Revit.Creation.Application Create { get; }
         public string VersionNumber => "2024";
-        public string VersionName => "Autodesk Revit 2024";
-        public string VersionBuild => "24.0.0.0";
-        public string SubVersionNumber => "2024.0";
-        public LanguageType Language => LanguageType.English_USA;
-        public ProductType Product => ProductType.Revit;
-        public string Username { get; set; } = Environment.UserName;
-        public string FamilyTemplatePath { get; set; } = string.Empty;
         public string SharedParametersFilename { get; set; } = string.Empty;
-        public DocumentSet Documents { get { var s = new DocumentSet(); foreach (var d in documents) s.Insert(d); return s; } }
 
         public DefinitionFile OpenSharedParameterFile()
         {
@@ -38,15 +27,14 @@ namespace Autodesk.Revit.ApplicationServices
             return DefinitionFile.Read(SharedParametersFilename);
         }
 
-        public Document NewProjectDocument(UnitSystem unitSystem) => Created(new Document(this, false, null));
-        public Document NewProjectDocument(string templateFileName) => Created(new Document(this, false, null));
+        public Document NewProjectDocument(UnitSystem unitSystem) => new Document(this, false, null);
+        public Document NewProjectDocument(string templateFileName) => new Document(this, false, null);
         public Document NewFamilyDocument(string templateFileName)
         {
             var d = new Document(this, true, null);
             d.InitFamilyTemplate();
-            return Created(d);
+            return d;
         }
-        private Document Created(Document d) { DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(d)); return d; }
 
         public Document OpenDocumentFile(string fileName)
         {
@@ -72,12 +60,7 @@ namespace Autodesk.Revit.ApplicationServices
 
         public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing;
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
-        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated;
-        public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
-        public event EventHandler<DocumentClosedEventArgs> DocumentClosed;
         internal void RaiseFailuresProcessing(FailuresProcessingEventArgs a) => FailuresProcessing?.Invoke(this, a);
-        internal void RaiseClosing(Document d) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(d));
-        internal void RaiseClosed(Document d) => DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(d.GetHashCode()));
     }
 
     /// <summary>The session as an IExternalApplication sees it at startup; events go to the session.</summary>
@@ -88,24 +71,15 @@ namespace Autodesk.Revit.ApplicationServices
         internal Application Session => app;
         public Autodesk.Revit.Creation.Application Create => app.Create;
         public string VersionNumber => app.VersionNumber;
-        public string VersionName => app.VersionName;
-        public string VersionBuild => app.VersionBuild;
-        public string SubVersionNumber => app.SubVersionNumber;
-        public LanguageType Language => app.Language;
         public string SharedParametersFilename { get => app.SharedParametersFilename; set => app.SharedParametersFilename = value; }
         public DefinitionFile OpenSharedParameterFile() => app.OpenSharedParameterFile();
         public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing { add => app.FailuresProcessing += value; remove => app.FailuresProcessing -= value; }
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add => app.DocumentOpened += value; remove => app.DocumentOpened -= value; }
-        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated { add => app.DocumentCreated += value; remove => app.DocumentCreated -= value; }
-        public event EventHandler<DocumentClosingEventArgs> DocumentClosing { add => app.DocumentClosing += value; remove => app.DocumentClosing -= value; }
-        public event EventHandler<DocumentClosedEventArgs> DocumentClosed { add => app.DocumentClosed += value; remove => app.DocumentClosed -= value; }
     }
 }
 
 namespace Autodesk.Revit.DB
 {
-    public partial class DocumentSet : APIObjectSet<Document> { }
-
     public partial class Document
     {
         /// <summary>What a family template gives a new family: the two centre reference planes.</summary>
@@ -119,7 +93,6 @@ namespace Autodesk.Revit.DB
 
         // Export writes the file: a plain text listing of each solid's faces and their vertices.
         public bool Export(string folder, string name, SATExportOptions options) => WriteExport(folder, name, ".sat", "SAT", options?.ids);
-        public bool Export(string folder, string name, ICollection<ElementId> views, DWGExportOptions options) => WriteExport(folder, name, ".dwg", "DWG", null);
         public bool Export(string folder, string name, ICollection<ElementId> views, SATExportOptions options) => WriteExport(folder, name, ".sat", "SAT", null);
         private bool WriteExport(string folder, string name, string ext, string format, ICollection<ElementId> only)
         {
@@ -138,8 +111,8 @@ namespace Autodesk.Revit.DB
                     {
                         w.WriteLine("body {0} {1} faces {2}", e.Id, e.GetType().Name, s.Faces.Size);
                         foreach (Face f in s.Faces)
-                            foreach (var p in f.Triangulate().Vertices)
-                                w.WriteLine("  v {0} {1} {2}", FamilyUtils.Invariant(p.X), FamilyUtils.Invariant(p.Y), FamilyUtils.Invariant(p.Z));
+                            foreach (var p in f.Points())
+                                w.WriteLine("  v {0} {1} {2}", Invariant.Of(p.X), Invariant.Of(p.Y), Invariant.Of(p.Z));
                     }
                 }
             }
@@ -148,11 +121,10 @@ namespace Autodesk.Revit.DB
     }
 
     public partial class SATExportOptions { internal ICollection<ElementId> ids; }
-    public partial class DWGExportOptions { public bool MergedViews { get; set; } public bool SharedCoords { get; set; } }
 
-    public static partial class FamilyUtils
+    internal static class Invariant
     {
-        internal static string Invariant(double d) => d.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+        internal static string Of(double d) => d.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
     }
 }
 
@@ -160,12 +132,9 @@ namespace Autodesk.Revit.Attributes
 {
     public enum TransactionMode { Automatic, Manual, ReadOnly }
     public enum RegenerationOption { Automatic, Manual }
-    public enum JournalingMode { UsingCommandData, NoCommandData }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public partial class TransactionAttribute : Attribute { public TransactionAttribute(TransactionMode mode) { Mode = mode; } public TransactionMode Mode { get; } }
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public partial class RegenerationAttribute : Attribute { public RegenerationAttribute(RegenerationOption option) { Option = option; } public RegenerationOption Option { get; } }
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public partial class JournalingAttribute : Attribute { public JournalingAttribute(JournalingMode mode) { Mode = mode; } public JournalingMode Mode { get; } }
 }

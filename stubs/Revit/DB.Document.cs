@@ -42,13 +42,11 @@ namespace Autodesk.Revit.DB
         public string UniqueId { get; internal set; } = Guid.NewGuid().ToString();
         public virtual string Name { get => name; set => name = value ?? string.Empty; }
         public Category Category { get; set; }
-        public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
         public ElementId GroupId { get; internal set; } = ElementId.InvalidElementId;
         internal ElementId typeId = ElementId.InvalidElementId;
         public ElementId GetTypeId() => typeId;
         public virtual bool IsValidObject => doc != null && doc.elements.ContainsKey(Id) && doc.elements[Id] == this;
         public ParameterSet Parameters { get { var s = new ParameterSet(); foreach (var p in parameters) s.Insert(p); return s; } }
-        public IList<Parameter> GetOrderedParameters() => parameters.ToList();
         public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
         public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
         public Parameter get_Parameter(BuiltInParameter p) => parameters.FirstOrDefault(q => q.Definition is InternalDefinition d && d.BuiltInParameter == p);
@@ -62,8 +60,8 @@ namespace Autodesk.Revit.DB
             if (value != null) p.value = value;
             return p;
         }
-        internal Parameter AddParameter(BuiltInParameter bip, string name, StorageType st, object value, bool readOnly = false)
-            => get_Parameter(bip) ?? AddParameter(new InternalDefinition(name, bip, st) { readOnly = readOnly }, value);
+        internal Parameter AddParameter(BuiltInParameter bip, string name, StorageType st, object value, bool readOnly = false, ForgeTypeId spec = null)
+            => get_Parameter(bip) ?? AddParameter(new InternalDefinition(name, bip, st, spec) { readOnly = readOnly }, value);
         /// <summary>The element's solid (null if it has no geometry); the geometry element wraps it.</summary>
         internal virtual Solid GetSolid() => null;
         internal virtual void Invalidate() { geometry = null; }
@@ -81,6 +79,7 @@ namespace Autodesk.Revit.DB
         public virtual BoundingBoxXYZ get_BoundingBox(View view) => GetSolid()?.GetBoundingBox();
         public void Dispose() { }
         internal virtual void OnDeleted() { }
+        internal virtual bool MoveBy(Transform t) => false;
         /// <summary>Elements deleted with this one (Revit deletes dependents too).</summary>
         internal virtual IEnumerable<Element> Dependents() => Enumerable.Empty<Element>();
     }
@@ -91,29 +90,19 @@ namespace Autodesk.Revit.DB
         public Reference(Element element) { ElementId = element.Id; }
         internal Reference(ElementId id, GeometryObject obj) { ElementId = id; geometryObject = obj; }
         public ElementId ElementId { get; }
-        public ElementId LinkedElementId => ElementId.InvalidElementId;
         public XYZ GlobalPoint { get; internal set; }
         public UV UVPoint { get; internal set; }
-        public ElementReferenceType ElementReferenceType => geometryObject is Face ? ElementReferenceType.REFERENCE_TYPE_SURFACE : ElementReferenceType.REFERENCE_TYPE_NONE;
-        public string ConvertToStableRepresentation(Document document) => ElementId + (geometryObject == null ? "" : ":" + geometryObject.GetHashCode());
     }
-
-    public enum ElementReferenceType { REFERENCE_TYPE_NONE, REFERENCE_TYPE_LINEAR, REFERENCE_TYPE_SURFACE, REFERENCE_TYPE_FOREIGN, REFERENCE_TYPE_INSTANCE, REFERENCE_TYPE_CUT_EDGE, REFERENCE_TYPE_MESH, REFERENCE_TYPE_SUBELEMENT }
 
     public partial class Category
     {
         private static readonly Dictionary<BuiltInCategory, Category> builtIns = new Dictionary<BuiltInCategory, Category>();
-        internal readonly Dictionary<string, Category> subs = new Dictionary<string, Category>();
-        internal Category(string name, ElementId id, Category parent = null) { Name = name; Id = id; Parent = parent; }
+        internal Category(string name, ElementId id) { Name = name; Id = id; }
         public string Name { get; set; }
         public ElementId Id { get; }
-        public Category Parent { get; }
         public Material Material { get; set; }
-        public bool AllowsBoundParameters => true;
-        public CategoryNameMap SubCategories { get { var m = new CategoryNameMap(); foreach (var kv in subs) m.Insert(kv.Key, kv.Value); return m; } }
-        public BuiltInCategory BuiltInCategory => Enum.IsDefined(typeof(BuiltInCategory), (int)Id.Value) ? (BuiltInCategory)(int)Id.Value : BuiltInCategory.INVALID;
         public static Category GetCategory(Document document, BuiltInCategory c) => Get(c);
-        public static Category GetCategory(Document document, ElementId id) => Enum.IsDefined(typeof(BuiltInCategory), (int)id.Value) ? Get((BuiltInCategory)(int)id.Value) : document.categories.Values.FirstOrDefault(x => x.Id == id);
+        public static Category GetCategory(Document document, ElementId id) => Enum.IsDefined(typeof(BuiltInCategory), (int)id.Value) ? Get((BuiltInCategory)(int)id.Value) : null;
         internal static Category Get(BuiltInCategory c)
         {
             lock (builtIns)
@@ -126,18 +115,6 @@ namespace Autodesk.Revit.DB
                 return cat;
             }
         }
-    }
-
-    public partial class CategoryNameMap : IEnumerable<Category>
-    {
-        private readonly Dictionary<string, Category> map = new Dictionary<string, Category>();
-        public int Size => map.Count;
-        public bool IsEmpty => map.Count == 0;
-        public bool Contains(string name) => map.ContainsKey(name);
-        public Category get_Item(string name) => map.TryGetValue(name, out var c) ? c : null;
-        public bool Insert(string name, Category c) { if (map.ContainsKey(name)) return false; map[name] = c; return true; }
-        public IEnumerator<Category> GetEnumerator() => map.Values.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>Plain set with Revit's Insert/Contains/Size; the base of the stand-in's *Set classes.</summary>
@@ -157,13 +134,12 @@ namespace Autodesk.Revit.DB
     public partial class ElementSet : APIObjectSet<Element> { }
     public partial class ParameterSet : APIObjectSet<Parameter> { }
 
-    public partial class SaveAsOptions { public bool OverwriteExistingFile { get; set; } public bool Compact { get; set; } public int MaximumBackups { get; set; } }
+    public partial class SaveAsOptions { public bool OverwriteExistingFile { get; set; } }
 
     public partial class Document : IDisposable
     {
         private static int nextId = 1000;
         internal readonly Dictionary<ElementId, Element> elements = new Dictionary<ElementId, Element>();
-        internal readonly Dictionary<string, Category> categories = new Dictionary<string, Category>();
         internal readonly Dictionary<(ElementId, Face), ElementId> paint = new Dictionary<(ElementId, Face), ElementId>();
         internal readonly List<FailureMessage> failures = new List<FailureMessage>();
         internal Transaction transaction;
@@ -208,7 +184,7 @@ namespace Autodesk.Revit.DB
             e.doc = this;
             e.Id = new ElementId(System.Threading.Interlocked.Increment(ref nextId));
             elements[e.Id] = e;
-            Journal(true, e);
+            Journal(() => elements.Remove(e.Id));
             IsModified = true;
         }
         internal void CheckModifiable()
@@ -233,7 +209,7 @@ namespace Autodesk.Revit.DB
                 var e = stack.Pop();
                 if (!elements.Remove(e.Id)) continue;
                 done.Add(e.Id);
-                Journal(false, e);
+                Journal(() => Restore(e));
                 e.OnDeleted();
                 foreach (var d in e.Dependents()) stack.Push(d);
             }
@@ -245,18 +221,22 @@ namespace Autodesk.Revit.DB
         public FailureMessageKey PostFailure(FailureMessage m) { failures.Add(m); return new FailureMessageKey(failures.Count); }
 
         public void Regenerate() { CheckModifiable(); foreach (var e in elements.Values) e.Invalidate(); }
-        public bool AutoJoinElements() => true;
 
         // Paint: keyed by element and face (faces come from the element's cached solid).
         public void Paint(ElementId elementId, Face face, ElementId materialId)
         {
             CheckModifiable();
             if (GetElement(elementId) == null || face == null) throw new Autodesk.Revit.Exceptions.ArgumentException("The element or face is not valid for painting.");
+            Keep((elementId, face));
             paint[(elementId, face)] = materialId;
         }
         public void Paint(ElementId elementId, Face face, FamilyParameter familyParameter) => Paint(elementId, face, familyParameter?.Id ?? ElementId.InvalidElementId);
         public bool IsPainted(ElementId elementId, Face face) => paint.ContainsKey((elementId, face));
-        public void RemovePaint(ElementId elementId, Face face) { CheckModifiable(); paint.Remove((elementId, face)); }
+        public void RemovePaint(ElementId elementId, Face face) { CheckModifiable(); Keep((elementId, face)); paint.Remove((elementId, face)); }
+        private void Keep((ElementId, Face) key)
+        {
+            if (paint.TryGetValue(key, out var old)) Journal(() => paint[key] = old); else Journal(() => paint.Remove(key));
+        }
         public ElementId GetPaintedMaterial(ElementId elementId, Face face) => paint.TryGetValue((elementId, face), out var m) ? m : ElementId.InvalidElementId;
 
         public GeomCombination CombineElements(CombinableElementArray members)
@@ -283,8 +263,9 @@ namespace Autodesk.Revit.DB
         {
             if (transaction != null && transaction.GetStatus() == TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is open.");
             if (File.Exists(filepath) && !(options?.OverwriteExistingFile ?? false)) throw new Autodesk.Revit.Exceptions.FileArgumentAlreadyExistsException("The file already exists: " + filepath);
-            WriteTo(filepath);
             PathName = Path.GetFullPath(filepath);
+            if (IsFamilyDocument) ownerFamily.Name = Path.GetFileNameWithoutExtension(PathName);
+            WriteTo(filepath);
         }
         private void WriteTo(string path)
         {
@@ -300,6 +281,7 @@ namespace Autodesk.Revit.DB
         public bool Close() => Close(false);
         public bool Close(bool saveModified)
         {
+            if (transaction != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has an open transaction.");
             if (saveModified && IsModified && PathName.Length > 0) Save();
             Application?.documents.Remove(this);
             return true;
@@ -307,38 +289,42 @@ namespace Autodesk.Revit.DB
         public void Dispose() { }
 
         public Family LoadFamily(Document targetDocument) => LoadFamily(targetDocument, null);
+        /// <summary>Loads this family document into the target, which runs its own transaction for it (so none may be open there).</summary>
         public Family LoadFamily(Document targetDocument, IFamilyLoadOptions options)
         {
             if (!IsFamilyDocument) throw new Autodesk.Revit.Exceptions.InvalidOperationException("Only a family document can be loaded.");
-            return targetDocument.LoadFamilyFrom(this, options);
+            if (targetDocument.transaction != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The target document has an open transaction.");
+            targetDocument.building = true;
+            try { targetDocument.LoadFamilyFrom(this, options, out var family); return family; }
+            finally { targetDocument.building = false; }
         }
         public bool LoadFamily(string filename) => LoadFamily(filename, null, out _);
         public bool LoadFamily(string filename, out Family family) => LoadFamily(filename, null, out family);
         public bool LoadFamily(string filename, IFamilyLoadOptions options, out Family family)
         {
+            CheckModifiable();
             family = null;
             var src = Application.OpenSaved(filename);
-            if (src == null) return false;
-            family = LoadFamilyFrom(src, options);
-            return family != null;
+            return src != null && LoadFamilyFrom(src, options, out family);
         }
-        internal Family LoadFamilyFrom(Document src, IFamilyLoadOptions options)
+        /// <summary>False (family null) when a family of that name is there and the options do not reload it.</summary>
+        internal bool LoadFamilyFrom(Document src, IFamilyLoadOptions options, out Family family)
         {
             CheckModifiable();
             string name = src.OwnerFamily.Name.Length > 0 ? src.OwnerFamily.Name : src.Title;
-            var existing = elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == name);
-            if (existing != null)
+            family = elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == name);
+            if (family != null)
             {
+                var ids = family.GetFamilySymbolIds();
+                bool inUse = elements.Values.OfType<FamilyInstance>().Any(i => i.Symbol != null && ids.Contains(i.Symbol.Id));
                 bool overwrite = false;
-                FamilySource source = FamilySource.Family;
-                if (options == null || !options.OnFamilyFound(true, out overwrite)) return existing;
-                if (!overwrite) return existing;
-                existing.CopyFrom(src, true);
-                return existing;
+                if (options == null || !options.OnFamilyFound(inUse, out overwrite)) { family = null; return false; }
+                family.CopyFrom(src, overwrite);
+                return true;
             }
-            var fam = new Family(this, name);
-            fam.CopyFrom(src, false);
-            return fam;
+            family = new Family(this, name);
+            family.CopyFrom(src, false);
+            return true;
         }
         public Document EditFamily(Family loadedFamily)
         {

@@ -21,7 +21,6 @@ namespace Autodesk.Revit.DB
         public XYZ FreeEnd { get; }
         public XYZ Direction { get; }
         public XYZ Normal { get; private set; }
-        public void Flip() { Normal = Normal.Negate(); }
         public Plane GetPlane() => Plane.CreateByNormalAndOrigin(Normal, BubbleEnd);
         public Reference GetReference() => new Reference(this);
     }
@@ -48,22 +47,34 @@ namespace Autodesk.Revit.DB
     public partial class Sketch : Element
     {
         internal Sketch(Document d, CurveArrArray profile, SketchPlane plane) : base(d) { Profile = profile; SketchPlane = plane; }
-        public CurveArrArray Profile { get; }
-        public SketchPlane SketchPlane { get; }
+        public CurveArrArray Profile { get; private set; }
+        public SketchPlane SketchPlane { get; private set; }
+        internal static CurveArrArray Moved(CurveArrArray a, Transform t)
+        {
+            var r = new CurveArrArray();
+            foreach (CurveArray loop in a) { var l = new CurveArray(); foreach (Curve c in loop) l.Append(c.CreateTransformed(t)); r.Append(l); }
+            return r;
+        }
+        internal override bool MoveBy(Transform t)
+        {
+            Profile = Moved(Profile, t);
+            var p = SketchPlane?.GetPlane();
+            if (p != null) SketchPlane = new SketchPlane(null, Plane.CreateByNormalAndOrigin(t.OfVector(p.Normal), t.OfPoint(p.Origin)));
+            return true;
+        }
     }
 
     public partial class CurveElement : Element
     {
         internal CurveElement(Document d, Curve c, SketchPlane p) : base(d) { GeometryCurve = c; SketchPlane = p; }
         public Curve GeometryCurve { get; set; }
+        internal override bool MoveBy(Transform t) { GeometryCurve = GeometryCurve.CreateTransformed(t); return true; }
         public SketchPlane SketchPlane { get; set; }
     }
     public partial class ModelCurve : CurveElement { internal ModelCurve(Document d, Curve c, SketchPlane p) : base(d, c, p) { } }
     public partial class ModelLine : ModelCurve { internal ModelLine(Document d, Curve c, SketchPlane p) : base(d, c, p) { } }
     public partial class ModelArc : ModelCurve { internal ModelArc(Document d, Curve c, SketchPlane p) : base(d, c, p) { } }
     public partial class DetailCurve : CurveElement { internal DetailCurve(Document d, Curve c, View v) : base(d, c, null) { View = v; } public View View { get; } }
-    public partial class DetailLine : DetailCurve { internal DetailLine(Document d, Curve c, View v) : base(d, c, v) { } }
-    public partial class DetailArc : DetailCurve { internal DetailArc(Document d, Curve c, View v) : base(d, c, v) { } }
 
     public partial class CombinableElement : Element
     {
@@ -73,6 +84,8 @@ namespace Autodesk.Revit.DB
         internal virtual Solid BuildSolid() => null;
         internal override void Invalidate() { base.Invalidate(); solid = null; }
         public GeomCombination Combination => doc?.AllElements.OfType<GeomCombination>().FirstOrDefault(g => g.members.Contains(this));
+        /// <summary>A combined element's shape is reported by its combination.</summary>
+        public override GeometryElement get_Geometry(Options options) => Combination != null ? null : base.get_Geometry(options);
     }
 
     public partial class GenericForm : CombinableElement
@@ -82,9 +95,9 @@ namespace Autodesk.Revit.DB
         {
             isSolid = solid;
             Category = Category.Get(BuiltInCategory.OST_GenericModel);
-            AddParameter(BuiltInParameter.ELEMENT_IS_CUTTING, "Solid/Void", StorageType.Integer, solid ? 0 : 1);
+            AddParameter(BuiltInParameter.ELEMENT_IS_CUTTING, "Solid/Void", StorageType.Integer, solid ? 0 : 1, false, SpecTypeId.Boolean.YesNo);
             AddParameter(BuiltInParameter.MATERIAL_ID_PARAM, "Material", StorageType.ElementId, ElementId.InvalidElementId);
-            AddParameter(BuiltInParameter.IS_VISIBLE_PARAM, "Visible", StorageType.Integer, 1);
+            AddParameter(BuiltInParameter.IS_VISIBLE_PARAM, "Visible", StorageType.Integer, 1, false, SpecTypeId.Boolean.YesNo);
         }
         public bool IsSolid { get => isSolid; set { doc?.CheckModifiable(); isSolid = value; get_Parameter(BuiltInParameter.ELEMENT_IS_CUTTING).value = value ? 0 : 1; } }
         public bool Visible { get => get_Parameter(BuiltInParameter.IS_VISIBLE_PARAM).AsInteger() != 0; set => get_Parameter(BuiltInParameter.IS_VISIBLE_PARAM).Set(value ? 1 : 0); }
@@ -94,6 +107,18 @@ namespace Autodesk.Revit.DB
         private FamilyElementVisibility visibility;
         internal IEnumerable<Element> owned = Enumerable.Empty<Element>();
         internal override IEnumerable<Element> Dependents() => owned;
+        internal override bool MoveBy(Transform t)
+        {
+            foreach (var s in owned.OfType<Sketch>()) s.MoveBy(t);
+            foreach (var c in owned.OfType<CurveElement>()) c.MoveBy(t);
+            if (this is Sweep w)
+            {
+                for (int i = 0; i < w.Path3d.Size; i++) w.Path3d[i] = w.Path3d[i].CreateTransformed(t);
+                if (w.ProfileSketch is CurveLoopsProfile cp) cp.Profile = Sketch.Moved(cp.Profile, t);
+            }
+            Invalidate();
+            return true;
+        }
     }
 
     public partial class Extrusion : GenericForm
@@ -107,13 +132,7 @@ namespace Autodesk.Revit.DB
         public double StartOffset { get => start; set { doc?.CheckModifiable(); start = value; Invalidate(); } }
         public double EndOffset { get => end; set { doc?.CheckModifiable(); end = value; Invalidate(); } }
         private double start, end;
-        internal override Solid BuildSolid()
-        {
-            var n = Sketch.SketchPlane.GetPlane().Normal;
-            var move = Transform.CreateTranslation(n.Multiply(Math.Min(start, end)));
-            var loops = Sketch.Profile.Cast<CurveArray>().Select(a => CurveLoop.Create(a.Cast<Curve>().Select(c => c.CreateTransformed(move)).ToList())).ToList();
-            return GeometryCreationUtilities.CreateExtrusionGeometry(loops, n, Math.Abs(end - start));
-        }
+        internal override Solid BuildSolid() => Solid.CreateExtrusion(Sketch.Profile, Sketch.SketchPlane.GetPlane().Normal, start, end).Bind(Id);
     }
 
     public partial class Revolution : GenericForm
@@ -133,11 +152,67 @@ namespace Autodesk.Revit.DB
         {
             var axis = Axis.GeometryCurve;
             var o = axis.GetEndPoint(0);
-            var z = (axis.GetEndPoint(1) - o).Normalize();
-            var x = Sketch.SketchPlane.GetPlane().Normal.CrossProduct(z).Normalize();
-            var frame = new Frame(o, x, z.CrossProduct(x), z);
-            var loops = Sketch.Profile.Cast<CurveArray>().Select(a => CurveLoop.Create(a.Cast<Curve>().ToList())).ToList();
-            return GeometryCreationUtilities.CreateRevolvedGeometry(frame, loops, StartAngle, EndAngle);
+            return Solid.CreateRevolution(Sketch.Profile, o, axis.GetEndPoint(1) - o, StartAngle, EndAngle).Bind(Id);
+        }
+    }
+
+    public enum ProfilePlaneLocation { Start, Middle, End }
+    public abstract partial class SweepProfile { }
+    public partial class CurveLoopsProfile : SweepProfile
+    {
+        internal CurveLoopsProfile(CurveArrArray profile) { Profile = profile; }
+        public CurveArrArray Profile { get; set; }
+    }
+
+    /// <summary>The profile (in model coordinates, across the path's start) is carried along each path segment; arcs are walked as chords.</summary>
+    public partial class Sweep : GenericForm
+    {
+        internal Sweep(Document d, bool solid, CurveArray path, SketchPlane pathPlane, SweepProfile profile, int index, ProfilePlaneLocation location) : base(d, solid)
+        {
+            Path3d = path; PathSketch = new Sketch(d, new CurveArrArray(), pathPlane); ProfileSketch = profile;
+            ProfileLocationCurveIndex = index; ProfilePlaneLocation = location;
+            owned = new Element[] { PathSketch };
+        }
+        internal CurveArray Path3d { get; }
+        public Sketch PathSketch { get; }
+        public SweepProfile ProfileSketch { get; }
+        public int ProfileLocationCurveIndex { get; }
+        public ProfilePlaneLocation ProfilePlaneLocation { get; }
+        internal override Solid BuildSolid()
+        {
+            var profile = (ProfileSketch as CurveLoopsProfile)?.Profile;
+            var pts = new List<XYZ>();
+            foreach (Curve c in Path3d) { var ps = c.Tessellate(); pts.AddRange(pts.Count == 0 ? ps : ps.Skip(1)); }
+            if (profile == null || pts.Count < 2) return null;
+            XYZ p0 = pts[0], d0 = (pts[1] - p0).Normalize();
+            var parts = new List<Solid>();
+            for (int i = 1; i < pts.Count; i++)
+            {
+                XYZ a = pts[i - 1], dir = pts[i] - a, di = dir.Normalize();
+                var axis = d0.CrossProduct(di);
+                var t = axis.IsZeroLength() ? Transform.CreateTranslation(a - p0)
+                    : Transform.CreateTranslation(a - p0).Multiply(Transform.CreateRotationAtPoint(axis.Normalize(), d0.AngleTo(di), p0));
+                var moved = new CurveArrArray();
+                foreach (CurveArray loop in profile) { var l = new CurveArray(); foreach (Curve c in loop) l.Append(c.CreateTransformed(t)); moved.Append(l); }
+                parts.Add(Solid.CreateExtrusion(moved, di, 0.0, dir.GetLength()));
+            }
+            return new Solid(parts.SelectMany(s => s.Faces), parts.Sum(s => s.Volume)).Bind(Id);
+        }
+    }
+
+    /// <summary>Moves and turns the elements that have a placement: family instances, imports and sketched forms.</summary>
+    public static partial class ElementTransformUtils
+    {
+        public static void MoveElement(Document document, ElementId elementToMove, XYZ translation) => Apply(document, elementToMove, Transform.CreateTranslation(translation));
+        public static void MoveElements(Document document, ICollection<ElementId> ids, XYZ translation) { foreach (var id in ids) MoveElement(document, id, translation); }
+        public static void RotateElement(Document document, ElementId elementToRotate, Line axis, double angle) =>
+            Apply(document, elementToRotate, Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
+        public static void RotateElements(Document document, ICollection<ElementId> ids, Line axis, double angle) { foreach (var id in ids) RotateElement(document, id, axis, angle); }
+        private static void Apply(Document document, ElementId id, Transform t)
+        {
+            document.CheckModifiable();
+            var e = document.GetElement(id) ?? throw new Autodesk.Revit.Exceptions.ArgumentException("The element does not exist in the document.");
+            if (!e.MoveBy(t)) throw new Autodesk.Revit.Exceptions.ArgumentException("The element cannot be moved.");
         }
     }
 
@@ -158,19 +233,12 @@ namespace Autodesk.Revit.DB
         internal readonly List<CombinableElement> members;
         internal GeomCombination(Document d, List<CombinableElement> m) : base(d) { members = m; Category = Category.Get(BuiltInCategory.OST_GenericModel); }
         public CombinableElementArray AllMembers { get { var a = new CombinableElementArray(); foreach (var m in members) a.Append(m); return a; } }
-        public void AddMember(CombinableElement e) { doc?.CheckModifiable(); members.Add(e); Invalidate(); }
-        public void RemoveMember(CombinableElement e) { doc?.CheckModifiable(); members.Remove(e); Invalidate(); }
+        internal override IEnumerable<Element> Dependents() => members.ToList();
+        /// <summary>Plain: the faces of the solid members (voids are not cut out of them).</summary>
         internal override Solid BuildSolid()
         {
-            Solid s = null;
-            foreach (var m in members)
-            {
-                var ms = m.GetSolid();
-                if (ms == null) continue;
-                bool cut = m is GenericForm f && !f.IsSolid;
-                s = s == null ? (cut ? null : ms) : BooleanOperationsUtils.ExecuteBooleanOperation(s, ms, cut ? BooleanOperationsType.Difference : BooleanOperationsType.Union);
-            }
-            return s;
+            var parts = members.Where(m => !(m is GenericForm f && !f.IsSolid)).Select(m => m.GetSolid()).Where(s => s != null).Select(SolidUtils.Clone).ToList();
+            return parts.Count == 0 ? null : new Solid(parts.SelectMany(s => s.Faces), parts.Sum(s => s.Volume)).Bind(Id);
         }
     }
 
@@ -183,13 +251,6 @@ namespace Autodesk.Revit.DB
             foreach (var id in members) { var e = d.GetElement(id); if (e != null) e.GroupId = Id; }
         }
         public IList<ElementId> GetMemberIds() => members.ToList();
-        public ICollection<ElementId> UngroupMembers()
-        {
-            doc.CheckModifiable();
-            foreach (var id in members) { var e = doc.GetElement(id); if (e != null) e.GroupId = ElementId.InvalidElementId; }
-            doc.Delete(Id);
-            return members.ToList();
-        }
         internal override IEnumerable<Element> Dependents() => members.Select(i => doc.GetElement(i)).Where(e => e != null).ToList();
     }
 
@@ -197,62 +258,20 @@ namespace Autodesk.Revit.DB
     {
         internal View(Document d) : base(d) { }
         public bool IsTemplate { get; internal set; }
-        public ViewType ViewType { get; internal set; } = ViewType.ThreeD;
-        public int Scale { get; set; } = 100;
-        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Fine;
-        public DisplayStyle DisplayStyle { get; set; } = DisplayStyle.Shading;
-        public XYZ ViewDirection { get; internal set; } = new XYZ(-1, 1, -1).Normalize();
-        public XYZ UpDirection { get; internal set; } = new XYZ(-1, 1, 2).Normalize();
-        public XYZ Origin { get; internal set; } = XYZ.Zero;
         public SketchPlane SketchPlane { get; set; }
     }
 
-    public enum ViewType { Undefined, FloorPlan, EngineeringPlan, AreaPlan, CeilingPlan, Elevation, Section, Detail, ThreeD, Schedule, DraftingView, DrawingSheet, Legend, Report, ProjectBrowser, SystemBrowser, CostReport, LoadsReport, PresureLossReport, PanelSchedule, ColumnSchedule, Walkthrough, Rendering, SystemsAnalysisReport, Internal }
     public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
-    public enum DisplayStyle { Undefined, Wireframe, HLR, Shading, ShadingWithEdges, Rendering, Realistic, FlatColors, RealisticWithEdges }
-    public enum ViewFamily { Invalid, ThreeDimensional, FloorPlan, CeilingPlan, Elevation, Section, Drafting, Legend, Schedule, Sheet }
 
     public partial class View3D : View
     {
         internal View3D(Document d) : base(d) { }
-        public bool IsPerspective => false;
-        public static View3D CreateIsometric(Document document, ElementId viewFamilyTypeId) { document.CheckModifiable(); return new View3D(document); }
     }
 
-    public partial class ViewFamilyType : ElementType
-    {
-        internal ViewFamilyType(Document d, ViewFamily f) : base(d) { ViewFamily = f; }
-        public ViewFamily ViewFamily { get; }
-    }
+    public partial class ImageType : ElementType { private ImageType(Document d) : base(d) { } }
 
-    public enum ImageTypeSource { Import, Link }
-    public partial class ImageTypeOptions
-    {
-        public ImageTypeOptions(string path, bool useRelativePath, ImageTypeSource source) { Path = path; UseRelativePath = useRelativePath; SourceType = source; }
-        public string Path { get; set; }
-        public bool UseRelativePath { get; set; }
-        public ImageTypeSource SourceType { get; set; }
-    }
-    public partial class ImageType : ElementType
-    {
-        private ImageType(Document d, ImageTypeOptions o) : base(d) { Path = o.Path; Name = System.IO.Path.GetFileName(o.Path); }
-        public string Path { get; }
-        public static ImageType Create(Document document, ImageTypeOptions options)
-        {
-            if (!File.Exists(options.Path)) throw new Autodesk.Revit.Exceptions.FileNotFoundException(options.Path);
-            return new ImageType(document, options);
-        }
-    }
-
-    public enum ImportPlacement { Origin, Centered, Shared, Site, Unused }
-    public enum ImportUnit { Default, Foot, Inch, Meter, Decimeter, Centimeter, Millimeter, Custom }
-    public partial class BaseImportOptions
-    {
-        public ImportPlacement Placement { get; set; } = ImportPlacement.Centered;
-        public ImportUnit Unit { get; set; } = ImportUnit.Default;
-        public bool ThisViewOnly { get; set; }
-        public bool AutoCorrectAlmostVHLines { get; set; }
-    }
+    public enum ImportPlacement { Centered, Origin, Shared, Site }
+    public partial class BaseImportOptions { public ImportPlacement Placement { get; set; } = ImportPlacement.Centered; }
     public partial class DWGImportOptions : BaseImportOptions { }
     public partial class SATImportOptions : BaseImportOptions { }
 
@@ -261,9 +280,10 @@ namespace Autodesk.Revit.DB
         internal ImportInstance(Document d, string file, ImportPlacement placement) : base(d) { Name = Path.GetFileName(file); FilePath = file; Placement = placement; }
         internal string FilePath { get; }
         internal ImportPlacement Placement { get; }
-        public bool IsLinked => false;
-        public Transform GetTransform() => Transform.Identity;
-        public Transform GetTotalTransform() => Transform.Identity;
+        private Transform transform = Transform.Identity;
+        public Transform GetTransform() => transform;
+        public Transform GetTotalTransform() => transform;
+        internal override bool MoveBy(Transform t) { transform = t.Multiply(transform); return true; }
     }
 }
 
@@ -278,7 +298,7 @@ namespace Autodesk.Revit.Creation
         public ModelCurve NewModelCurve(Curve curve, SketchPlane sketchPlane) =>
             curve is Line ? new ModelLine(doc, curve, sketchPlane) : curve is Arc ? (ModelCurve)new ModelArc(doc, curve, sketchPlane) : new ModelCurve(doc, curve, sketchPlane);
         public DetailCurve NewDetailCurve(View view, Curve geometryCurve) =>
-            geometryCurve is Line ? new DetailLine(doc, geometryCurve, view) : geometryCurve is Arc ? (DetailCurve)new DetailArc(doc, geometryCurve, view) : new DetailCurve(doc, geometryCurve, view);
+            new DetailCurve(doc, geometryCurve, view);
         public ReferencePlane NewReferencePlane(XYZ bubbleEnd, XYZ freeEnd, XYZ cutVec, View pView) => new ReferencePlane(doc, bubbleEnd, freeEnd, cutVec);
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, DB.Structure.StructuralType structuralType) =>
             new FamilyInstance(doc, symbol, Transform.CreateTranslation(location), null);
@@ -298,6 +318,8 @@ namespace Autodesk.Revit.Creation
     {
         internal FamilyItemFactory(DB.Document d) : base(d) { }
         public Extrusion NewExtrusion(bool isSolid, CurveArrArray profile, SketchPlane sketchPlane, double end) => new Extrusion(doc, isSolid, profile, sketchPlane, end);
+        public Sweep NewSweep(bool isSolid, CurveArray path, SketchPlane pathPlane, SweepProfile profile, int profileLocationCurveIndex, ProfilePlaneLocation profilePlaneLocation) =>
+            new Sweep(doc, isSolid, path, pathPlane, profile, profileLocationCurveIndex, profilePlaneLocation);
         public Revolution NewRevolution(bool isSolid, CurveArrArray profile, SketchPlane sketchPlane, Line axis, double startAngle, double endAngle) =>
             new Revolution(doc, isSolid, profile, sketchPlane, axis, startAngle, endAngle);
     }
@@ -310,10 +332,7 @@ namespace Autodesk.Revit.Creation
     public partial class Application
     {
         public CombinableElementArray NewCombinableElementArray() => new CombinableElementArray();
-        public CurveArray NewCurveArray() => new CurveArray();
-        public CurveArrArray NewCurveArrArray() => new CurveArrArray();
-        public CategorySet NewCategorySet() => new CategorySet();
-        public ElementSet NewElementSet() => new ElementSet();
+        public CurveLoopsProfile NewCurveLoopsProfile(CurveArrArray curves) => new CurveLoopsProfile(curves);
     }
 }
 

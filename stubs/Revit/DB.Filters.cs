@@ -1,5 +1,5 @@
 // Stands in for Revit's API (RevitAPI.dll): FilteredElementCollector, element filters and filter rules, and
-// ReferenceIntersector (a ray cast at the planar faces of the elements' solids), written from the add-in's calls.
+// ReferenceIntersector (a ray cast at the faces of the elements' solids), written from the add-in's calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,15 +50,6 @@ namespace Autodesk.Revit.DB
         internal override bool Passes(Element e) => filters.Any(f => f.PassesFilter(e));
     }
 
-    public partial class LogicalAndFilter : ElementFilter
-    {
-        private readonly List<ElementFilter> filters;
-        public LogicalAndFilter(ElementFilter a, ElementFilter b) { filters = new List<ElementFilter> { a, b }; }
-        public LogicalAndFilter(IList<ElementFilter> f) { filters = f.ToList(); }
-        public IList<ElementFilter> GetFilters() => filters.ToList();
-        internal override bool Passes(Element e) => filters.All(f => f.PassesFilter(e));
-    }
-
     public partial class ParameterValueProvider
     {
         public ParameterValueProvider(ElementId parameter) { Parameter = parameter; }
@@ -72,14 +63,6 @@ namespace Autodesk.Revit.DB
     public partial class FilterStringEquals : FilterStringRuleEvaluator
     {
         internal override bool Evaluate(string v, string r, bool cs) => string.Equals(v, r, cs ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
-    }
-    public partial class FilterStringContains : FilterStringRuleEvaluator
-    {
-        internal override bool Evaluate(string v, string r, bool cs) => v.IndexOf(r, cs ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) >= 0;
-    }
-    public partial class FilterStringBeginsWith : FilterStringRuleEvaluator
-    {
-        internal override bool Evaluate(string v, string r, bool cs) => v.StartsWith(r, cs ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
     }
 
     public partial class FilterStringRule : FilterRule
@@ -122,7 +105,6 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector WhereElementIsElementType() => WherePasses(new ElementIsElementTypeFilter());
         public FilteredElementCollector WhereElementIsNotElementType() => WherePasses(new ElementIsElementTypeFilter(true));
         public FilteredElementCollector WherePasses(ElementFilter filter) { filters.Add(filter); return this; }
-        public FilteredElementCollector Excluding(ICollection<ElementId> ids) { var set = new HashSet<ElementId>(ids); filters.Add(new Where(e => !set.Contains(e.Id))); return this; }
         private IEnumerable<Element> Items => doc.AllElements.Where(e => filters.All(f => f.PassesFilter(e))).OrderBy(e => e.Id.Value).ToList();
         public IList<Element> ToElements() => Items.ToList();
         public ICollection<ElementId> ToElementIds() => Items.Select(e => e.Id).ToList();
@@ -141,7 +123,6 @@ namespace Autodesk.Revit.DB
         internal ReferenceWithContext(Reference r, double proximity) { reference = r; Proximity = proximity; }
         public double Proximity { get; }
         public Reference GetReference() => reference;
-        public Transform GetInstanceTransform() => Transform.Identity;
     }
 
     public partial class ReferenceIntersector
@@ -159,7 +140,6 @@ namespace Autodesk.Revit.DB
         private readonly Document document;
         public FindReferenceTarget TargetType { get; set; }
         public ElementId ViewId { get; set; }
-        public bool FindReferencesInRevitLinks { get; set; }
 
         public IList<ReferenceWithContext> Find(XYZ origin, XYZ direction)
         {
@@ -173,16 +153,11 @@ namespace Autodesk.Revit.DB
                 foreach (var solid in geometry.OfType<Solid>())
                     foreach (Face f in solid.Faces)
                     {
-                        if (!(f is PlanarFace pf)) continue;
-                        double den = pf.FaceNormal.DotProduct(dir);
-                        if (Math.Abs(den) < 1e-12) continue;
-                        double t = pf.FaceNormal.DotProduct(pf.Origin - origin) / den;
-                        if (t < -1e-9) continue;
+                        if (!f.IntersectRay(origin, dir, out double t)) continue;
                         var p = origin + dir.Multiply(Math.Max(t, 0.0));
                         var proj = f.Project(p);
-                        if (proj == null || proj.Distance > 1e-6) continue;
                         Reference r = TargetType == FindReferenceTarget.Element ? new Reference(e) : new Reference(e.Id, f);
-                        r.GlobalPoint = p; r.UVPoint = proj.UVPoint;
+                        r.GlobalPoint = p; r.UVPoint = proj?.UVPoint;
                         hits.Add(new ReferenceWithContext(r, Math.Max(t, 0.0)));
                     }
             }

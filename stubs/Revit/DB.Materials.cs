@@ -13,8 +13,6 @@ namespace Autodesk.Revit.DB
         public byte Red { get; set; }
         public byte Green { get; set; }
         public byte Blue { get; set; }
-        public bool IsValid => true;
-        public static Color InvalidColorValue => new Color(0, 0, 0);
     }
 
     public partial class Material : Element
@@ -35,7 +33,6 @@ namespace Autodesk.Revit.DB
             if (document.AllElements.OfType<Material>().Any(m => m.Name == name)) throw new Autodesk.Revit.Exceptions.ArgumentException("A material named '" + name + "' already exists.");
             return new Material(document, name).Id;
         }
-        public static bool IsNameUnique(Document document, string name) => !document.AllElements.OfType<Material>().Any(m => m.Name == name);
         public Material Duplicate(string name)
         {
             var m = new Material(doc, name)
@@ -56,16 +53,10 @@ namespace Autodesk.Revit.DB
         public ElementId AppearanceAssetId { get; set; } = ElementId.InvalidElementId;
         public ElementId StructuralAssetId { get; set; } = ElementId.InvalidElementId;
         public ElementId ThermalAssetId { get; set; } = ElementId.InvalidElementId;
-        public ElementId SurfaceForegroundPatternId { get; set; } = ElementId.InvalidElementId;
-        public ElementId CutForegroundPatternId { get; set; } = ElementId.InvalidElementId;
         public void SetMaterialAspectByPropertySet(MaterialAspect aspect, ElementId propertySetId)
         {
             doc?.CheckModifiable();
             if (aspect == MaterialAspect.Thermal) ThermalAssetId = propertySetId; else StructuralAssetId = propertySetId;
-        }
-        public void SetMaterialAspectToIndependent(MaterialAspect aspect)
-        {
-            if (aspect == MaterialAspect.Thermal) ThermalAssetId = ElementId.InvalidElementId; else StructuralAssetId = ElementId.InvalidElementId;
         }
     }
 
@@ -89,7 +80,6 @@ namespace Autodesk.Revit.DB
         public double Porosity { get; set; }
         public double Reflectivity { get; set; }
         public double ElectricalResistivity { get; set; }
-        public bool TransmitsLight { get; set; }
         public ThermalAsset Copy() => (ThermalAsset)MemberwiseClone();
     }
 
@@ -168,23 +158,16 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB.Visual
 {
-    public enum AssetPropertyType { Unknown, Boolean, Enumeration, Integer, Float, Double1, Double2, Double3, Double4, Double44, String, Time, DoubleArray2d, DoubleArray3d, DoubleArray4d, Asset, Reference, Properties, Longlong, ULonglong, Float3, List }
-
     public partial class AssetProperty
     {
-        internal AssetProperty(string name, AssetPropertyType type) { Name = name; Type = type; }
+        internal AssetProperty(string name) { Name = name; }
         public string Name { get; }
-        public AssetPropertyType Type { get; }
     }
-    public partial class AssetPropertyString : AssetProperty { public AssetPropertyString(string name, string value) : base(name, AssetPropertyType.String) { Value = value; } public string Value { get; set; } }
-    public partial class AssetPropertyDouble : AssetProperty { public AssetPropertyDouble(string name, double value) : base(name, AssetPropertyType.Double1) { Value = value; } public double Value { get; set; } }
-    public partial class AssetPropertyInteger : AssetProperty { public AssetPropertyInteger(string name, int value) : base(name, AssetPropertyType.Integer) { Value = value; } public int Value { get; set; } }
-    public partial class AssetPropertyBoolean : AssetProperty { public AssetPropertyBoolean(string name, bool value) : base(name, AssetPropertyType.Boolean) { Value = value; } public bool Value { get; set; } }
 
     public partial class Asset : AssetProperty
     {
         internal readonly List<AssetProperty> properties = new List<AssetProperty>();
-        public Asset(string name) : base(name, AssetPropertyType.Asset) { }
+        public Asset(string name) : base(name) { }
         public int Size => properties.Count;
         public string LibraryName { get; set; } = string.Empty;
         public string Title { get; set; } = string.Empty;

@@ -39,7 +39,10 @@ namespace Autodesk.Revit.DB
         internal StorageType? storage;
         internal bool readOnly;
         internal InternalDefinition(string name, ForgeTypeId spec) : base(name, spec) { }
-        internal InternalDefinition(string name, BuiltInParameter bip, StorageType st) : base(name, null) { BuiltInParameter = bip; storage = st; }
+        internal InternalDefinition(string name, BuiltInParameter bip, StorageType st, ForgeTypeId spec = null) : base(name, spec ?? SpecFor(st)) { BuiltInParameter = bip; storage = st; }
+        private static ForgeTypeId SpecFor(StorageType st) =>
+            st == StorageType.Double ? SpecTypeId.Length : st == StorageType.String ? SpecTypeId.String.Text :
+            new ForgeTypeId(st == StorageType.Integer ? "autodesk.spec:spec.int64-2.0.0" : "autodesk.spec.reference:material-1.0.0");
         public BuiltInParameter BuiltInParameter { get; } = BuiltInParameter.INVALID;
         public bool Visible => true;
         internal override StorageType StorageType => storage ?? base.StorageType;
@@ -53,18 +56,6 @@ namespace Autodesk.Revit.DB
         public bool Visible { get; internal set; } = true;
         public string Description { get; internal set; } = string.Empty;
         public bool UserModifiable { get; internal set; } = true;
-        internal string dataType;
-    }
-
-    public partial class ExternalDefinitionCreationOptions
-    {
-        public ExternalDefinitionCreationOptions(string name, ForgeTypeId dataType) { Name = name; Type = dataType; }
-        public string Name { get; set; }
-        public ForgeTypeId Type { get; set; }
-        public Guid GUID { get; set; } = Guid.Empty;
-        public bool Visible { get; set; } = true;
-        public bool UserModifiable { get; set; } = true;
-        public string Description { get; set; } = string.Empty;
     }
 
     public partial class Definitions : IEnumerable<Definition>
@@ -76,15 +67,6 @@ namespace Autodesk.Revit.DB
         public bool IsEmpty => list.Count == 0;
         public Definition get_Item(string name) => list.FirstOrDefault(d => d.Name == name);
         public bool Contains(Definition d) => list.Contains(d as ExternalDefinition);
-        public Definition Create(ExternalDefinitionCreationOptions o)
-        {
-            if (get_Item(o.Name) != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A definition named '" + o.Name + "' already exists.");
-            var d = new ExternalDefinition(o.Name, o.Type, o.GUID == Guid.Empty ? Guid.NewGuid() : o.GUID, group)
-            { Visible = o.Visible, Description = o.Description ?? string.Empty, UserModifiable = o.UserModifiable, dataType = DefinitionFile.DataTypeName(o.Type) };
-            list.Add(d);
-            group.file.Write();
-            return d;
-        }
         public IEnumerator<Definition> GetEnumerator() => list.Cast<Definition>().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -106,19 +88,11 @@ namespace Autodesk.Revit.DB
         public int Size => list.Count;
         public bool IsEmpty => list.Count == 0;
         public DefinitionGroup get_Item(string name) => list.FirstOrDefault(g => g.Name == name);
-        public DefinitionGroup Create(string name)
-        {
-            if (get_Item(name) != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A group named '" + name + "' already exists.");
-            var g = new DefinitionGroup(file, list.Count == 0 ? 1 : list.Max(x => x.Id) + 1, name);
-            list.Add(g);
-            file.Write();
-            return g;
-        }
         public IEnumerator<DefinitionGroup> GetEnumerator() => list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    /// <summary>Revit's tab-separated shared parameter file (*META, *GROUP, *PARAM sections), read and written in place.</summary>
+    /// <summary>Revit's tab-separated shared parameter file (*META, *GROUP, *PARAM sections), read when opened.</summary>
     public partial class DefinitionFile
     {
         internal DefinitionFile(string path) { Filename = path; Groups = new DefinitionGroups(this); }
@@ -139,24 +113,12 @@ namespace Autodesk.Revit.DB
                     if (g == null || !Guid.TryParse(c[1], out var guid)) continue;
                     g.Definitions.list.Add(new ExternalDefinition(c[2], SpecFor(c[3]), guid, g)
                     {
-                        dataType = c[3], Visible = c.Length <= 6 || c[6] != "0",
+                        Visible = c.Length <= 6 || c[6] != "0",
                         Description = c.Length > 7 ? c[7] : string.Empty, UserModifiable = c.Length <= 8 || c[8] != "0"
                     });
                 }
             }
             return f;
-        }
-        internal void Write()
-        {
-            using (var w = new StreamWriter(Filename))
-            {
-                w.WriteLine("# This is a Revit shared parameter file.\n# Do not edit manually.\n*META\tVERSION\tMINVERSION\nMETA\t2\t1\n*GROUP\tID\tNAME");
-                foreach (var g in Groups.list) w.WriteLine("GROUP\t{0}\t{1}", g.Id, g.Name);
-                w.WriteLine("*PARAM\tGUID\tNAME\tDATATYPE\tDATACATEGORY\tGROUP\tVISIBLE\tDESCRIPTION\tUSERMODIFIABLE\tHIDEWHENNOEXPRESSION");
-                foreach (var g in Groups.list)
-                    foreach (var d in g.Definitions.list)
-                        w.WriteLine("PARAM\t{0}\t{1}\t{2}\t\t{3}\t{4}\t{5}\t{6}\t0", d.GUID, d.Name, d.dataType, g.Id, d.Visible ? 1 : 0, d.Description, d.UserModifiable ? 1 : 0);
-            }
         }
         private static readonly string[,] dataTypes = { { "TEXT", "Text" }, { "URL", "Url" }, { "YESNO", "YesNo" }, { "INTEGER", "Integer" }, { "NUMBER", "Number" },
             { "LENGTH", "Length" }, { "AREA", "Area" }, { "VOLUME", "Volume" }, { "ANGLE", "Angle" }, { "MATERIAL", "Material" } };
@@ -175,18 +137,6 @@ namespace Autodesk.Revit.DB
                     if (p != null) return (ForgeTypeId)p.GetValue(null);
                 }
             return new ForgeTypeId(dataType);
-        }
-        internal static string DataTypeName(ForgeTypeId spec)
-        {
-            if (spec == SpecTypeId.String.Text) return "TEXT";
-            if (spec == SpecTypeId.String.Url) return "URL";
-            if (spec == SpecTypeId.Boolean.YesNo) return "YESNO";
-            for (int i = 0; i < dataTypes.GetLength(0); i++)
-            {
-                var p = typeof(SpecTypeId).GetProperty(dataTypes[i, 1]);
-                if (p != null && spec == (ForgeTypeId)p.GetValue(null)) return dataTypes[i, 0];
-            }
-            return spec?.TypeId ?? "TEXT";
         }
     }
 
@@ -218,6 +168,8 @@ namespace Autodesk.Revit.DB
             if (readOnly) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter is read-only.");
             if (StorageType != st) return false;
             owner?.doc?.CheckModifiable();
+            var old = value;
+            owner?.doc?.Journal(() => { value = old; owner.Invalidate(); });
             value = v;
             owner?.Invalidate();
             return true;

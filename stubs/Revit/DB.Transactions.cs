@@ -1,6 +1,6 @@
 // Stands in for Revit's API (RevitAPI.dll): transactions, failure handling (preprocessors, FailuresAccessor,
 // FailuresProcessing event) and the DB events, written from the add-in's calls. A transaction keeps a journal
-// of the elements it created and deleted; rolling back undoes it.
+// of undo steps (elements created and deleted, paint, parameter values); rolling back runs it backwards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,16 +15,12 @@ namespace Autodesk.Revit.DB
     public partial class FailureHandlingOptions
     {
         private IFailuresPreprocessor preprocessor;
-        private bool clearAfterRollback, forcedModal = true, delayedMiniWarnings;
+        private bool clearAfterRollback;
         internal FailureHandlingOptions Copy() => (FailureHandlingOptions)MemberwiseClone();
         public FailureHandlingOptions SetFailuresPreprocessor(IFailuresPreprocessor p) { preprocessor = p; return this; }
         public IFailuresPreprocessor GetFailuresPreprocessor() => preprocessor;
         public FailureHandlingOptions SetClearAfterRollback(bool v) { clearAfterRollback = v; return this; }
         public bool GetClearAfterRollback() => clearAfterRollback;
-        public FailureHandlingOptions SetForcedModalHandling(bool v) { forcedModal = v; return this; }
-        public bool GetForcedModalHandling() => forcedModal;
-        public FailureHandlingOptions SetDelayedMiniWarnings(bool v) { delayedMiniWarnings = v; return this; }
-        public bool GetDelayedMiniWarnings() => delayedMiniWarnings;
     }
 
     public partial interface IFailuresPreprocessor
@@ -39,7 +35,6 @@ namespace Autodesk.Revit.DB
         public FailureDefinitionId(Guid guid) : this(guid, FailureSeverity.Warning, string.Empty) { }
         internal FailureDefinitionId(Guid guid, FailureSeverity s, string text) { Guid = guid; severity = s; description = text; }
         public Guid Guid { get; }
-        public bool IsValidObject => true;
         public override bool Equals(object o) => o is FailureDefinitionId f && f.Guid == Guid;
         public override int GetHashCode() => Guid.GetHashCode();
         public static bool operator ==(FailureDefinitionId a, FailureDefinitionId b) => ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
@@ -82,8 +77,6 @@ namespace Autodesk.Revit.DB
         public string GetDescriptionText() => message.GetDescriptionText();
         public FailureSeverity GetSeverity() => message.Severity;
         public ICollection<ElementId> GetFailingElementIds() => message.GetFailingElements();
-        public bool HasResolutions() => message.Severity == FailureSeverity.Error;
-        public bool IsValidObject => true;
     }
 
     public partial class FailuresAccessor
@@ -95,8 +88,6 @@ namespace Autodesk.Revit.DB
         internal FailuresAccessor(Document d, Transaction t, List<FailureMessage> m) { doc = d; transaction = t; messages = m; }
         public Document GetDocument() => doc;
         public string GetTransactionName() => transaction.GetName();
-        public bool IsTransactionBeingCommitted() => true;
-        public bool IsValidObject => true;
         public IList<FailureMessageAccessor> GetFailureMessages() => messages.Select(m => new FailureMessageAccessor(m)).ToList();
         public IList<FailureMessageAccessor> GetFailureMessages(FailureSeverity s) => messages.Where(m => m.Severity == s).Select(m => new FailureMessageAccessor(m)).ToList();
         public FailureSeverity GetSeverity() => messages.Count == 0 ? FailureSeverity.None : messages.Max(m => m.Severity);
@@ -114,7 +105,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Transaction : IDisposable
     {
-        internal readonly List<(bool added, Element element)> journal = new List<(bool, Element)>();
+        internal readonly List<Action> journal = new List<Action>();
         private readonly Document doc;
         private string name;
         private TransactionStatus status = TransactionStatus.Uninitialized;
@@ -209,11 +200,10 @@ namespace Autodesk.Revit.DB
         private readonly Document doc;
         private string name;
         private TransactionStatus status = TransactionStatus.Uninitialized;
-        internal readonly List<(bool added, Element element)> journal = new List<(bool, Element)>();
+        internal readonly List<Action> journal = new List<Action>();
         public TransactionGroup(Document document) : this(document, null) { }
         public TransactionGroup(Document document, string name) { doc = document; this.name = name; }
         public bool IsValidObject => true;
-        public bool IsFailureHandlingForcedModal { get; set; }
         public string GetName() => name;
         public void SetName(string n) => name = n;
         public TransactionStatus GetStatus() => status;
@@ -243,14 +233,10 @@ namespace Autodesk.Revit.DB
     public partial class Document
     {
         internal readonly List<TransactionGroup> groups = new List<TransactionGroup>();
-        internal void Journal(bool added, Element e) => transaction?.journal.Add((added, e));
-        internal static void Undo(Document doc, List<(bool added, Element element)> journal, int mark)
+        internal void Journal(Action undo) => transaction?.journal.Add(undo);
+        internal static void Undo(Document doc, List<Action> journal, int mark)
         {
-            for (int i = journal.Count - 1; i >= mark; i--)
-            {
-                var (added, e) = journal[i];
-                if (added) doc.elements.Remove(e.Id); else doc.Restore(e);
-            }
+            for (int i = journal.Count - 1; i >= mark; i--) journal[i]();
             journal.RemoveRange(mark, journal.Count - mark);
         }
     }
@@ -258,22 +244,7 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB.Events
 {
-    public enum RevitAPIEventStatus { Cancelled = -1, Failed = 0, Succeeded = 1 }
-
-    public partial class RevitAPIEventArgs : EventArgs { }
-    public partial class RevitAPIPreEventArgs : RevitAPIEventArgs
-    {
-        public bool Cancellable => true;
-        public bool IsCancelled() => cancelled;
-        public void Cancel() => cancelled = true;
-        private bool cancelled;
-    }
-    public partial class RevitAPIPostEventArgs : RevitAPIEventArgs
-    {
-        public RevitAPIEventStatus Status { get; internal set; } = RevitAPIEventStatus.Succeeded;
-    }
-
-    public partial class FailuresProcessingEventArgs : RevitAPIPreEventArgs
+    public partial class FailuresProcessingEventArgs : EventArgs
     {
         private readonly FailuresAccessor accessor;
         private FailureProcessingResult result = FailureProcessingResult.Continue;
@@ -283,25 +254,9 @@ namespace Autodesk.Revit.DB.Events
         public void SetProcessingResult(FailureProcessingResult r) => result = r;
     }
 
-    public partial class DocumentOpenedEventArgs : RevitAPIPostEventArgs
+    public partial class DocumentOpenedEventArgs : EventArgs
     {
         internal DocumentOpenedEventArgs(Document d) { Document = d; }
         public Document Document { get; }
-    }
-    public partial class DocumentCreatedEventArgs : RevitAPIPostEventArgs
-    {
-        internal DocumentCreatedEventArgs(Document d) { Document = d; }
-        public Document Document { get; }
-    }
-    public partial class DocumentClosingEventArgs : RevitAPIPreEventArgs
-    {
-        internal DocumentClosingEventArgs(Document d) { Document = d; }
-        public Document Document { get; }
-        public int DocumentId => Document.GetHashCode();
-    }
-    public partial class DocumentClosedEventArgs : RevitAPIPostEventArgs
-    {
-        internal DocumentClosedEventArgs(int id) { DocumentId = id; }
-        public int DocumentId { get; }
     }
 }
