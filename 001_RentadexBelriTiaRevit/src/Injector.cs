@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting;
 
@@ -23,7 +24,7 @@ namespace Rentadex.BelriTia.Revit
       //   * multiple implementors may reside in completely different namespaces.
       //
 
-      foreach (Type type in System.Reflection.Assembly.GetExecutingAssembly().GetTypes())
+      foreach (Type type in GetLoadableTypes())
       {
         // Only interfaces a type implements directly or inherits are checked, and the match is on
         // the exact interface type.
@@ -64,7 +65,7 @@ namespace Rentadex.BelriTia.Revit
       //   * multiple derivators may reside in completely different namespaces.
       //
 
-      foreach (Type type in System.Reflection.Assembly.GetExecutingAssembly().GetTypes())
+      foreach (Type type in GetLoadableTypes())
       {
         // The constructor is looked up by the static type TParam1Type, not by the runtime type of
         // param1.
@@ -109,7 +110,7 @@ namespace Rentadex.BelriTia.Revit
       //   * multiple derivators may reside in completely different namespaces.
       //
 
-      foreach (Type type in System.Reflection.Assembly.GetExecutingAssembly().GetTypes())
+      foreach (Type type in GetLoadableTypes())
       {
         // Each concrete subclass is created anew on every call, so the results are not shared
         // between calls.
@@ -129,6 +130,22 @@ namespace Rentadex.BelriTia.Revit
       }
 
       return objectList;
+    }
+
+    /// <summary>
+    /// The types of this assembly that can be loaded; where a base type's assembly is missing (WPF
+    /// under Mono) the other types are still returned.
+    /// </summary>
+    private static IEnumerable<Type> GetLoadableTypes()
+    {
+      try
+      {
+        return System.Reflection.Assembly.GetExecutingAssembly().GetTypes();
+      }
+      catch (ReflectionTypeLoadException exception)
+      {
+        return exception.Types.Where(type => type != null);
+      }
     }
   }
 }

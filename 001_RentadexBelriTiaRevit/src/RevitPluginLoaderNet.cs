@@ -25,9 +25,17 @@ namespace Rentadex.BelriTia.Revit
             // resolved when RevitPluginNet first loads it.
             System.AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
 
-            RevitPluginNet.InitInstance(application);
+            InitInstance(application);
 
             return Result.Succeeded;
+        }
+
+        // Kept out of OnStartup: compiling a method that names RevitPluginNet loads the shared
+        // library, so only a method compiled after the handler is in place may name it.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void InitInstance(UIControlledApplication application)
+        {
+            RevitPluginNet.InitInstance(application);
         }
 
         /// <summary>
