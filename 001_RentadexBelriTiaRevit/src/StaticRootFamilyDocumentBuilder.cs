@@ -81,7 +81,7 @@ namespace Rentadex.BelriTia.Revit
 		}
 
 		/// <summary>
-		/// Gets or sets the type created in the family (with BuildSymbols); empty creates none.
+		/// Gets or sets the type created in the family (with BuildSymbols); empty takes the creation option Symbol.
 		/// </summary>
 		public string TargetSymbol
 		{
@@ -123,7 +123,7 @@ namespace Rentadex.BelriTia.Revit
 		{
 			StaticDocumentContext context = NewContext(pMetaDocument);
 			context.TargetFamily = targetFamily.Length > 0 ? targetFamily : System.IO.Path.GetFileNameWithoutExtension(sourcePath);
-			context.TargetSymbol = targetSymbol;
+			context.TargetSymbol = targetSymbol.Length > 0 ? targetSymbol : Option(pMetaDocument, "Symbol", string.Empty);
 			if (context.TargetFile.Length == 0)
 				context.TargetFile = context.TargetFamily + ".rfa";
 			return context;

@@ -1,11 +1,11 @@
-// Stands in for Revit's API (Autodesk.Revit.DB): curves (Line, Arc, Ellipse), curve arrays and loops,
-// geometry objects, edges, faces and solids, written from the add-in's calls. Plain: a face is a
+// Stands in for Revit's API (Autodesk.Revit.DB): curves (Line, Arc, Ellipse, HermiteSpline), curve arrays,
+// geometry objects, meshes, faces and solids, written from the add-in's calls. Plain: a face is a
 // PlanarFace (polygon loops) or a RevolvedFace (a profile curve turned about an axis; a CylindricalFace
 // is one made from a line parallel to the axis). For the other stand-in files (internal):
 //   Solid.CreateExtrusion(CurveArrArray profile, XYZ direction, double start, double end): caps and sides
 //     of the profile moved from start to end along direction (the sketch plane normal).
 //   Solid.CreateRevolution(CurveArrArray profile, XYZ axisOrigin, XYZ axisDirection, double startAngle, double endAngle)
-//   solid.Bind(ElementId owner): gives each face and edge its Reference(owner, face/edge); returns the solid.
+//   solid.Bind(ElementId owner): gives each face its Reference(owner, face); returns the solid.
 //   new GeometryElement(IList<GeometryObject>), new GeometryInstance(GeometryElement symbol, Transform t),
 //   SolidUtils.CreateTransformed(solid, t), Face.IntersectRay(XYZ origin, XYZ dir, out double t): nearest
 //   hit origin + t*dir with t >= -1e-9 (dir need not be unit). ItemArray<T> is the base of the *Array classes.
@@ -20,27 +20,19 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<T> items = new List<T>();
         public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
         public T get_Item(int index) => items[index];
-        public void set_Item(int index, T item) => items[index] = item;
         [System.Runtime.CompilerServices.IndexerName("ItemAt")]
         public T this[int index] { get => items[index]; set => items[index] = value; }
         public void Append(T item) => items.Add(item);
-        public void Insert(T item, int index) => items.Insert(index, item);
-        public void Clear() => items.Clear();
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
     public partial class CurveArray : ItemArray<Curve> { }
     public partial class CurveArrArray : ItemArray<CurveArray> { }
     public partial class FaceArray : ItemArray<Face> { }
-    public partial class EdgeArray : ItemArray<Edge> { }
-    public partial class EdgeArrayArray : ItemArray<EdgeArray> { }
 
     public abstract partial class GeometryObject
     {
-        public ElementId GraphicsStyleId { get; internal set; } = ElementId.InvalidElementId;
-        public bool IsElementGeometry => true;
         internal virtual GeometryObject Transformed(Transform t) => this;
         internal virtual IEnumerable<XYZ> Points() => Enumerable.Empty<XYZ>();
     }
@@ -48,9 +40,6 @@ namespace Autodesk.Revit.DB
     public partial class Options
     {
         public bool ComputeReferences { get; set; }
-        public bool IncludeNonVisibleObjects { get; set; }
-        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Medium;
-        public View View { get; set; }
     }
 
     public partial class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
@@ -70,10 +59,7 @@ namespace Autodesk.Revit.DB
         private readonly GeometryElement symbol;
         internal GeometryInstance(GeometryElement symbolGeometry, Transform t) { symbol = symbolGeometry; Transform = t; }
         public Transform Transform { get; }
-        public GeometryElement GetSymbolGeometry() => symbol;
-        public GeometryElement GetSymbolGeometry(Transform t) => symbol.GetTransformed(t);
         public GeometryElement GetInstanceGeometry() => symbol.GetTransformed(Transform);
-        public GeometryElement GetInstanceGeometry(Transform t) => symbol.GetTransformed(t.Multiply(Transform));
         internal override GeometryObject Transformed(Transform t) => new GeometryInstance(symbol, t.Multiply(Transform));
         internal override IEnumerable<XYZ> Points() => GetInstanceGeometry().Points();
     }
@@ -86,9 +72,6 @@ namespace Autodesk.Revit.DB
         internal abstract XYZ At(double t);
         internal abstract Curve Map(Transform t);
         internal virtual double MaxRadius => 0;
-        public bool IsBound => bound;
-        public virtual bool IsCyclic => false;
-        public virtual double Period => throw new Autodesk.Revit.Exceptions.InvalidOperationException("The curve is not cyclic.");
         public double GetEndParameter(int index)
         {
             if (!bound) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The curve is unbound.");
@@ -97,15 +80,12 @@ namespace Autodesk.Revit.DB
         public XYZ GetEndPoint(int index) => At(GetEndParameter(index));
         public XYZ Evaluate(double parameter, bool normalized) => At(normalized ? ComputeRawParameter(parameter) : parameter);
         public double ComputeRawParameter(double normalized) => p0 + normalized * (p1 - p0);
-        public double ComputeNormalizedParameter(double raw) => (raw - p0) / (p1 - p0);
         public virtual double Length
         {
             get { var ps = Polyline(1e-6); double l = 0; for (int i = 1; i < ps.Count; i++) l += ps[i].DistanceTo(ps[i - 1]); return l; }
         }
-        public double ApproximateLength => Length;
         public Curve CreateTransformed(Transform transform) => Map(transform);
         public Curve Clone() => Map(Transform.Identity);
-        public void MakeBound(double startParameter, double endParameter) { p0 = startParameter; p1 = endParameter; bound = true; }
         public IList<XYZ> Tessellate() => Polyline(1e-3);
         /// <summary>Even number of segments (the middle parameter is a vertex) with chord error below tol.</summary>
         internal virtual int Segments(double tol)
@@ -139,7 +119,6 @@ namespace Autodesk.Revit.DB
             return Result(point, (a + b) / 2);
         }
         internal IntersectionResult Result(XYZ point, double t) { var q = At(t); return new IntersectionResult { XYZPoint = q, Parameter = t, Distance = q.DistanceTo(point) }; }
-        public double Distance(XYZ point) => Project(point).Distance;
     }
 
     public partial class Line : Curve
@@ -154,15 +133,13 @@ namespace Autodesk.Revit.DB
             if (l < XYZ.Tol) throw new Autodesk.Revit.Exceptions.ArgumentException("Curve length is too small for Revit's tolerance.");
             return new Line(endpoint1, endpoint2 - endpoint1) { p0 = 0, p1 = l };
         }
-        public static Line CreateUnbound(XYZ origin, XYZ direction) => new Line(origin, direction) { bound = false };
         public override double Length => bound ? Math.Abs(p1 - p0) : double.PositiveInfinity;
         internal override int Segments(double tol) => 1;
         internal override Curve Map(Transform t)
         {
-            if (!bound) return CreateUnbound(t.OfPoint(Origin), t.OfVector(Direction));
+            if (!bound) return new Line(t.OfPoint(Origin), t.OfVector(Direction)) { bound = false };
             return CreateBound(t.OfPoint(At(p0)), t.OfPoint(At(p1)));
         }
-        public Curve CreateReversed() => CreateBound(GetEndPoint(1), GetEndPoint(0));
         public override IntersectionResult Project(XYZ point)
         {
             double t = (point - Origin).DotProduct(Direction);
@@ -181,8 +158,6 @@ namespace Autodesk.Revit.DB
         public XYZ XDirection { get; }
         public XYZ YDirection { get; }
         public XYZ Normal => XDirection.CrossProduct(YDirection).Normalize();
-        public override bool IsCyclic => true;
-        public override double Period => 2 * Math.PI;
         internal override double MaxRadius => Radius;
         internal override XYZ At(double t) => Center + (XDirection * Math.Cos(t) + YDirection * Math.Sin(t)) * Radius;
         public override double Length => Radius * Math.Abs(p1 - p0);
@@ -210,7 +185,6 @@ namespace Autodesk.Revit.DB
             XYZ x = t.OfVector(XDirection);
             return new Arc(t.OfPoint(Center), Radius * x.GetLength(), x, t.OfVector(YDirection), p0, p1) { bound = bound };
         }
-        public Curve CreateReversed() => new Arc(Center, Radius, XDirection, YDirection.Negate(), -p1, -p0);
         public override IntersectionResult Project(XYZ point)
         {
             XYZ d = point - Center;
@@ -233,9 +207,6 @@ namespace Autodesk.Revit.DB
         public double RadiusY { get; }
         public XYZ XDirection { get; }
         public XYZ YDirection { get; }
-        public XYZ Normal => XDirection.CrossProduct(YDirection).Normalize();
-        public override bool IsCyclic => true;
-        public override double Period => 2 * Math.PI;
         internal override double MaxRadius => Math.Max(RadiusX, RadiusY);
         internal override XYZ At(double t) => Center + XDirection * (RadiusX * Math.Cos(t)) + YDirection * (RadiusY * Math.Sin(t));
         public static Curve CreateCurve(XYZ center, double xRadius, double yRadius, XYZ xAxis, XYZ yAxis, double startParameter, double endParameter)
@@ -260,8 +231,7 @@ namespace Autodesk.Revit.DB
         }
         public IList<XYZ> ControlPoints { get; }
         public IList<XYZ> Tangents { get; }
-        public bool IsPeriodic { get; }
-        public IList<double> Parameters => Enumerable.Range(0, ControlPoints.Count).Select(i => (double)i).ToList();
+        internal bool IsPeriodic { get; }
         public static HermiteSpline Create(IList<XYZ> controlPoints, bool periodic)
         {
             int n = controlPoints?.Count ?? 0;
@@ -281,29 +251,10 @@ namespace Autodesk.Revit.DB
         internal override Curve Map(Transform t) => new HermiteSpline(ControlPoints.Select(t.OfPoint).ToList(), Tangents.Select(t.OfVector).ToList(), IsPeriodic) { p0 = p0, p1 = p1, bound = bound };
     }
 
-    public partial class CurveLoop : IEnumerable<Curve>
-    {
-        internal readonly List<Curve> curves = new List<Curve>();
-        public CurveLoop() { }
-        public static CurveLoop Create(IList<Curve> curves) { var l = new CurveLoop(); l.curves.AddRange(curves); return l; }
-        public static CurveLoop CreateViaCopy(CurveLoop original) => Create(original.curves.Select(c => c.Clone()).ToList());
-        public static CurveLoop CreateViaTransform(CurveLoop loop, Transform transform) => Create(loop.curves.Select(c => c.CreateTransformed(transform)).ToList());
-        public void Append(Curve curve) => curves.Add(curve);
-        public int NumberOfCurves() => curves.Count;
-        public bool IsOpen() => curves.Count == 0 || !curves[curves.Count - 1].GetEndPoint(1).IsAlmostEqualTo(curves[0].GetEndPoint(0), 1e-6);
-        public double GetExactLength() => curves.Sum(c => c.Length);
-        public bool HasPlane() { try { return Geo.FitPlane(curves.SelectMany(c => c.Polyline(1e-3)).ToList()) != null; } catch (Exception) { return false; } }
-        public Plane GetPlane() => Geo.FitPlane(curves.SelectMany(c => c.Polyline(1e-3)).ToList()) ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The loop is not planar.");
-        public void Transform(Transform transform) { for (int i = 0; i < curves.Count; i++) curves[i] = curves[i].CreateTransformed(transform); }
-        public IEnumerator<Curve> GetEnumerator() => curves.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
     public partial class Mesh : GeometryObject
     {
         internal readonly List<XYZ> vertices = new List<XYZ>();
         internal Mesh(IEnumerable<XYZ[]> triangles) { foreach (var t in triangles) vertices.AddRange(t); }
-        public IList<XYZ> Vertices => vertices;
         public int NumTriangles => vertices.Count / 3;
         public MeshTriangle get_Triangle(int index) => new MeshTriangle(this, index);
         internal override IEnumerable<XYZ> Points() => vertices;
@@ -315,30 +266,13 @@ namespace Autodesk.Revit.DB
         private readonly Mesh mesh; private readonly int index;
         internal MeshTriangle(Mesh m, int i) { mesh = m; index = i; }
         public XYZ get_Vertex(int idx) => mesh.vertices[3 * index + idx];
-        public int get_Index(int idx) => 3 * index + idx;
     }
 
     // ---- edges, faces, solids ----
-    public partial class Edge : GeometryObject
-    {
-        private readonly Curve curve;
-        internal Edge(Curve c) { curve = c; }
-        public Curve AsCurve() => curve.Clone();
-        public double ApproximateLength => curve.Length;
-        public XYZ Evaluate(double parameter) => curve.Evaluate(parameter, true);
-        public IList<XYZ> Tessellate() => curve.Tessellate();
-        public Reference Reference { get; internal set; }
-        internal override GeometryObject Transformed(Transform t) => new Edge(curve.CreateTransformed(t));
-        internal override IEnumerable<XYZ> Points() => curve.Tessellate();
-    }
-
     public abstract partial class Face : GeometryObject
     {
         internal bool flip;
-        private EdgeArrayArray edgeLoops;
         public Reference Reference { get; internal set; }
-        public ElementId MaterialElementId { get; internal set; } = ElementId.InvalidElementId;
-        public bool IsTwoSided => false;
         public abstract double Area { get; }
         public abstract XYZ Evaluate(UV uv);
         /// <summary>Projection onto the face; null when the point does not project onto it.</summary>
@@ -346,19 +280,6 @@ namespace Autodesk.Revit.DB
         public virtual bool get_IsCyclic(int direction) => false;
         public virtual double get_Period(int direction) => throw new Autodesk.Revit.Exceptions.InvalidOperationException("The face is not periodic in this direction.");
         public XYZ ComputeNormal(UV point) { var n = RawNormal(point); return flip ? n.Negate() : n; }
-        public bool IsInside(UV point) { var p = Project(Evaluate(point)); return p != null && p.Distance < 1e-6; }
-        public EdgeArrayArray EdgeLoops
-        {
-            get
-            {
-                if (edgeLoops == null)
-                {
-                    edgeLoops = new EdgeArrayArray();
-                    foreach (var loop in EdgeCurves()) { var a = new EdgeArray(); foreach (var c in loop) a.Append(new Edge(c)); edgeLoops.Append(a); }
-                }
-                return edgeLoops;
-            }
-        }
         public Mesh Triangulate() => Triangulate(0.5);
         /// <summary>Triangles turned to the face's normal.</summary>
         public Mesh Triangulate(double levelOfDetail)
@@ -372,7 +293,6 @@ namespace Autodesk.Revit.DB
         }
         internal abstract IEnumerable<XYZ[]> Triangles();
         internal abstract XYZ RawNormal(UV uv);
-        internal abstract IEnumerable<IEnumerable<Curve>> EdgeCurves();
         /// <summary>Nearest intersection origin + t*dir with t &gt;= -1e-9; false if the ray misses.</summary>
         internal abstract bool IntersectRay(XYZ origin, XYZ dir, out double t);
         /// <summary>Points the normal away from the solid's inside, sampled at uv.</summary>
@@ -414,7 +334,6 @@ namespace Autodesk.Revit.DB
             t = (Origin - origin).DotProduct(Normal) / den;
             return t >= -1e-9 && Contains(ToUV(origin + dir * t));
         }
-        internal override IEnumerable<IEnumerable<Curve>> EdgeCurves() => loops;
         internal override IEnumerable<XYZ[]> Triangles()
         {
             var edges = polys.SelectMany(p => p.Select((a, i) => (a, b: p[(i + 1) % p.Count]))).Where(e => e.a.V != e.b.V).ToList();
@@ -435,7 +354,7 @@ namespace Autodesk.Revit.DB
         }
         internal override IEnumerable<XYZ> Points() => polys.SelectMany(p => p).Select(Evaluate);
         internal override GeometryObject Transformed(Transform t) =>
-            new PlanarFace(t.OfPoint(Origin), t.OfVector(XVector), t.OfVector(YVector), loops.Select(l => l.Select(c => c.CreateTransformed(t)))) { flip = flip, MaterialElementId = MaterialElementId };
+            new PlanarFace(t.OfPoint(Origin), t.OfVector(XVector), t.OfVector(YVector), loops.Select(l => l.Select(c => c.CreateTransformed(t)))) { flip = flip };
     }
 
     /// <summary>The surface of profile (a curve in the half plane of axis and x) turned from angle a0 to a1 about the axis; u is the angle, v the curve's raw parameter.</summary>
@@ -451,7 +370,6 @@ namespace Autodesk.Revit.DB
         }
         public XYZ Origin { get; }
         public XYZ Axis { get; }
-        public Curve Curve => profile.Clone();
         internal bool Full => a1 - a0 >= 2 * Math.PI - 1e-9;
         internal XYZ Rotate(XYZ p, double angle) => Transform.CreateRotationAtPoint(Axis, angle, Origin).OfPoint(p);
         public override XYZ Evaluate(UV uv) => Rotate(profile.Evaluate(uv.V, false), uv.U);
@@ -511,51 +429,33 @@ namespace Autodesk.Revit.DB
             if (pr != null) t = Math.Max(0, (pr.XYZPoint - origin).DotProduct(dir) / dir.DotProduct(dir));
             return true;
         }
-        internal override IEnumerable<IEnumerable<Curve>> EdgeCurves()
-        {
-            var list = new List<Curve>();
-            foreach (var p in new[] { profile.GetEndPoint(0), profile.GetEndPoint(1) })
-            {
-                double r = Radial(p);
-                if (r > 1e-9) list.Add(Arc.Create(Origin + Axis * (p - Origin).DotProduct(Axis), r, a0, a1, x, y));
-            }
-            if (!Full) { list.Add(profile.CreateTransformed(Transform.CreateRotationAtPoint(Axis, a0, Origin))); list.Add(profile.CreateTransformed(Transform.CreateRotationAtPoint(Axis, a1, Origin))); }
-            return new[] { list };
-        }
         internal override IEnumerable<XYZ> Points()
         {
             var ps = profile.Polyline(1e-3);
             for (int j = 0; j <= 72; j++) foreach (var p in ps) yield return Rotate(p, a0 + (a1 - a0) * j / 72);
         }
         internal override GeometryObject Transformed(Transform t) => Copy(profile.CreateTransformed(t), t.OfPoint(Origin), t.OfVector(Axis), t.OfVector(x));
-        internal virtual RevolvedFace Copy(Curve c, XYZ o, XYZ axis, XYZ xDir) => new RevolvedFace(c, o, axis, xDir, a0, a1) { flip = flip, MaterialElementId = MaterialElementId };
+        internal virtual RevolvedFace Copy(Curve c, XYZ o, XYZ axis, XYZ xDir) => new RevolvedFace(c, o, axis, xDir, a0, a1) { flip = flip };
     }
 
     /// <summary>A revolved face made from a line parallel to the axis (an extruded arc, a revolved line).</summary>
     public partial class CylindricalFace : RevolvedFace
     {
         internal CylindricalFace(Line line, XYZ origin, XYZ axis, XYZ x, double a0, double a1) : base(line, origin, axis, x, a0, a1) { }
-        public XYZ get_Radius(int index) => (index == 0 ? x : y) * Radial(profile.GetEndPoint(0));
-        internal override RevolvedFace Copy(Curve c, XYZ o, XYZ axis, XYZ xDir) => new CylindricalFace((Line)c, o, axis, xDir, a0, a1) { flip = flip, MaterialElementId = MaterialElementId };
+        internal override RevolvedFace Copy(Curve c, XYZ o, XYZ axis, XYZ xDir) => new CylindricalFace((Line)c, o, axis, xDir, a0, a1) { flip = flip };
     }
 
     public partial class Solid : GeometryObject
     {
         internal Solid(IEnumerable<Face> faces, double volume) { foreach (var f in faces) Faces.Append(f); Volume = volume; }
         public FaceArray Faces { get; } = new FaceArray();
-        public EdgeArray Edges { get { var a = new EdgeArray(); foreach (var f in Faces) foreach (var l in f.EdgeLoops) foreach (var e in l) a.Append(e); return a; } }
         public double Volume { get; }
-        public double SurfaceArea => Faces.Sum(f => f.Area);
         public BoundingBoxXYZ GetBoundingBox() => BoundingBoxXYZ.Of(Points());
         internal override IEnumerable<XYZ> Points() => Faces.SelectMany(f => f.Points());
         internal override GeometryObject Transformed(Transform t) => new Solid(Faces.Select(f => (Face)f.Transformed(t)), Volume * Math.Abs(t.Determinant));
         internal Solid Bind(ElementId owner)
         {
-            foreach (var f in Faces)
-            {
-                f.Reference = new Reference(owner, f);
-                foreach (var l in f.EdgeLoops) foreach (var e in l) e.Reference = new Reference(owner, e);
-            }
+            foreach (var f in Faces) f.Reference = new Reference(owner, f);
             return this;
         }
 
@@ -693,7 +593,7 @@ namespace Autodesk.Revit.DB
                 double sign = (depth % 2 == 0 ? 1 : -1) * Math.Sign(a);
                 area += sign * Math.Abs(a) / 2; cu += sign * u / 6; cv += sign * v / 6;
             }
-            centroid = area == 0 ? UV.Zero : new UV(cu / area, cv / area);
+            centroid = area == 0 ? new UV(0, 0) : new UV(cu / area, cv / area);
             return area;
         }
         internal static bool RayTriangle(XYZ o, XYZ d, XYZ[] tri, out double t)

@@ -3,7 +3,6 @@
 // kelvin, amperes and what derives from them (force kg*ft/s^2, pressure kg/(ft*s^2), power kg*ft^2/s^3, ...).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace Autodesk.Revit.DB
@@ -30,7 +29,7 @@ namespace Autodesk.Revit.DB
         private static ForgeTypeId U([CallerMemberName] string name = null) => ForgeTypeId.Of("autodesk.unit.unit:", name);
         public static ForgeTypeId Meters => U(); public static ForgeTypeId Decimeters => U(); public static ForgeTypeId Centimeters => U();
         public static ForgeTypeId Millimeters => U(); public static ForgeTypeId Feet => U(); public static ForgeTypeId Inches => U();
-        public static ForgeTypeId Radians => U(); public static ForgeTypeId Degrees => U(); public static ForgeTypeId DegreesMinutes => U();
+        public static ForgeTypeId Radians => U(); public static ForgeTypeId DegreesMinutes => U();
         public static ForgeTypeId SquareMeters => U(); public static ForgeTypeId SquareCentimeters => U(); public static ForgeTypeId SquareMillimeters => U();
         public static ForgeTypeId SquareFeet => U(); public static ForgeTypeId SquareInches => U();
         public static ForgeTypeId CubicMeters => U(); public static ForgeTypeId CubicCentimeters => U(); public static ForgeTypeId CubicMillimeters => U();
@@ -53,7 +52,6 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId WattsPerMeterKelvin => U(); public static ForgeTypeId WattsPerSquareMeterKelvin => U();
         public static ForgeTypeId KilojoulesPerSquareMeterKelvin => U(); public static ForgeTypeId JoulesPerGramDegreeCelsius => U();
         public static ForgeTypeId NanogramsPerPascalSecondSquareMeter => U(); public static ForgeTypeId InverseDegreesCelsius => U();
-        public static ForgeTypeId General => U();
     }
 
     /// <summary>Parameter data types; RFAUtil looks the names up by reflection (public static properties).</summary>
@@ -81,18 +79,7 @@ namespace Autodesk.Revit.DB
     public static partial class GroupTypeId
     {
         private static ForgeTypeId G([CallerMemberName] string name = null) => ForgeTypeId.Of("autodesk.parameter.group:", name);
-        public static ForgeTypeId Constraints => G(); public static ForgeTypeId Construction => G(); public static ForgeTypeId Data => G();
-        public static ForgeTypeId Electrical => G(); public static ForgeTypeId General => G(); public static ForgeTypeId Geometry => G();
-        public static ForgeTypeId Graphics => G(); public static ForgeTypeId IdentityData => G(); public static ForgeTypeId Materials => G();
-        public static ForgeTypeId Mechanical => G(); public static ForgeTypeId Plumbing => G(); public static ForgeTypeId Text => G();
-        public static ForgeTypeId Visibility => G();
-        /// <summary>The group id of a BuiltInParameterGroup (PG_IDENTITY_DATA -> identityData); empty for INVALID.</summary>
-        internal static ForgeTypeId Of(BuiltInParameterGroup group)
-        {
-            if (group == BuiltInParameterGroup.INVALID) return new ForgeTypeId();
-            var parts = group.ToString().Substring(3).ToLowerInvariant().Split('_');
-            return ForgeTypeId.Of("autodesk.parameter.group:", string.Concat(parts.Select((w, i) => i == 0 ? w : char.ToUpperInvariant(w[0]) + w.Substring(1))));
-        }
+        public static ForgeTypeId Data => G(); public static ForgeTypeId Visibility => G();
     }
 
     public static partial class UnitUtils
@@ -104,7 +91,7 @@ namespace Autodesk.Revit.DB
         {
             ["meters"] = (M, 0), ["decimeters"] = (0.1 * M, 0), ["centimeters"] = (0.01 * M, 0), ["millimeters"] = (0.001 * M, 0),
             ["feet"] = (1, 0), ["inches"] = (1.0 / 12, 0),
-            ["radians"] = (1, 0), ["degrees"] = (Math.PI / 180, 0), ["degreesMinutes"] = (Math.PI / 180, 0),
+            ["radians"] = (1, 0), ["degreesMinutes"] = (Math.PI / 180, 0),
             ["squareMeters"] = (M * M, 0), ["squareCentimeters"] = (1e-4 * M * M, 0), ["squareMillimeters"] = (1e-6 * M * M, 0),
             ["squareFeet"] = (1, 0), ["squareInches"] = (1.0 / 144, 0),
             ["cubicMeters"] = (M * M * M, 0), ["cubicCentimeters"] = (1e-6 * M * M * M, 0), ["cubicMillimeters"] = (1e-9 * M * M * M, 0),
@@ -126,17 +113,14 @@ namespace Autodesk.Revit.DB
             ["amperes"] = (1, 0), ["volts"] = (M * M, 0), ["ohmMeters"] = (M * M * M, 0),
             ["wattsPerMeterKelvin"] = (M, 0), ["wattsPerSquareMeterKelvin"] = (1, 0), ["kilojoulesPerSquareMeterKelvin"] = (1e3, 0),
             ["joulesPerGramDegreeCelsius"] = (1e3 * M * M, 0), ["nanogramsPerPascalSecondSquareMeter"] = (1e-12 * Ft, 0),
-            ["inverseDegreesCelsius"] = (1, 0), ["general"] = (1, 0),
+            ["inverseDegreesCelsius"] = (1, 0),
         };
         private static (double f, double o) Get(ForgeTypeId unitTypeId)
         {
             if (unitTypeId != null && units.TryGetValue(unitTypeId.Name, out var u)) return u;
             throw new Autodesk.Revit.Exceptions.ArgumentException("unitTypeId is not a valid unit: " + unitTypeId);
         }
-        public static bool IsUnit(ForgeTypeId forgeTypeId) => forgeTypeId != null && forgeTypeId.TypeId.StartsWith("autodesk.unit.unit:") && units.ContainsKey(forgeTypeId.Name);
         public static double ConvertToInternalUnits(double value, ForgeTypeId unitTypeId) { var u = Get(unitTypeId); return value * u.f + u.o; }
         public static double ConvertFromInternalUnits(double value, ForgeTypeId unitTypeId) { var u = Get(unitTypeId); return (value - u.o) / u.f; }
-        public static double Convert(double value, ForgeTypeId currentUnitTypeId, ForgeTypeId desiredUnitTypeId) =>
-            ConvertFromInternalUnits(ConvertToInternalUnits(value, currentUnitTypeId), desiredUnitTypeId);
     }
 }
