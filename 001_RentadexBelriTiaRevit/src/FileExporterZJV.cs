@@ -63,17 +63,17 @@ namespace Rentadex.BelriTia.Revit
         }
 
         /// <summary>
-        /// An isometric view from (1, 1, 1): the triangles drawn far to near, shaded by their slope to
-        /// the view.
+        /// An isometric view from (1, 1, 1), centred: the triangles facing it drawn far to near, shaded by their
+        /// slope to a light above.
         /// </summary>
         private static byte[] Preview(IList<XYZ[]> triangles, int size)
         {
-            XYZ eye = new XYZ(1, 1, 1).Normalize();
+            XYZ eye = new XYZ(1, 1, 1).Normalize(), light = new XYZ(1, 0.5, 2).Normalize();
             Func<XYZ, System.Drawing.PointF> project = p => new System.Drawing.PointF((float)((p.X - p.Y) / Math.Sqrt(2)), (float)((2 * p.Z - p.X - p.Y) / Math.Sqrt(6)));
             List<System.Drawing.PointF> all = triangles.SelectMany(t => t.Select(project)).ToList();
             float minX = all.Count == 0 ? 0 : all.Min(q => q.X), maxY = all.Count == 0 ? 0 : all.Max(q => q.Y);
-            float extent = all.Count == 0 ? 1 : Math.Max(Math.Max(all.Max(q => q.X) - minX, maxY - all.Min(q => q.Y)), 1e-9f);
-            float factor = (size - 8) / extent;
+            float width = all.Count == 0 ? 0 : all.Max(q => q.X) - minX, height = all.Count == 0 ? 0 : maxY - all.Min(q => q.Y);
+            float factor = (size - 8) / Math.Max(Math.Max(width, height), 1e-9f), left = (size - width * factor) / 2, top = (size - height * factor) / 2;
             using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(size, size))
             {
                 using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
@@ -82,10 +82,11 @@ namespace Rentadex.BelriTia.Revit
                     foreach (XYZ[] t in triangles.OrderBy(t => (t[0] + t[1] + t[2]).DotProduct(eye)))
                     {
                         XYZ normal = (t[1] - t[0]).CrossProduct(t[2] - t[0]);
-                        int shade = normal.IsZeroLength() ? 128 : 60 + (int)(180 * Math.Abs(normal.Normalize().DotProduct(eye)));
+                        if (normal.DotProduct(eye) < 0) continue;
+                        int shade = normal.IsZeroLength() ? 128 : 60 + (int)(180 * Math.Abs(normal.Normalize().DotProduct(light)));
                         using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(shade, shade, shade)))
                         {
-                            graphics.FillPolygon(brush, t.Select(p => { System.Drawing.PointF q = project(p); return new System.Drawing.PointF(4 + (q.X - minX) * factor, 4 + (maxY - q.Y) * factor); }).ToArray());
+                            graphics.FillPolygon(brush, t.Select(p => { System.Drawing.PointF q = project(p); return new System.Drawing.PointF(left + (q.X - minX) * factor, top + (maxY - q.Y) * factor); }).ToArray());
                         }
                     }
                 }

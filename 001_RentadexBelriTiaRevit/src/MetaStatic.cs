@@ -135,13 +135,16 @@ namespace Rentadex.BelriTia.Revit
 
   // Node values read by the 3D executors (lengths in millimetres, angles in degrees; x, y, z, rx, ry, rz is a
   // position through DocumentBuilder.ComposeTransform, relative to the enclosing Assembly/Part):
-  //   Assembly: x..rz; Part: name, material (+ the MatClass parameter names of MaterialParameters), x..rz;
+  //   Assembly: x..rz; Part: material (+ values named as MaterialParameters.Names, e.g. DESCRIPTION), x..rz, name (a label);
   //   ITEMS: children only; PLANE: name, x..rz (plane = local XY), axis (X|Y|Z|A = content reference/attachment),
   //   direction (ReferenceDirection 0-2: X, Y, Z axis), orientation (ReferenceOrientation 0-1: aligned, unaligned);
   //   SKETCH: x..rz, points ("x,y;x,y;..." closed loop; model lines, or a profile loop of its BASE/CUT parent);
   //   BASE (solid) / CUT (void): x..rz, points (profile in local XY), height (along local Z);
   //   SWEEP: x..rz, path ("x,y;..." in local XY), points (profile: x across the path, y along local Z), void (0/1);
   //   FOEFEAT: file (SAT file; default the context's SATFilePath), x..rz.
+  //   CONNECTOR (root children, read by the root family builders): name, type, x..rz (facing local Z), diameter.
+  // Creation options: TemplateFolder, Template, SATFile, RollBackOnError, Position ("x,y,z,rx,ry,rz"), Symbol,
+  //   Hierarchical (single variant), Family + ProjectTemplate (project), Content, Configuration, MIdent, LOD, Attributes (configurator).
   public abstract partial class MetaComExecutor
   {
     /// <summary>
