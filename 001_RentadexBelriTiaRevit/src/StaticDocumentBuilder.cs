@@ -55,13 +55,23 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		protected unsafe StaticDocumentContext BuildSteps(m3dDocumentC* pMetaDocument)
 		{
-			StaticDocumentContext context = CreateCreationContext(pMetaDocument);
-			CreateTargetDocument(context, pMetaDocument);
-			ConfigureReferencePlanes(context, pMetaDocument);
-			ConfigureAttachmentPlane(context, pMetaDocument);
-			CalculateContentPosition(context, pMetaDocument);
-			CreateContents(context, pMetaDocument);
-			return context;
+			using (ProgressDisplayState progress = new ProgressDisplayState(ProgressManager.CreateProgressItem()))
+			{
+				progress.SetMessage(GetType().Name);
+				progress.SetRange(0, 5);
+				StaticDocumentContext context = CreateCreationContext(pMetaDocument);
+				CreateTargetDocument(context, pMetaDocument);
+				progress.SetRange(1);
+				ConfigureReferencePlanes(context, pMetaDocument);
+				progress.SetRange(2);
+				ConfigureAttachmentPlane(context, pMetaDocument);
+				progress.SetRange(3);
+				CalculateContentPosition(context, pMetaDocument);
+				progress.SetRange(4);
+				CreateContents(context, pMetaDocument);
+				progress.SetRange(5);
+				return context;
+			}
 		}
 
 		/// <summary>

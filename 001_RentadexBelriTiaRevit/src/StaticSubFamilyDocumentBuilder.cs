@@ -100,7 +100,12 @@ namespace Rentadex.BelriTia.Revit
         /// </summary>
         public override unsafe Document Construct()
         {
-            StaticDocumentContext context = BuildSteps((m3dDocumentC*)sourceDocument);
+            StaticDocumentContext context;
+            // A sub-family is built inside its host's build: no progress display of its own.
+            using (new ProgressBatchState(true))
+            {
+                context = BuildSteps((m3dDocumentC*)sourceDocument);
+            }
             SaveTarget(context);
             if (hostDocument != null)
                 instance = CreateFamilyInstance(hostDocument, LoadSymbol(context.TargetDocument, hostDocument, targetSymbol), XYZ.Zero, context.ContentPosition);
