@@ -49,6 +49,7 @@ namespace Rentadex.BelriTia.Revit
         private RevitPluginNet(UIControlledApplication app)
         {
             scriptingRoot = new ScriptingRootProxy(app);
+            new SelectionManagerProxy(scriptingRoot);
 
             executors = Injector.InstantiateDerivers<MetaComExecutor>();
 

@@ -15,7 +15,7 @@ namespace RevitHost
 {
     public static class Program
     {
-        internal const string Help = "commands: ribbon | press <button> | new project|family | open <file> | events | quit";
+        internal const string Help = "commands: ribbon | press <button> | new project|family | open <file> | doc | events | quit";
 
         public static int Main(string[] args)
         {
@@ -103,6 +103,13 @@ namespace RevitHost
                     break;
                 case "open":
                     Console.WriteLine("[host] active document: " + UI.OpenAndActivateDocument(arg).Document.Title);
+                    break;
+                case "doc":
+                    var active = UI.ActiveUIDocument;
+                    if (active == null) { Console.WriteLine("[host] no active document"); break; }
+                    Console.WriteLine("[host] " + active.Document.Title + (active.Document.IsFamilyDocument ? " (family)" : " (project)"));
+                    foreach (var e in new FilteredElementCollector(active.Document))
+                        Console.WriteLine("  " + e.Id + " " + e.GetType().Name + " " + e.Name);
                     break;
                 case "events":
                     RunEvents();
