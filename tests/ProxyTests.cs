@@ -117,13 +117,13 @@ namespace Rentadex.BelriTia.Tests
             Assert.Equal(family.GetName(), t1.GetOwner().GetName());
             AttributeProxy width = Scripting.Attribute(t1.GetAttributes(), "Width");
             Assert.Null(width.GetValue());
-            Assert.Equal(2.0, Scripting.Attribute(t1.GetAttributes(), "MaxZ").GetValue());
 
             Assert.Equal(0, width.SetValue("4.25"));
             FamilyParameter parameter = doc.FamilyManager.get_Parameter("Width");
             FamilyType[] types = doc.FamilyManager.Types.Cast<FamilyType>().ToArray();
             Assert.Equal(4.25, types.Single(t => t.Name == "T1").AsDouble(parameter));
             Assert.Equal(2.5, types.Single(t => t.Name == "T2").AsDouble(parameter));
+            Assert.Equal(2.0, Scripting.Attribute(t1.GetAttributes(), "MaxZ").GetValue());
         }
 
         [Fact]

@@ -13,6 +13,9 @@ using Autodesk.Revit.UI;
 using Rentadex.BelriTia.Revit;
 using Xunit;
 using RevitApp = Autodesk.Revit.ApplicationServices.Application;
+using Fn = Rentadex.BelriTia.Revit.PipeConnectorFunction;
+using PipeD = Rentadex.BelriTia.Revit.PipeConnectorDesignation;
+using HvacD = Rentadex.BelriTia.Revit.HvacConnectorDesignation;
 
 namespace RentadexBelriTia.Tests
 {
@@ -82,19 +85,19 @@ namespace RentadexBelriTia.Tests
         }
 
         [Theory]
-        [InlineData(typeof(PipeConnectorFunction), typeof(FlowDirectionType), "E", "In")]
-        [InlineData(typeof(PipeConnectorFunction), typeof(FlowDirectionType), "A", "Out")]
-        [InlineData(typeof(PipeConnectorFunction), typeof(FlowDirectionType), "B", "Bidirectional")]
-        [InlineData(typeof(PipeConnectorFunction), typeof(FlowDirectionType), "U", "Bidirectional")]
-        [InlineData(typeof(PipeConnectorDesignation), typeof(PipeSystemType), "System", "Fitting")]
-        [InlineData(typeof(PipeConnectorDesignation), typeof(PipeSystemType), "Supply", "SupplyHydronic")]
-        [InlineData(typeof(PipeConnectorDesignation), typeof(PipeSystemType), "Return", "ReturnHydronic")]
-        [InlineData(typeof(PipeConnectorDesignation), typeof(PipeSystemType), "Global", "OtherPipe")]
-        [InlineData(typeof(HvacConnectorDesignation), typeof(DuctSystemType), "System", "Fitting")]
-        [InlineData(typeof(HvacConnectorDesignation), typeof(DuctSystemType), "Supply", "SupplyAir")]
-        [InlineData(typeof(HvacConnectorDesignation), typeof(DuctSystemType), "Return", "ReturnAir")]
-        [InlineData(typeof(HvacConnectorDesignation), typeof(DuctSystemType), "Exhaust", "ExhaustAir")]
-        [InlineData(typeof(HvacConnectorDesignation), typeof(DuctSystemType), "Global", "OtherAir")]
+        [InlineData(typeof(Fn), typeof(FlowDirectionType), "E", "In")]
+        [InlineData(typeof(Fn), typeof(FlowDirectionType), "A", "Out")]
+        [InlineData(typeof(Fn), typeof(FlowDirectionType), "B", "Bidirectional")]
+        [InlineData(typeof(Fn), typeof(FlowDirectionType), "U", "Bidirectional")]
+        [InlineData(typeof(PipeD), typeof(PipeSystemType), "System", "Fitting")]
+        [InlineData(typeof(PipeD), typeof(PipeSystemType), "Supply", "SupplyHydronic")]
+        [InlineData(typeof(PipeD), typeof(PipeSystemType), "Return", "ReturnHydronic")]
+        [InlineData(typeof(PipeD), typeof(PipeSystemType), "Global", "OtherPipe")]
+        [InlineData(typeof(HvacD), typeof(DuctSystemType), "System", "Fitting")]
+        [InlineData(typeof(HvacD), typeof(DuctSystemType), "Supply", "SupplyAir")]
+        [InlineData(typeof(HvacD), typeof(DuctSystemType), "Return", "ReturnAir")]
+        [InlineData(typeof(HvacD), typeof(DuctSystemType), "Exhaust", "ExhaustAir")]
+        [InlineData(typeof(HvacD), typeof(DuctSystemType), "Global", "OtherAir")]
         [InlineData(typeof(string), typeof(FlowDirectionType), "no such", "")]
         public void MapsCatalogEnumToRevitEnum(Type source, Type target, string value, string expected)
         {
@@ -118,20 +121,20 @@ namespace RentadexBelriTia.Tests
         [Fact]
         public void InstantiatesEachConcreteImplementorOrDeriver()
         {
-            var conversions = Injector.InstantiateImplementors<TypeConversion>();
-            Assert.Equal(17, conversions.Select(c => c.GetType()).Distinct().Count());
-            Assert.Contains(conversions, c => c is TypeConversionHvacConnectorDesignationToDuctSystemType);
+            Assert.Equal(17, Injector.InstantiateImplementors<TypeConversion>().Select(c => c.GetType()).Distinct().Count());
 
             var items = Injector.InstantiateDerivers<ProgressItem>();
             Assert.Equal(new[] { "BatchProgressItem", "InteractiveProgressItem" }, items.Select(i => i.GetType().Name).OrderBy(n => n));
             foreach (var item in items) item.Dispose();
 
-            var root = new ScriptingRootProxy(new UIControlledApplication(new UIApplication(new RevitApp())));
-            var commands = Injector.InstantiateDerivers<Command, ScriptingRootProxy>(root);
-            Assert.Equal(new[] { "BrowserNavigateCommand", "DisplayDocumentCommand", "LoadPS3Command", "PlaceDocumentCommand",
-                "ReplaceComponentsCommand", "ReplaceInstanceAttributeValuesCommand", "RevitCheckMasterLicenseCommandNet" },
-                commands.Select(c => c.GetType().Name).OrderBy(n => n, StringComparer.Ordinal));
-            Assert.All(commands, c => Assert.Same(root.Helper, c.Helper));
+            using (var root = new ScriptingRootProxy(new UIControlledApplication(new UIApplication(new RevitApp()))))
+            {
+                var commands = Injector.InstantiateDerivers<Command, ScriptingRootProxy>(root);
+                Assert.Equal(new[] { "BrowserNavigateCommand", "DisplayDocumentCommand", "LoadPS3Command", "PlaceDocumentCommand",
+                    "ReplaceComponentsCommand", "ReplaceInstanceAttributeValuesCommand", "RevitCheckMasterLicenseCommandNet" },
+                    commands.Select(c => c.GetType().Name).OrderBy(n => n, StringComparer.Ordinal));
+                Assert.All(commands, c => Assert.Same(root.Helper, c.Helper));
+            }
         }
     }
 
@@ -214,17 +217,8 @@ namespace RentadexBelriTia.Tests
             public override Document Construct() => null;
             public ReferencePlane Find(Document d) => FindReferencePlane(d, XYZ.BasisZ);
             public string Encode(double rx, double ry) => EncodeRotation(rx, ry);
-            public Transform Compose(XYZ translation, XYZ rotation)
-            {
-                Transform t = null;
-                ComposeTransform(translation, rotation, ref t);
-                return t;
-            }
-            public void Decompose(Transform t, out XYZ translation, out XYZ rotation)
-            {
-                translation = null; rotation = null;
-                DecomposeTransform(t, ref translation, ref rotation);
-            }
+            public Transform Compose(XYZ translation, XYZ rotation) { Transform t = null; ComposeTransform(translation, rotation, ref t); return t; }
+            public void Decompose(Transform t, ref XYZ translation, ref XYZ rotation) => DecomposeTransform(t, ref translation, ref rotation);
         }
 
         [Theory]
@@ -251,9 +245,10 @@ namespace RentadexBelriTia.Tests
             var b = new Builder();
             var origin = new XYZ(1, 2, 3);
             var t = b.Compose(origin, new XYZ(rx, ry, rz).Multiply(Math.PI / 180));
-            b.Decompose(t, out XYZ translation, out XYZ rotation);
+            XYZ translation = null, rotation = null;
+            b.Decompose(t, ref translation, ref rotation);
             Assert.True(translation.IsAlmostEqualTo(origin));
-            Assert.True(rotation.Multiply(180 / Math.PI).IsAlmostEqualTo(new XYZ(ex, ey, ez), 1e-6), rotation.Multiply(180 / Math.PI).ToString());
+            Assert.True(rotation.Multiply(180 / Math.PI).IsAlmostEqualTo(new XYZ(ex, ey, ez), 1e-6));
             var back = b.Compose(translation, rotation);
             Assert.True(back.BasisX.IsAlmostEqualTo(t.BasisX) && back.BasisY.IsAlmostEqualTo(t.BasisY) && back.BasisZ.IsAlmostEqualTo(t.BasisZ));
         }
@@ -273,16 +268,14 @@ namespace RentadexBelriTia.Tests
             var builder = new Builder();
             ReferencePlane Add(XYZ a, XYZ b, XYZ cut)
             {
-                using (var tr = new Transaction(doc, "plane"))
-                {
-                    tr.Start();
-                    var p = doc.FamilyCreate.NewReferencePlane(a, b, cut, null);
-                    tr.Commit();
-                    return p;
-                }
+                var tr = new Transaction(doc, "plane");
+                tr.Start();
+                var p = doc.FamilyCreate.NewReferencePlane(a, b, cut, null);
+                tr.Commit();
+                return p;
             }
-            Add(new XYZ(-1, 0, 1), new XYZ(1, 0, 1), XYZ.BasisY);       // horizontal, 1 ft up
-            Add(new XYZ(-1, 0, 0), new XYZ(1, 0, 0.1), XYZ.BasisY);     // tilted, through origin
+            Add(new XYZ(-1, 0, 1), new XYZ(1, 0, 1), XYZ.BasisY); // horizontal, 1 ft up
+            Add(new XYZ(-1, 0, 0), new XYZ(1, 0, 0.1), XYZ.BasisY); // tilted
             Assert.Null(builder.Find(doc));
             var below = Add(new XYZ(1, 0, 0), new XYZ(-1, 0, 0), XYZ.BasisY); // normal -Z
             Assert.Same(below, builder.Find(doc));
@@ -303,12 +296,12 @@ namespace RentadexBelriTia.Tests
             {
                 var c = new ConnectorFamilyContent();
                 if (withElements)
-                    using (var tr = new Transaction(doc, "connector"))
-                    {
-                        tr.Start();
-                        c.ConnectorElement = ConnectorElement.CreatePipeConnector(doc, PipeSystemType.OtherPipe, null);
-                        tr.Commit();
-                    }
+                {
+                    var tr = new Transaction(doc, "connector");
+                    tr.Start();
+                    c.ConnectorElement = ConnectorElement.CreatePipeConnector(doc, PipeSystemType.OtherPipe, null);
+                    tr.Commit();
+                }
                 if (diameter == null) return c;
                 var desc = new ConnectorDesc("C1", null, "i", null, false);
                 desc.Parameters.Add(new ConnectorParameterValue { Name = diameter == "-" ? "OTHER" : "CONNECTOR_DIAMETER", Value = diameter });
@@ -325,8 +318,7 @@ namespace RentadexBelriTia.Tests
     {
         private static string Console_(Action action)
         {
-            var old = Console.Out;
-            var w = new StringWriter();
+            TextWriter old = Console.Out, w = new StringWriter();
             Console.SetOut(w);
             try { action(); } finally { Console.SetOut(old); }
             return w.ToString().Replace("\r", "");
@@ -386,8 +378,7 @@ namespace RentadexBelriTia.Tests
         private static Task<T> RunOnApiThread<T>(UIApplication app, Func<T> call, List<Exception> apiErrors = null)
         {
             var worker = Task.Run(call);
-            var sw = Stopwatch.StartNew();
-            while (!worker.IsCompleted && sw.Elapsed < TimeSpan.FromSeconds(10))
+            for (var sw = Stopwatch.StartNew(); !worker.IsCompleted && sw.Elapsed < TimeSpan.FromSeconds(10);)
             {
                 try { ExternalEvent.RunPending(app); }
                 catch (Exception e) when (apiErrors != null) { apiErrors.Add(e); }

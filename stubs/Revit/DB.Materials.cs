@@ -101,9 +101,9 @@ namespace Autodesk.Revit.DB
 
     public partial class PropertySetElement : Element
     {
-        private static readonly string[] thermalNames = { "Thermal Conductivity:ThermalConductivity", "Specific Heat:SpecificHeat", "Density:Density", "Emissivity:Emissivity",
+        private static readonly string[] thermalNames = { "Thermal Conductivity:ThermalConductivity:PHY_MATERIAL_PARAM_THERMAL_CONDUCTIVITY", "Specific Heat:SpecificHeat:PHY_MATERIAL_PARAM_SPECIFIC_HEAT", "Density:Density", "Emissivity:Emissivity",
             "Permeability:Permeability", "Porosity:Porosity", "Reflectivity:Reflectivity", "Electrical Resistivity:ElectricalResistivity" };
-        private static readonly string[] structuralNames = { "Density:Density", "Thermal Expansion Coefficient:ThermalExpansionCoefficient1", "Young Modulus:YoungModulus1",
+        private static readonly string[] structuralNames = { "Density:Density:PHY_MATERIAL_PARAM_STRUCTURAL_DENSITY", "Thermal Expansion Coefficient:ThermalExpansionCoefficient1", "Young Modulus:YoungModulus1:PHY_MATERIAL_PARAM_YOUNG_MOD1",
             "Poisson Ratio:PoissonRatio1", "Shear Modulus:ShearModulus1", "Minimum Yield Stress:MinimumYieldStress", "Minimum Tensile Strength:MinimumTensileStrength" };
         private ThermalAsset thermal;
         private StructuralAsset structural;
@@ -125,7 +125,7 @@ namespace Autodesk.Revit.DB
             foreach (var n in names)
             {
                 var parts = n.Split(':');
-                AddParameter(new InternalDefinition(parts[0], BuiltInParameter.INVALID, StorageType.Double), (double)asset.GetType().GetProperty(parts[1]).GetValue(asset));
+                AddParameter(new InternalDefinition(parts[0], parts.Length > 2 ? (BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), parts[2]) : BuiltInParameter.INVALID, StorageType.Double), (double)asset.GetType().GetProperty(parts[1]).GetValue(asset));
             }
         }
         private T Read<T>(string[] names, T asset) where T : class
