@@ -120,7 +120,7 @@ public class WorkerTests
         int id = Process.GetCurrentProcess().Id;
         Assert.Equal(new object[] { true, pane.RevitServiceName, pane.RevitProxyName, "RentadexWebView2_" + id, "WebView2_" + id, "belritia" },
             new object[] { c.Passive, c.RevitService, c.RevitProxy, c.WebView2Service, c.WebView2Proxy, c.WebProxy });
-        Assert.False(Rentadex.BelriTia.Revit.Program.ReadConfiguration(new[] { "--PASSIVE", "false", "--startupurl" }).Passive);
+        Assert.True(Rentadex.BelriTia.Revit.Program.ReadConfiguration(new[] { "--PASSIVE", "True", "--startupurl" }).Passive); // names and value in any case
     }
 
     [Fact]

@@ -20,8 +20,8 @@ namespace Rentadex.BelriTia.Tests
 
         private static readonly Dictionary<string, string> options = new Dictionary<string, string> { { "Units", "mm" }, { "Name", "Box" } };
 
-        /// <summary>The box family with a text parameter "Label" ("one" for T1, "two" for T2, current), and its type T1.</summary>
-        private static ModelRepresentationProxy TypeT1()
+        /// <summary>The box family with a text parameter "Label" ("one" for T1, "two" for T2, current).</summary>
+        private static Document LabelledFamily()
         {
             Document doc = Scripting.NewFamily();
             Scripting.Modify(doc, () =>
@@ -34,7 +34,12 @@ namespace Rentadex.BelriTia.Tests
                     manager.Set(label, type.Name == "T1" ? "one" : "two");
                 }
             });
-            return Scripting.Family(doc).GetRepresentationByName("T1");
+            return doc;
+        }
+
+        private static ModelRepresentationProxy TypeT1()
+        {
+            return Scripting.Family(LabelledFamily()).GetRepresentationByName("T1");
         }
 
         private string TempFile(string extension)
@@ -110,6 +115,16 @@ namespace Rentadex.BelriTia.Tests
                     Assert.Contains("Extrusion faces 6", text);
                     break;
             }
+        }
+
+        [Fact]
+        public void LoadedType_IsExportedFromItsFamily()
+        {
+            FamilyInstance instance = Scripting.PlaceInstance(LabelledFamily());
+            ModelRepresentationProxy t1 = new FamilySymbolProxy(Scripting.Root, instance.Document, instance.Symbol);
+            string path = TempFile("csv");
+            Assert.Equal(0, t1.ExportToFile(path, "CSV", options));
+            Assert.Equal(new[] { "Parameter,Value", "Label,one" }, File.ReadAllLines(path));
         }
 
         [Fact]

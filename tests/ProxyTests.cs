@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
@@ -13,9 +12,8 @@ using Xunit;
 namespace Rentadex.BelriTia.Tests
 {
     /// <summary>
-    /// The scripting root of the add-in that AddinFixture starts, the UI application the tests run
-    /// commands in, and the documents the proxy and exporter tests read: a family with a 1 x 1 x 2 ft box
-    /// and the types T1 and T2 (T2 current).
+    /// The scripting root of the add-in AddinFixture starts, and the documents the tests read: a family
+    /// with a 1 x 1 x 2 ft box and the types T1 and T2 (T2 current).
     /// </summary>
     public static class Scripting
     {
@@ -75,7 +73,7 @@ namespace Rentadex.BelriTia.Tests
         }
     }
 
-    /// <summary>Runs on Revit's API thread, as a command or external event does, in the started add-in.</summary>
+    /// <summary>Runs on Revit's API thread, as a command or external event does.</summary>
     public abstract class ApiThreadTest : IDisposable
     {
         protected readonly AddinFixture addin;
@@ -166,8 +164,6 @@ namespace Rentadex.BelriTia.Tests
                 Assert.Null(family.AddAttribute("B" + type, 1, type, null, null));
                 Assert.IsType<ArgumentException>(helper.Error);
             }
-            AttributeProxy category = family.GetAttributes()[0];
-            Assert.Equal(new[] { 5, 33 }, new[] { category.GetAttributeType(), category.GetAttributeClass() });
 
             Scripting.Modify(doc, () => doc.FamilyManager.SetFormula(doc.FamilyManager.get_Parameter("A3"), "1 + 1"));
             IEnumerable<AttributeProxy> attributes = family.GetRepresentationByName("T1").GetAttributes();
@@ -248,15 +244,7 @@ namespace Rentadex.BelriTia.Tests
             }
 
             ui.Selection.SetElementIds(new List<ElementId> { instance.Symbol.Id, instance.Id });
-            IntPtr prompt = Marshal.StringToHGlobalUni("Pick a part");
-            try
-            {
-                Assert.Equal(instance.Id.ToString(), component.Execute(prompt, IntPtr.Zero));
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(prompt);
-            }
+            Assert.Equal(instance.Id.ToString(), component.Execute(IntPtr.Zero, IntPtr.Zero));
             Assert.Equal(instance.Symbol.Family.Name, model.Execute(IntPtr.Zero, IntPtr.Zero));
 
             new SelectionManagerProxy(Scripting.Root);

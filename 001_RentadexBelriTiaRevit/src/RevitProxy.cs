@@ -442,13 +442,15 @@ namespace Rentadex.BelriTia.Revit
         /// </summary>
         public static T Run<T>(ContextObject proxy, Func<T> forward, Func<T> body, T fallback = default(T))
         {
+            // Decided once: the API thread may still hold the context when a forwarded call fails.
+            bool forwarded = proxy.Helper.InvokeRequired;
             try
             {
-                return proxy.Helper.InvokeRequired ? forward() : body();
+                return forwarded ? forward() : body();
             }
             catch (Exception e)
             {
-                if (proxy.Helper.InvokeRequired)
+                if (forwarded)
                 {
                     throw;
                 }
