@@ -31,19 +31,7 @@ namespace Rentadex.BelriTia.Revit
         /// </summary>
         public override unsafe Document Construct()
         {
-            m3dDocumentC* source = (m3dDocumentC*)Module1.LoadMetaDocument(sourcePath);
-            sourceDocument = (System.IntPtr)source;
-            try
-            {
-                StaticDocumentContext context = BuildSteps(source);
-                SaveTarget(context);
-                return context.TargetDocument;
-            }
-            finally
-            {
-                Module1.ReleaseMetaDocument((mDocumentC*)source);
-                sourceDocument = System.IntPtr.Zero;
-            }
+            return BuildAndSave(sourcePath, ref sourceDocument);
         }
 
         protected override unsafe StaticDocumentContext CreateCreationContext(m3dDocumentC* pMetaDocument)

@@ -214,6 +214,27 @@ namespace Rentadex.BelriTia.Revit
 		}
 
 		/// <summary>
+		/// Loads the meta document at path (held in source while the steps run), runs the steps, saves the
+		/// target and returns it.
+		/// </summary>
+		protected unsafe Document BuildAndSave(string path, ref IntPtr source)
+		{
+			m3dDocumentC* document = (m3dDocumentC*)Module1.LoadMetaDocument(path);
+			source = (IntPtr)document;
+			try
+			{
+				StaticDocumentContext context = BuildSteps(document);
+				SaveTarget(context);
+				return context.TargetDocument;
+			}
+			finally
+			{
+				Module1.ReleaseMetaDocument((mDocumentC*)document);
+				source = IntPtr.Zero;
+			}
+		}
+
+		/// <summary>
 		/// Saves the target document under the context's target path (kept open) when a file name is given.
 		/// </summary>
 		protected static void SaveTarget(StaticDocumentContext context)
