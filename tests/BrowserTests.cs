@@ -23,6 +23,7 @@ public class BrowserPaneTests
         var worker = new WebView2Application(new WebView2Configuration());
         var urls = new List<string>();
         worker.NavigationRequested += (s, e) => urls.Add(e.Url);
+        IWebApplication web = Services.WebApplication;
         Services.WebApplication = worker;
         try
         {
@@ -36,7 +37,7 @@ public class BrowserPaneTests
         }
         finally
         {
-            Services.WebApplication = null;
+            Services.WebApplication = web;
         }
     }
 
@@ -49,7 +50,9 @@ public class BrowserPaneTests
         worker.NavigationRequested += (s, e) => navigated = e.Url;
         pane.DownloadReady += (s, e) => downloaded = e.Url;
         ICadApplication cad = Services.CadApplication;
+        IWebApplication web = Services.WebApplication;
         Services.CadApplication = pane;
+        Services.WebApplication = null;
         try
         {
             var proxy = new CadAppProxy();
@@ -64,7 +67,7 @@ public class BrowserPaneTests
         finally
         {
             Services.CadApplication = cad;
-            Services.WebApplication = null;
+            Services.WebApplication = web;
         }
     }
 }
@@ -132,9 +135,14 @@ public class WorkerTests
             try
             {
                 // The window loads; this machine lacks WebView2's runtime, which the window reports.
-                Task<string> line = Task.Run(() => worker.StandardError.ReadLine());
+                Task<string> line = Task.Run(() =>
+                {
+                    string l;
+                    while ((l = worker.StandardError.ReadLine()) != null && !l.StartsWith("WebView2 could not start")) { } // X's own warnings
+                    return l;
+                });
                 Assert.True(line.Wait(30000), "the worker's window does not load");
-                Assert.StartsWith("WebView2 could not start", line.Result);
+                Assert.NotNull(line.Result);
                 Assert.False(worker.HasExited);
             }
             finally
@@ -150,6 +158,7 @@ public class WorkerTests
     {
         Run((worker, window) =>
         {
+            IWebApplication web = Services.WebApplication;
             Services.WebApplication = worker; // the add-in's calls come in through WebAppProxy
             try
             {
@@ -170,7 +179,7 @@ public class WorkerTests
             }
             finally
             {
-                Services.WebApplication = null;
+                Services.WebApplication = web;
             }
         });
     }

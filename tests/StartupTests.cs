@@ -121,7 +121,9 @@ public class RibbonCommandTests : IDisposable
         Press("LoadPS3");
         Assert.True(File.Exists(Path.Combine(common, "SamplePart.rfa")));
         Press("Place");
-        Press("Place"); // the family is there already: kept, and its type placed again
+        // From a folder without the file, the family already in the project is placed again.
+        Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(addin.Folder, Guid.NewGuid().ToString("N"), "Revit")).FullName;
+        Press("Place");
         var placed = new FilteredElementCollector(project).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
         Assert.Equal(new[] { "SamplePart DN50", "SamplePart DN50" }, placed.Select(i => i.Symbol.Family.Name + " " + i.Symbol.Name));
         Assert.Single(new FilteredElementCollector(project).OfClass(typeof(Family)));
@@ -133,7 +135,7 @@ public class RibbonCommandTests : IDisposable
     }
 
     [Fact]
-    public void DisplayThenUpdateAttributes_AddsParameters_AndSetsThemOnTheNamedType()
+    public void DisplayThenUpdateAttributes_AddsParameters_AndSetsThemOnTheNamedTypeNotTheCurrent()
     {
         Press("LoadPS3");
         Press("Display");
@@ -146,7 +148,6 @@ public class RibbonCommandTests : IDisposable
 
         Press("ReplaceAttributes");
         Press("ReplaceAttributes"); // again: the parameters exist, values are set again
-        Assert.Same(dn50, manager.CurrentType);
         Assert.Equal(120 / 304.8, dn50.AsDouble(manager.get_Parameter("LENGTH")).Value, 9);
         Assert.Equal("A-100", dn50.AsString(manager.get_Parameter("ARTICLE")));
         Assert.Null(dn80.AsString(manager.get_Parameter("ARTICLE")));
