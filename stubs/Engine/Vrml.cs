@@ -57,10 +57,5 @@ namespace _VRML
 				w.WriteLine("}");
 			}
 		}
-
-		public void Save(string path)
-		{
-			using (StreamWriter w = new StreamWriter(path)) Write(w);
-		}
 	}
 }

@@ -18,7 +18,6 @@ namespace Autodesk.Revit.ApplicationServices
         /// <summary>The host program creates the session.</summary>
         public Application() { Create = new Autodesk.Revit.Creation.Application(); }
         public Autodesk.Revit.Creation.Application Create { get; }
-        public string VersionNumber => "2024";
         public string SharedParametersFilename { get; set; } = string.Empty;
 
         public DefinitionFile OpenSharedParameterFile()
@@ -68,13 +67,6 @@ namespace Autodesk.Revit.ApplicationServices
     {
         private readonly Application app;
         public ControlledApplication(Application app) { this.app = app; }
-        internal Application Session => app;
-        public Autodesk.Revit.Creation.Application Create => app.Create;
-        public string VersionNumber => app.VersionNumber;
-        public string SharedParametersFilename { get => app.SharedParametersFilename; set => app.SharedParametersFilename = value; }
-        public DefinitionFile OpenSharedParameterFile() => app.OpenSharedParameterFile();
-        public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing { add => app.FailuresProcessing += value; remove => app.FailuresProcessing -= value; }
-        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add => app.DocumentOpened += value; remove => app.DocumentOpened -= value; }
     }
 }
 
@@ -91,8 +83,6 @@ namespace Autodesk.Revit.DB
             building = false;
         }
 
-        // Export writes the file: a plain text listing of each solid's faces and their vertices.
-        public bool Export(string folder, string name, SATExportOptions options) => WriteExport(folder, name, ".sat", "SAT", options?.ids);
         public bool Export(string folder, string name, ICollection<ElementId> views, SATExportOptions options) => WriteExport(folder, name, ".sat", "SAT", null);
         private bool WriteExport(string folder, string name, string ext, string format, ICollection<ElementId> only)
         {
@@ -120,7 +110,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class SATExportOptions { internal ICollection<ElementId> ids; }
+    public partial class SATExportOptions { }
 
     internal static class Invariant
     {
@@ -130,11 +120,8 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.Attributes
 {
-    public enum TransactionMode { Automatic, Manual, ReadOnly }
-    public enum RegenerationOption { Automatic, Manual }
+    public enum TransactionMode { Manual }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public partial class TransactionAttribute : Attribute { public TransactionAttribute(TransactionMode mode) { Mode = mode; } public TransactionMode Mode { get; } }
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public partial class RegenerationAttribute : Attribute { public RegenerationAttribute(RegenerationOption option) { Option = option; } public RegenerationOption Option { get; } }
 }

@@ -14,10 +14,8 @@ namespace Autodesk.Revit.DB
         public static readonly ElementId InvalidElementId = new ElementId(-1);
         public ElementId(int id) { Value = id; }
         public ElementId(long id) { Value = id; }
-        public ElementId(BuiltInParameter p) { Value = (long)p; }
         public ElementId(BuiltInCategory c) { Value = (long)c; }
         public long Value { get; }
-        public int IntegerValue => (int)Value;
         public bool Equals(ElementId o) => !ReferenceEquals(o, null) && o.Value == Value;
         public override bool Equals(object o) => Equals(o as ElementId);
         public override int GetHashCode() => Value.GetHashCode();
@@ -25,8 +23,6 @@ namespace Autodesk.Revit.DB
         public override string ToString() => Value.ToString();
         public static bool operator ==(ElementId a, ElementId b) => ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
         public static bool operator !=(ElementId a, ElementId b) => !(a == b);
-        public static bool operator <(ElementId a, ElementId b) => a.Value < b.Value;
-        public static bool operator >(ElementId a, ElementId b) => a.Value > b.Value;
     }
 
     public partial class Element : IDisposable
@@ -39,18 +35,13 @@ namespace Autodesk.Revit.DB
         internal Element(Document d) { d?.AddElement(this); }
         public Document Document => doc;
         public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
-        public string UniqueId { get; internal set; } = Guid.NewGuid().ToString();
         public virtual string Name { get => name; set => name = value ?? string.Empty; }
         public Category Category { get; set; }
-        public ElementId GroupId { get; internal set; } = ElementId.InvalidElementId;
         internal ElementId typeId = ElementId.InvalidElementId;
-        public ElementId GetTypeId() => typeId;
         public virtual bool IsValidObject => doc != null && doc.elements.ContainsKey(Id) && doc.elements[Id] == this;
         public ParameterSet Parameters { get { var s = new ParameterSet(); foreach (var p in parameters) s.Insert(p); return s; } }
-        public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
         public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
         public Parameter get_Parameter(BuiltInParameter p) => parameters.FirstOrDefault(q => q.Definition is InternalDefinition d && d.BuiltInParameter == p);
-        public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(q => q.IsShared && q.GUID == guid);
         public Parameter get_Parameter(Definition d) => parameters.FirstOrDefault(q => q.Definition == d || q.Definition.Name == d.Name);
         /// <summary>Adds (or returns) a parameter of this element; the stand-in's way to give elements Revit's built-in parameters.</summary>
         internal Parameter AddParameter(Definition d, object value = null)
@@ -100,9 +91,6 @@ namespace Autodesk.Revit.DB
         internal Category(string name, ElementId id) { Name = name; Id = id; }
         public string Name { get; set; }
         public ElementId Id { get; }
-        public Material Material { get; set; }
-        public static Category GetCategory(Document document, BuiltInCategory c) => Get(c);
-        public static Category GetCategory(Document document, ElementId id) => Enum.IsDefined(typeof(BuiltInCategory), (int)id.Value) ? Get((BuiltInCategory)(int)id.Value) : null;
         internal static Category Get(BuiltInCategory c)
         {
             lock (builtIns)
@@ -121,12 +109,7 @@ namespace Autodesk.Revit.DB
     public partial class APIObjectSet<T> : IEnumerable<T>
     {
         internal readonly List<T> items = new List<T>();
-        public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
         public bool Insert(T item) { if (items.Contains(item)) return false; items.Add(item); return true; }
-        public bool Erase(T item) => items.Remove(item);
-        public bool Contains(T item) => items.Contains(item);
-        public void Clear() => items.Clear();
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -144,7 +127,6 @@ namespace Autodesk.Revit.DB
         internal readonly List<FailureMessage> failures = new List<FailureMessage>();
         internal Transaction transaction;
         private bool building;
-        internal readonly List<Document> loadedFrom = new List<Document>();
         private FamilyManager familyManager;
         private Family ownerFamily;
 
@@ -166,10 +148,8 @@ namespace Autodesk.Revit.DB
         }
         public Application Application { get; }
         public bool IsFamilyDocument { get; }
-        public bool IsReadOnly => false;
         public bool IsModified { get; internal set; }
         public bool IsModifiable => transaction != null && transaction.GetStatus() == TransactionStatus.Started;
-        public bool IsValidObject => Application == null || Application.documents.Contains(this);
         public string PathName { get; private set; }
         public string Title => PathName.Length == 0 ? (IsFamilyDocument ? "Family1" : "Project1") : Path.GetFileNameWithoutExtension(PathName);
         public FamilyManager FamilyManager => IsFamilyDocument ? familyManager : throw new InvalidOperationException("Not a family document.");
@@ -195,7 +175,6 @@ namespace Autodesk.Revit.DB
 
         public Element GetElement(ElementId id) => id != null && elements.TryGetValue(id, out var e) ? e : null;
         public Element GetElement(Reference r) => r == null ? null : GetElement(r.ElementId);
-        public Element GetElement(string uniqueId) => elements.Values.FirstOrDefault(e => e.UniqueId == uniqueId);
 
         public ICollection<ElementId> Delete(ElementId id) => Delete(new List<ElementId> { id });
         public ICollection<ElementId> Delete(ICollection<ElementId> ids)
@@ -220,8 +199,6 @@ namespace Autodesk.Revit.DB
 
         public FailureMessageKey PostFailure(FailureMessage m) { failures.Add(m); return new FailureMessageKey(failures.Count); }
 
-        public void Regenerate() { CheckModifiable(); foreach (var e in elements.Values) e.Invalidate(); }
-
         // Paint: keyed by element and face (faces come from the element's cached solid).
         public void Paint(ElementId elementId, Face face, ElementId materialId)
         {
@@ -230,9 +207,7 @@ namespace Autodesk.Revit.DB
             Keep((elementId, face));
             paint[(elementId, face)] = materialId;
         }
-        public void Paint(ElementId elementId, Face face, FamilyParameter familyParameter) => Paint(elementId, face, familyParameter?.Id ?? ElementId.InvalidElementId);
         public bool IsPainted(ElementId elementId, Face face) => paint.ContainsKey((elementId, face));
-        public void RemovePaint(ElementId elementId, Face face) { CheckModifiable(); Keep((elementId, face)); paint.Remove((elementId, face)); }
         private void Keep((ElementId, Face) key)
         {
             if (paint.TryGetValue(key, out var old)) Journal(() => paint[key] = old); else Journal(() => paint.Remove(key));
@@ -258,7 +233,6 @@ namespace Autodesk.Revit.DB
 
         // Saving writes a small text file listing the elements; loading a family reads the saved document back from memory.
         public void Save() { if (PathName.Length == 0) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has no path."); WriteTo(PathName); }
-        public void SaveAs(string filepath) => SaveAs(filepath, new SaveAsOptions());
         public void SaveAs(string filepath, SaveAsOptions options)
         {
             if (transaction != null && transaction.GetStatus() == TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is open.");
@@ -278,7 +252,6 @@ namespace Autodesk.Revit.DB
             Application.saved[Path.GetFullPath(path)] = this;
             IsModified = false;
         }
-        public bool Close() => Close(false);
         public bool Close(bool saveModified)
         {
             if (transaction != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has an open transaction.");
@@ -298,8 +271,6 @@ namespace Autodesk.Revit.DB
             try { targetDocument.LoadFamilyFrom(this, options, out var family); return family; }
             finally { targetDocument.building = false; }
         }
-        public bool LoadFamily(string filename) => LoadFamily(filename, null, out _);
-        public bool LoadFamily(string filename, out Family family) => LoadFamily(filename, null, out family);
         public bool LoadFamily(string filename, IFamilyLoadOptions options, out Family family)
         {
             CheckModifiable();

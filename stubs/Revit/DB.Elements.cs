@@ -31,17 +31,6 @@ namespace Autodesk.Revit.DB
         internal SketchPlane(Document d, Plane p) : base(d) { plane = p; }
         public Plane GetPlane() => plane;
         public static SketchPlane Create(Document document, Plane plane) => new SketchPlane(document, plane);
-        public static SketchPlane Create(Document document, ElementId datumId)
-        {
-            var rp = document.GetElement(datumId) as ReferencePlane ?? throw new Autodesk.Revit.Exceptions.ArgumentException("The id is not a reference plane.");
-            return new SketchPlane(document, rp.GetPlane());
-        }
-        public static SketchPlane Create(Document document, Reference planarFace)
-        {
-            var pf = planarFace?.geometryObject as PlanarFace;
-            if (pf == null) throw new Autodesk.Revit.Exceptions.ArgumentException("The reference is not a planar face.");
-            return new SketchPlane(document, Plane.CreateByNormalAndOrigin(pf.FaceNormal, pf.Origin));
-        }
     }
 
     public partial class Sketch : Element
@@ -74,7 +63,6 @@ namespace Autodesk.Revit.DB
     public partial class ModelCurve : CurveElement { internal ModelCurve(Document d, Curve c, SketchPlane p) : base(d, c, p) { } }
     public partial class ModelLine : ModelCurve { internal ModelLine(Document d, Curve c, SketchPlane p) : base(d, c, p) { } }
     public partial class ModelArc : ModelCurve { internal ModelArc(Document d, Curve c, SketchPlane p) : base(d, c, p) { } }
-    public partial class DetailCurve : CurveElement { internal DetailCurve(Document d, Curve c, View v) : base(d, c, null) { View = v; } public View View { get; } }
 
     public partial class CombinableElement : Element
     {
@@ -100,8 +88,6 @@ namespace Autodesk.Revit.DB
             AddParameter(BuiltInParameter.IS_VISIBLE_PARAM, "Visible", StorageType.Integer, 1, false, SpecTypeId.Boolean.YesNo);
         }
         public bool IsSolid { get => isSolid; set { doc?.CheckModifiable(); isSolid = value; get_Parameter(BuiltInParameter.ELEMENT_IS_CUTTING).value = value ? 0 : 1; } }
-        public bool Visible { get => get_Parameter(BuiltInParameter.IS_VISIBLE_PARAM).AsInteger() != 0; set => get_Parameter(BuiltInParameter.IS_VISIBLE_PARAM).Set(value ? 1 : 0); }
-        public Category Subcategory { get; set; }
         public FamilyElementVisibility GetVisibility() => visibility ?? new FamilyElementVisibility(FamilyElementVisibilityType.Model);
         public void SetVisibility(FamilyElementVisibility v) { doc?.CheckModifiable(); visibility = v; }
         private FamilyElementVisibility visibility;
@@ -129,7 +115,6 @@ namespace Autodesk.Revit.DB
             owned = new Element[] { Sketch };
         }
         public Sketch Sketch { get; }
-        public double StartOffset { get => start; set { doc?.CheckModifiable(); start = value; Invalidate(); } }
         public double EndOffset { get => end; set { doc?.CheckModifiable(); end = value; Invalidate(); } }
         private double start, end;
         internal override Solid BuildSolid() => Solid.CreateExtrusion(Sketch.Profile, Sketch.SketchPlane.GetPlane().Normal, start, end).Bind(Id);
@@ -156,7 +141,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum ProfilePlaneLocation { Start, Middle, End }
+    public enum ProfilePlaneLocation { Start }
     public abstract partial class SweepProfile { }
     public partial class CurveLoopsProfile : SweepProfile
     {
@@ -204,10 +189,8 @@ namespace Autodesk.Revit.DB
     public static partial class ElementTransformUtils
     {
         public static void MoveElement(Document document, ElementId elementToMove, XYZ translation) => Apply(document, elementToMove, Transform.CreateTranslation(translation));
-        public static void MoveElements(Document document, ICollection<ElementId> ids, XYZ translation) { foreach (var id in ids) MoveElement(document, id, translation); }
         public static void RotateElement(Document document, ElementId elementToRotate, Line axis, double angle) =>
             Apply(document, elementToRotate, Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
-        public static void RotateElements(Document document, ICollection<ElementId> ids, Line axis, double angle) { foreach (var id in ids) RotateElement(document, id, axis, angle); }
         private static void Apply(Document document, ElementId id, Transform t)
         {
             document.CheckModifiable();
@@ -220,11 +203,7 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<CombinableElement> list = new List<CombinableElement>();
         public int Size => list.Count;
-        public bool IsEmpty => list.Count == 0;
         public void Append(CombinableElement e) => list.Add(e);
-        public void Insert(CombinableElement e, int index) => list.Insert(index, e);
-        public void Clear() => list.Clear();
-        public CombinableElement this[int index] { get => list[index]; set => list[index] = value; }
         public IEnumerator GetEnumerator() => list.GetEnumerator();
     }
 
@@ -245,12 +224,6 @@ namespace Autodesk.Revit.DB
     public partial class Group : Element
     {
         internal readonly List<ElementId> members;
-        internal Group(Document d, ICollection<ElementId> ids) : base(d)
-        {
-            members = ids.ToList();
-            foreach (var id in members) { var e = d.GetElement(id); if (e != null) e.GroupId = Id; }
-        }
-        public IList<ElementId> GetMemberIds() => members.ToList();
         internal override IEnumerable<Element> Dependents() => members.Select(i => doc.GetElement(i)).Where(e => e != null).ToList();
     }
 
@@ -258,10 +231,7 @@ namespace Autodesk.Revit.DB
     {
         internal View(Document d) : base(d) { }
         public bool IsTemplate { get; internal set; }
-        public SketchPlane SketchPlane { get; set; }
     }
-
-    public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
 
     public partial class View3D : View
     {
@@ -270,7 +240,7 @@ namespace Autodesk.Revit.DB
 
     public partial class ImageType : ElementType { private ImageType(Document d) : base(d) { } }
 
-    public enum ImportPlacement { Centered, Origin, Shared, Site }
+    public enum ImportPlacement { Centered, Origin }
     public partial class BaseImportOptions { public ImportPlacement Placement { get; set; } = ImportPlacement.Centered; }
     public partial class DWGImportOptions : BaseImportOptions { }
     public partial class SATImportOptions : BaseImportOptions { }
@@ -281,8 +251,6 @@ namespace Autodesk.Revit.DB
         internal string FilePath { get; }
         internal ImportPlacement Placement { get; }
         private Transform transform = Transform.Identity;
-        public Transform GetTransform() => transform;
-        public Transform GetTotalTransform() => transform;
         internal override bool MoveBy(Transform t) { transform = t.Multiply(transform); return true; }
     }
 }
@@ -297,13 +265,9 @@ namespace Autodesk.Revit.Creation
         internal ItemFactoryBase(DB.Document d) { doc = d; }
         public ModelCurve NewModelCurve(Curve curve, SketchPlane sketchPlane) =>
             curve is Line ? new ModelLine(doc, curve, sketchPlane) : curve is Arc ? (ModelCurve)new ModelArc(doc, curve, sketchPlane) : new ModelCurve(doc, curve, sketchPlane);
-        public DetailCurve NewDetailCurve(View view, Curve geometryCurve) =>
-            new DetailCurve(doc, geometryCurve, view);
         public ReferencePlane NewReferencePlane(XYZ bubbleEnd, XYZ freeEnd, XYZ cutVec, View pView) => new ReferencePlane(doc, bubbleEnd, freeEnd, cutVec);
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, DB.Structure.StructuralType structuralType) =>
             new FamilyInstance(doc, symbol, Transform.CreateTranslation(location), null);
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, DB.Structure.StructuralType structuralType) =>
-            new FamilyInstance(doc, symbol, Transform.CreateTranslation(location), host);
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, XYZ referenceDirection, Element host, DB.Structure.StructuralType structuralType)
         {
             var x = referenceDirection.Normalize();
@@ -311,7 +275,6 @@ namespace Autodesk.Revit.Creation
             t.Origin = location; t.BasisX = x; t.BasisY = XYZ.BasisZ.CrossProduct(x); t.BasisZ = XYZ.BasisZ;
             return new FamilyInstance(doc, symbol, t, host);
         }
-        public Group NewGroup(ICollection<ElementId> elementIds) => new Group(doc, elementIds);
     }
 
     public partial class FamilyItemFactory : ItemFactoryBase
@@ -320,8 +283,6 @@ namespace Autodesk.Revit.Creation
         public Extrusion NewExtrusion(bool isSolid, CurveArrArray profile, SketchPlane sketchPlane, double end) => new Extrusion(doc, isSolid, profile, sketchPlane, end);
         public Sweep NewSweep(bool isSolid, CurveArray path, SketchPlane pathPlane, SweepProfile profile, int profileLocationCurveIndex, ProfilePlaneLocation profilePlaneLocation) =>
             new Sweep(doc, isSolid, path, pathPlane, profile, profileLocationCurveIndex, profilePlaneLocation);
-        public Revolution NewRevolution(bool isSolid, CurveArrArray profile, SketchPlane sketchPlane, Line axis, double startAngle, double endAngle) =>
-            new Revolution(doc, isSolid, profile, sketchPlane, axis, startAngle, endAngle);
     }
 
     public partial class Document : ItemFactoryBase
@@ -338,5 +299,5 @@ namespace Autodesk.Revit.Creation
 
 namespace Autodesk.Revit.DB.Structure
 {
-    public enum StructuralType { NonStructural, Beam, Brace, Column, Footing, UnknownFraming }
+    public enum StructuralType { NonStructural }
 }

@@ -26,7 +26,7 @@ namespace Autodesk.Revit.DB
         PG_STRUCTURAL, PG_STRUCTURAL_ANALYSIS, PG_TEXT, PG_TITLE, PG_VISIBILITY, PG_ADSK_MODEL_PROPERTIES,
     }
 
-    public enum BuiltInCategory { INVALID = -1, OST_GenericModel = -2000151, OST_Materials = -2000700 }
+    public enum BuiltInCategory { OST_GenericModel = -2000151, OST_Materials = -2000700 }
 
     /// <summary>Family part types (FAMILY_CONTENT_PART_TYPE holds the integer value).</summary>
     public enum PartType

@@ -20,7 +20,6 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<T> items = new List<T>();
         public int Size => items.Count;
-        public T get_Item(int index) => items[index];
         [System.Runtime.CompilerServices.IndexerName("ItemAt")]
         public T this[int index] { get => items[index]; set => items[index] = value; }
         public void Append(T item) => items.Add(item);
@@ -51,7 +50,6 @@ namespace Autodesk.Revit.DB
         public GeometryElement GetTransformed(Transform t) => new GeometryElement(objects.Select(o => o.Transformed(t)).ToList());
         internal override GeometryObject Transformed(Transform t) => GetTransformed(t);
         internal override IEnumerable<XYZ> Points() => objects.SelectMany(o => o.Points());
-        public BoundingBoxXYZ GetBoundingBox() => BoundingBoxXYZ.Of(Points());
     }
 
     public partial class GeometryInstance : GeometryObject
@@ -80,12 +78,7 @@ namespace Autodesk.Revit.DB
         public XYZ GetEndPoint(int index) => At(GetEndParameter(index));
         public XYZ Evaluate(double parameter, bool normalized) => At(normalized ? ComputeRawParameter(parameter) : parameter);
         public double ComputeRawParameter(double normalized) => p0 + normalized * (p1 - p0);
-        public virtual double Length
-        {
-            get { var ps = Polyline(1e-6); double l = 0; for (int i = 1; i < ps.Count; i++) l += ps[i].DistanceTo(ps[i - 1]); return l; }
-        }
         public Curve CreateTransformed(Transform transform) => Map(transform);
-        public Curve Clone() => Map(Transform.Identity);
         public IList<XYZ> Tessellate() => Polyline(1e-3);
         /// <summary>Even number of segments (the middle parameter is a vertex) with chord error below tol.</summary>
         internal virtual int Segments(double tol)
@@ -133,7 +126,6 @@ namespace Autodesk.Revit.DB
             if (l < XYZ.Tol) throw new Autodesk.Revit.Exceptions.ArgumentException("Curve length is too small for Revit's tolerance.");
             return new Line(endpoint1, endpoint2 - endpoint1) { p0 = 0, p1 = l };
         }
-        public override double Length => bound ? Math.Abs(p1 - p0) : double.PositiveInfinity;
         internal override int Segments(double tol) => 1;
         internal override Curve Map(Transform t)
         {
@@ -160,25 +152,10 @@ namespace Autodesk.Revit.DB
         public XYZ Normal => XDirection.CrossProduct(YDirection).Normalize();
         internal override double MaxRadius => Radius;
         internal override XYZ At(double t) => Center + (XDirection * Math.Cos(t) + YDirection * Math.Sin(t)) * Radius;
-        public override double Length => Radius * Math.Abs(p1 - p0);
-        public static Arc Create(Plane plane, double radius, double startAngle, double endAngle) => Create(plane.Origin, radius, startAngle, endAngle, plane.XVec, plane.YVec);
         public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis)
         {
             if (radius <= 0 || endAngle <= startAngle) throw new Autodesk.Revit.Exceptions.ArgumentException("The radius must be positive and endAngle greater than startAngle.");
             return new Arc(center, radius, xAxis, yAxis, startAngle, endAngle);
-        }
-        /// <summary>The arc from end0 through pointOnArc to end1.</summary>
-        public static Arc Create(XYZ end0, XYZ end1, XYZ pointOnArc)
-        {
-            XYZ a = pointOnArc - end0, b = end1 - end0, n = a.CrossProduct(b);
-            double nn = n.DotProduct(n);
-            if (nn < 1e-18) throw new Autodesk.Revit.Exceptions.ArgumentException("The points are collinear.");
-            // circumcenter of the triangle end0, pointOnArc, end1
-            XYZ c = end0 + (b.CrossProduct(n) * a.DotProduct(a) + n.CrossProduct(a) * b.DotProduct(b)) / (2 * nn);
-            XYZ normal = (pointOnArc - end0).CrossProduct(end1 - pointOnArc).Normalize();
-            XYZ x = (end0 - c).Normalize(), y = normal.CrossProduct(x);
-            double ang = x.AngleOnPlaneTo(end1 - c, normal);
-            return new Arc(c, end0.DistanceTo(c), x, y, 0, ang);
         }
         internal override Curve Map(Transform t)
         {
@@ -273,7 +250,6 @@ namespace Autodesk.Revit.DB
     {
         internal bool flip;
         public Reference Reference { get; internal set; }
-        public abstract double Area { get; }
         public abstract XYZ Evaluate(UV uv);
         /// <summary>Projection onto the face; null when the point does not project onto it.</summary>
         public abstract IntersectionResult Project(XYZ point);
@@ -319,7 +295,6 @@ namespace Autodesk.Revit.DB
         public override XYZ Evaluate(UV uv) => Origin + XVector * uv.U + YVector * uv.V;
         internal override XYZ RawNormal(UV uv) => Normal;
         internal bool Contains(UV uv) => Geo.EvenOdd(polys, uv);
-        public override double Area => Geo.Area(polys, out _);
         public override IntersectionResult Project(XYZ point)
         {
             var uv = ToUV(point);
@@ -383,16 +358,6 @@ namespace Autodesk.Revit.DB
             var n = du.CrossProduct(dv);
             return n.IsZeroLength() ? (p - Origin - Axis * (p - Origin).DotProduct(Axis)).Normalize() : n.Normalize();
         }
-        public override double Area
-        {
-            get
-            {   // Pappus: length of the profile times the path of each piece
-                var ps = profile.Polyline(1e-5); double s = 0;
-                for (int i = 1; i < ps.Count; i++) s += ps[i].DistanceTo(ps[i - 1]) * Radial((ps[i] + ps[i - 1]) / 2);
-                return s * (a1 - a0);
-            }
-        }
-        internal double Radial(XYZ p) { var d = p - Origin; return (d - Axis * d.DotProduct(Axis)).GetLength(); }
         public override IntersectionResult Project(XYZ point)
         {
             var d = point - Origin;

@@ -7,14 +7,6 @@ using Autodesk.Revit.DB.Visual;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class Color
-    {
-        public Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; }
-        public byte Red { get; set; }
-        public byte Green { get; set; }
-        public byte Blue { get; set; }
-    }
-
     public partial class Material : Element
     {
         internal Material(Document d, string name) : base(d)
@@ -33,37 +25,12 @@ namespace Autodesk.Revit.DB
             if (document.AllElements.OfType<Material>().Any(m => m.Name == name)) throw new Autodesk.Revit.Exceptions.ArgumentException("A material named '" + name + "' already exists.");
             return new Material(document, name).Id;
         }
-        public Material Duplicate(string name)
-        {
-            var m = new Material(doc, name)
-            {
-                Color = Color, Transparency = Transparency, Shininess = Shininess, Smoothness = Smoothness, MaterialClass = MaterialClass, MaterialCategory = MaterialCategory,
-                UseRenderAppearanceForShading = UseRenderAppearanceForShading, AppearanceAssetId = AppearanceAssetId, StructuralAssetId = StructuralAssetId, ThermalAssetId = ThermalAssetId
-            };
-            foreach (var p in parameters) m.AddParameter(p.Definition, p.value);
-            return m;
-        }
-        public Color Color { get; set; } = new Color(127, 127, 127);
         public int Transparency { get; set; }
         public int Shininess { get; set; } = 64;
-        public int Smoothness { get; set; } = 50;
-        public string MaterialClass { get; set; } = string.Empty;
-        public string MaterialCategory { get; set; } = string.Empty;
-        public bool UseRenderAppearanceForShading { get; set; }
-        public ElementId AppearanceAssetId { get; set; } = ElementId.InvalidElementId;
-        public ElementId StructuralAssetId { get; set; } = ElementId.InvalidElementId;
-        public ElementId ThermalAssetId { get; set; } = ElementId.InvalidElementId;
-        public void SetMaterialAspectByPropertySet(MaterialAspect aspect, ElementId propertySetId)
-        {
-            doc?.CheckModifiable();
-            if (aspect == MaterialAspect.Thermal) ThermalAssetId = propertySetId; else StructuralAssetId = propertySetId;
-        }
     }
 
-    public enum MaterialAspect { Structural, Thermal }
     public enum ThermalMaterialType { Undefined, Solid, Liquid, Gas }
-    public enum StructuralAssetClass { Undefined, Basic, Generic, Metal, Concrete, Wood, Liquid, Gas, Plastic }
-    public enum StructuralBehavior { Isotropic, Orthotropic, TransverseIsotropic }
+    public enum StructuralAssetClass { Metal }
 
     /// <summary>Thermal asset; its values become the parameters of the property set element made from it.</summary>
     public partial class ThermalAsset
@@ -71,7 +38,6 @@ namespace Autodesk.Revit.DB
         public ThermalAsset(string name, ThermalMaterialType type) { Name = name; ThermalMaterialType = type; }
         public string Name { get; set; }
         public ThermalMaterialType ThermalMaterialType { get; }
-        public StructuralBehavior Behavior { get; set; }
         public double ThermalConductivity { get; set; }
         public double SpecificHeat { get; set; }
         public double Density { get; set; }
@@ -88,7 +54,6 @@ namespace Autodesk.Revit.DB
         public StructuralAsset(string name, StructuralAssetClass assetClass) { Name = name; StructuralAssetClass = assetClass; }
         public string Name { get; set; }
         public StructuralAssetClass StructuralAssetClass { get; }
-        public StructuralBehavior Behavior { get; set; }
         public double Density { get; set; }
         public double ThermalExpansionCoefficient1 { get; set; }
         public double YoungModulus1 { get; set; }
@@ -140,19 +105,6 @@ namespace Autodesk.Revit.DB
         }
         public ThermalAsset GetThermalAsset() => Read(thermalNames, thermal?.Copy());
         public StructuralAsset GetStructuralAsset() => Read(structuralNames, structural?.Copy());
-        public void SetThermalAsset(ThermalAsset a) { doc?.CheckModifiable(); thermal = a.Copy(); foreach (var n in thermalNames) { var p = n.Split(':'); LookupParameter(p[0])?.Set((double)a.GetType().GetProperty(p[1]).GetValue(a)); } }
-        public void SetStructuralAsset(StructuralAsset a) { doc?.CheckModifiable(); structural = a.Copy(); foreach (var n in structuralNames) { var p = n.Split(':'); LookupParameter(p[0])?.Set((double)a.GetType().GetProperty(p[1]).GetValue(a)); } }
-    }
-
-    public partial class AppearanceAssetElement : Element
-    {
-        private Asset asset;
-        private AppearanceAssetElement(Document d, string name, Asset a) : base(d) { Name = name; asset = a; }
-        public static AppearanceAssetElement Create(Document document, string name, Asset asset) => new AppearanceAssetElement(document, name, asset ?? new Asset(name));
-        public static AppearanceAssetElement GetAppearanceAssetElementByName(Document document, string name) => document.AllElements.OfType<AppearanceAssetElement>().FirstOrDefault(a => a.Name == name);
-        public Asset GetRenderingAsset() => asset;
-        public void SetRenderingAsset(Asset a) { doc?.CheckModifiable(); asset = a; }
-        public AppearanceAssetElement Duplicate(string name) => new AppearanceAssetElement(doc, name, asset);
     }
 }
 
@@ -160,19 +112,9 @@ namespace Autodesk.Revit.DB.Visual
 {
     public partial class AssetProperty
     {
-        internal AssetProperty(string name) { Name = name; }
-        public string Name { get; }
     }
 
     public partial class Asset : AssetProperty
     {
-        internal readonly List<AssetProperty> properties = new List<AssetProperty>();
-        public Asset(string name) : base(name) { }
-        public int Size => properties.Count;
-        public string LibraryName { get; set; } = string.Empty;
-        public string Title { get; set; } = string.Empty;
-        public AssetProperty this[int index] => properties[index];
-        public AssetProperty FindByName(string name) => properties.FirstOrDefault(p => p.Name == name);
-        public void AddProperty(AssetProperty p) { properties.RemoveAll(q => q.Name == p.Name); properties.Add(p); }
     }
 }

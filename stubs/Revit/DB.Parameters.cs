@@ -17,7 +17,6 @@ namespace Autodesk.Revit.DB
         internal BuiltInParameterGroup parameterGroup = BuiltInParameterGroup.INVALID;
         protected Definition(string name, ForgeTypeId spec) { Name = name; this.spec = spec; }
         public string Name { get; internal set; }
-        public BuiltInParameterGroup ParameterGroup => parameterGroup;
         public ForgeTypeId GetGroupTypeId() => group ?? new ForgeTypeId(string.Empty);
         public ForgeTypeId GetDataType() => spec ?? new ForgeTypeId(string.Empty);
         internal virtual StorageType StorageType => StorageFor(spec);
@@ -44,7 +43,6 @@ namespace Autodesk.Revit.DB
             st == StorageType.Double ? SpecTypeId.Length : st == StorageType.String ? SpecTypeId.String.Text :
             new ForgeTypeId(st == StorageType.Integer ? "autodesk.spec:spec.int64-2.0.0" : "autodesk.spec.reference:material-1.0.0");
         public BuiltInParameter BuiltInParameter { get; } = BuiltInParameter.INVALID;
-        public bool Visible => true;
         internal override StorageType StorageType => storage ?? base.StorageType;
     }
 
@@ -63,10 +61,6 @@ namespace Autodesk.Revit.DB
         internal readonly DefinitionGroup group;
         internal readonly List<ExternalDefinition> list = new List<ExternalDefinition>();
         internal Definitions(DefinitionGroup g) { group = g; }
-        public int Size => list.Count;
-        public bool IsEmpty => list.Count == 0;
-        public Definition get_Item(string name) => list.FirstOrDefault(d => d.Name == name);
-        public bool Contains(Definition d) => list.Contains(d as ExternalDefinition);
         public IEnumerator<Definition> GetEnumerator() => list.Cast<Definition>().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -85,9 +79,6 @@ namespace Autodesk.Revit.DB
         internal readonly DefinitionFile file;
         internal readonly List<DefinitionGroup> list = new List<DefinitionGroup>();
         internal DefinitionGroups(DefinitionFile f) { file = f; }
-        public int Size => list.Count;
-        public bool IsEmpty => list.Count == 0;
-        public DefinitionGroup get_Item(string name) => list.FirstOrDefault(g => g.Name == name);
         public IEnumerator<DefinitionGroup> GetEnumerator() => list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -147,15 +138,9 @@ namespace Autodesk.Revit.DB
         internal bool readOnly;
         internal Parameter(Element e, Definition d) { owner = e; Definition = d; readOnly = (d as InternalDefinition)?.readOnly ?? false; }
         public Definition Definition { get; }
-        public Element Element => owner;
-        public ElementId Id => Definition is InternalDefinition i && i.BuiltInParameter != BuiltInParameter.INVALID ? new ElementId(i.BuiltInParameter) : ElementId.InvalidElementId;
         public StorageType StorageType => Definition.StorageType;
         public bool IsReadOnly => readOnly;
-        public bool IsShared => Definition is ExternalDefinition;
-        public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter is not shared.");
         public bool HasValue => value != null;
-        public bool UserModifiable => !readOnly;
-        public ForgeTypeId GetUnitTypeId() => Definition.GetDataType();
 
         public double AsDouble() => value is double d ? d : value is int i ? i : 0.0;
         public int AsInteger() => value is int i ? i : 0;

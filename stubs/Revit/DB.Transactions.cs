@@ -8,9 +8,9 @@ using Autodesk.Revit.DB.Events;
 
 namespace Autodesk.Revit.DB
 {
-    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Pending, Error, Proceed }
-    public enum FailureProcessingResult { Continue, ProceedWithCommit, WaitForUserInput, ProceedWithRollBack }
-    public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
+    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed }
+    public enum FailureProcessingResult { Continue, ProceedWithCommit, ProceedWithRollBack }
+    public enum FailureSeverity { None, Warning, Error }
 
     public partial class FailureHandlingOptions
     {
@@ -20,7 +20,6 @@ namespace Autodesk.Revit.DB
         public FailureHandlingOptions SetFailuresPreprocessor(IFailuresPreprocessor p) { preprocessor = p; return this; }
         public IFailuresPreprocessor GetFailuresPreprocessor() => preprocessor;
         public FailureHandlingOptions SetClearAfterRollback(bool v) { clearAfterRollback = v; return this; }
-        public bool GetClearAfterRollback() => clearAfterRollback;
     }
 
     public partial interface IFailuresPreprocessor
@@ -32,7 +31,6 @@ namespace Autodesk.Revit.DB
     {
         internal readonly FailureSeverity severity;
         internal readonly string description;
-        public FailureDefinitionId(Guid guid) : this(guid, FailureSeverity.Warning, string.Empty) { }
         internal FailureDefinitionId(Guid guid, FailureSeverity s, string text) { Guid = guid; severity = s; description = text; }
         public Guid Guid { get; }
         public override bool Equals(object o) => o is FailureDefinitionId f && f.Guid == Guid;
@@ -62,11 +60,8 @@ namespace Autodesk.Revit.DB
         public FailureMessage(FailureDefinitionId id) { Id = id; Severity = id.severity; }
         internal FailureDefinitionId Id { get; }
         internal FailureSeverity Severity { get; set; }
-        public FailureDefinitionId GetFailureDefinitionId() => Id;
         public string GetDescriptionText() => Id.description;
-        public FailureMessage SetFailingElement(ElementId id) { failing.Add(id); return this; }
         public FailureMessage SetFailingElements(ICollection<ElementId> ids) { failing.AddRange(ids); return this; }
-        public ICollection<ElementId> GetFailingElements() => failing.ToList();
     }
 
     public partial class FailureMessageAccessor
@@ -75,8 +70,6 @@ namespace Autodesk.Revit.DB
         internal FailureMessageAccessor(FailureMessage m) { message = m; }
         public FailureDefinitionId GetFailureDefinitionId() => message.Id;
         public string GetDescriptionText() => message.GetDescriptionText();
-        public FailureSeverity GetSeverity() => message.Severity;
-        public ICollection<ElementId> GetFailingElementIds() => message.GetFailingElements();
     }
 
     public partial class FailuresAccessor
@@ -86,19 +79,9 @@ namespace Autodesk.Revit.DB
         internal readonly List<FailureMessage> messages;
         internal bool rollBackRequested;
         internal FailuresAccessor(Document d, Transaction t, List<FailureMessage> m) { doc = d; transaction = t; messages = m; }
-        public Document GetDocument() => doc;
-        public string GetTransactionName() => transaction.GetName();
         public IList<FailureMessageAccessor> GetFailureMessages() => messages.Select(m => new FailureMessageAccessor(m)).ToList();
-        public IList<FailureMessageAccessor> GetFailureMessages(FailureSeverity s) => messages.Where(m => m.Severity == s).Select(m => new FailureMessageAccessor(m)).ToList();
         public FailureSeverity GetSeverity() => messages.Count == 0 ? FailureSeverity.None : messages.Max(m => m.Severity);
         public void DeleteAllWarnings() => messages.RemoveAll(m => m.Severity == FailureSeverity.Warning);
-        public void DeleteWarning(FailureMessageAccessor m)
-        {
-            if (m.GetSeverity() != FailureSeverity.Warning) throw new Autodesk.Revit.Exceptions.ArgumentException("The failure is not a warning.");
-            messages.Remove(m.message);
-        }
-        public void ResolveFailure(FailureMessageAccessor m) => messages.Remove(m.message);
-        public void RollBackPendingTransaction() { rollBackRequested = true; }
         public FailureHandlingOptions GetFailureHandlingOptions() => transaction.GetFailureHandlingOptions();
         public void SetFailureHandlingOptions(FailureHandlingOptions o) => transaction.SetFailureHandlingOptions(o);
     }
@@ -110,18 +93,12 @@ namespace Autodesk.Revit.DB
         private string name;
         private TransactionStatus status = TransactionStatus.Uninitialized;
         private FailureHandlingOptions options = new FailureHandlingOptions();
-        public Transaction(Document document) : this(document, null) { }
         public Transaction(Document document, string name) { doc = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document"); this.name = name; }
-        public bool IsValidObject => true;
-        public string GetName() => name;
-        public void SetName(string n) => name = n;
         public TransactionStatus GetStatus() => status;
         public bool HasStarted() => status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
         public FailureHandlingOptions GetFailureHandlingOptions() => options.Copy();
         public void SetFailureHandlingOptions(FailureHandlingOptions o) => options = o.Copy();
 
-        public TransactionStatus Start(string n) { name = n; return Start(); }
         public TransactionStatus Start()
         {
             if (HasStarted()) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has already been started.");
@@ -173,49 +150,11 @@ namespace Autodesk.Revit.DB
         public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
     }
 
-    public partial class SubTransaction : IDisposable
-    {
-        private readonly Document doc;
-        private Transaction owner;
-        private int mark;
-        private TransactionStatus status = TransactionStatus.Uninitialized;
-        public SubTransaction(Document document) { doc = document; }
-        public bool IsValidObject => true;
-        public TransactionStatus GetStatus() => status;
-        public bool HasStarted() => status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
-        public TransactionStatus Start()
-        {
-            owner = doc.transaction ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("A sub-transaction needs an open transaction.");
-            mark = owner.journal.Count;
-            return status = TransactionStatus.Started;
-        }
-        public TransactionStatus Commit() => status = TransactionStatus.Committed;
-        public TransactionStatus RollBack() { Document.Undo(doc, owner.journal, mark); return status = TransactionStatus.RolledBack; }
-        public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
-    }
-
     public partial class TransactionGroup : IDisposable
     {
         private readonly Document doc;
-        private string name;
         private TransactionStatus status = TransactionStatus.Uninitialized;
         internal readonly List<Action> journal = new List<Action>();
-        public TransactionGroup(Document document) : this(document, null) { }
-        public TransactionGroup(Document document, string name) { doc = document; this.name = name; }
-        public bool IsValidObject => true;
-        public string GetName() => name;
-        public void SetName(string n) => name = n;
-        public TransactionStatus GetStatus() => status;
-        public bool HasStarted() => status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
-        public TransactionStatus Start(string n) { name = n; return Start(); }
-        public TransactionStatus Start()
-        {
-            if (doc.transaction != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is open.");
-            doc.groups.Add(this);
-            return status = TransactionStatus.Started;
-        }
         private TransactionStatus Close(TransactionStatus s)
         {
             if (status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The group has not been started or has already ended.");
@@ -224,8 +163,6 @@ namespace Autodesk.Revit.DB
             else Document.Undo(doc, journal, 0);
             return status = s;
         }
-        public TransactionStatus Commit() => Close(TransactionStatus.Committed);
-        public TransactionStatus Assimilate() => Close(TransactionStatus.Committed);
         public TransactionStatus RollBack() => Close(TransactionStatus.RolledBack);
         public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
     }

@@ -9,7 +9,6 @@ namespace Autodesk.Revit.DB
 {
     public partial class ForgeTypeId : IEquatable<ForgeTypeId>
     {
-        public ForgeTypeId() : this(string.Empty) { }
         public ForgeTypeId(string typeId) { TypeId = typeId ?? string.Empty; }
         public string TypeId { get; }
         public bool Empty() => TypeId.Length == 0;

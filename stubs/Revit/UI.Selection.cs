@@ -7,7 +7,7 @@ using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.UI.Selection
 {
-    public enum ObjectType { Nothing, Element, PointOnElement, Edge, Face, LinkedElement, Subelement }
+    public enum ObjectType { Element }
 
     public partial interface ISelectionFilter
     {
@@ -29,24 +29,11 @@ namespace Autodesk.Revit.UI.Selection
                 .Select(e => new Reference(e))
                 .Where(r => type == ObjectType.Element || filter == null || filter.AllowReference(r, XYZ.Zero));
 
-        public Reference PickObject(ObjectType objectType) => PickObject(objectType, null, null);
-        public Reference PickObject(ObjectType objectType, string statusPrompt) => PickObject(objectType, null, statusPrompt);
-        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter) => PickObject(objectType, selectionFilter, null);
         public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
         {
             System.Console.WriteLine("[Revit] pick: " + (statusPrompt ?? objectType.ToString()));
             return Candidates(objectType, selectionFilter).FirstOrDefault()
                 ?? throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user aborted the pick operation.");
-        }
-        public IList<Reference> PickObjects(ObjectType objectType) => PickObjects(objectType, null, null);
-        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt) => PickObjects(objectType, null, statusPrompt);
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter) => PickObjects(objectType, selectionFilter, null);
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
-        {
-            System.Console.WriteLine("[Revit] pick: " + (statusPrompt ?? objectType.ToString()));
-            var list = Candidates(objectType, selectionFilter).ToList();
-            if (list.Count == 0) throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user aborted the pick operation.");
-            return list;
         }
     }
 }
