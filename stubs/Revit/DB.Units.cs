@@ -50,6 +50,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Amperes => U(); public static ForgeTypeId Volts => U(); public static ForgeTypeId OhmMeters => U();
         public static ForgeTypeId WattsPerMeterKelvin => U(); public static ForgeTypeId WattsPerSquareMeterKelvin => U();
         public static ForgeTypeId KilojoulesPerSquareMeterKelvin => U(); public static ForgeTypeId JoulesPerGramDegreeCelsius => U();
+        public static ForgeTypeId JoulesPerKilogramDegreeCelsius => U();
         public static ForgeTypeId NanogramsPerPascalSecondSquareMeter => U(); public static ForgeTypeId InverseDegreesCelsius => U();
     }
 
@@ -72,6 +73,10 @@ namespace Autodesk.Revit.DB
         public static partial class Boolean
         {
             public static ForgeTypeId YesNo => ForgeTypeId.Of("autodesk.spec:spec.", "bool");
+        }
+        public static partial class Int
+        {
+            public static ForgeTypeId Integer => ForgeTypeId.Of("autodesk.spec:spec.", "int64");
         }
     }
 
@@ -111,7 +116,7 @@ namespace Autodesk.Revit.DB
             ["cyclesPerSecond"] = (1, 0), ["centipoises"] = (1e-3 * Ft, 0),
             ["amperes"] = (1, 0), ["volts"] = (M * M, 0), ["ohmMeters"] = (M * M * M, 0),
             ["wattsPerMeterKelvin"] = (M, 0), ["wattsPerSquareMeterKelvin"] = (1, 0), ["kilojoulesPerSquareMeterKelvin"] = (1e3, 0),
-            ["joulesPerGramDegreeCelsius"] = (1e3 * M * M, 0), ["nanogramsPerPascalSecondSquareMeter"] = (1e-12 * Ft, 0),
+            ["joulesPerGramDegreeCelsius"] = (1e3 * M * M, 0), ["joulesPerKilogramDegreeCelsius"] = (M * M, 0), ["nanogramsPerPascalSecondSquareMeter"] = (1e-12 * Ft, 0),
             ["inverseDegreesCelsius"] = (1, 0),
         };
         private static (double f, double o) Get(ForgeTypeId unitTypeId)
