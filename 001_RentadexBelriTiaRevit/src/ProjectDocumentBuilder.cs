@@ -76,18 +76,7 @@ namespace Rentadex.BelriTia.Revit
         /// </summary>
         protected override unsafe void CreateContents(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
         {
-            StaticSubFamilyDocumentBuilder content = new StaticSubFamilyDocumentBuilder(application);
-            content.SourceDocument = (System.IntPtr)pMetaDocument;
-            content.TemplateFolder = context.TemplateFolder;
-            content.TargetFolder = targetFolder;
-            content.TargetFamily = context.TargetFamily;
-            content.TargetSymbol = context.TargetSymbol;
-            content.TargetPosition = context.ContentPosition;
-            content.HostDocument = context.TargetDocument;
-            content.UseContentIn2D = UseContentIn2D;
-            content.UseBoundingBoxIn2D = UseBoundingBoxIn2D;
-            context.ContentDocument = content.Construct();
-            context.CreatedFiles.Add(context.ContentDocument.PathName);
+            BuildSubFamily(context, pMetaDocument, targetFolder, context.TargetFamily, context.ContentPosition);
         }
 
         protected override FamilyInstance CreateFamilyInstance(Document cadDocument, FamilySymbol memberSymbol, XYZ placementOffset, Transform memberPosition)

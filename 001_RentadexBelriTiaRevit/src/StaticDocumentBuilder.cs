@@ -214,6 +214,27 @@ namespace Rentadex.BelriTia.Revit
 		}
 
 		/// <summary>
+		/// Builds the source as a sub-family of the context's target document, placed there at position; it
+		/// becomes the context's content document.
+		/// </summary>
+		protected unsafe StaticSubFamilyDocumentBuilder BuildSubFamily(StaticDocumentContext context, m3dDocumentC* pMetaDocument, string folder, string family, Transform position)
+		{
+			StaticSubFamilyDocumentBuilder content = new StaticSubFamilyDocumentBuilder(application);
+			content.SourceDocument = (IntPtr)pMetaDocument;
+			content.TemplateFolder = context.TemplateFolder;
+			content.TargetFolder = folder;
+			content.TargetFamily = family;
+			content.TargetSymbol = context.TargetSymbol;
+			content.TargetPosition = position;
+			content.HostDocument = context.TargetDocument;
+			content.UseContentIn2D = UseContentIn2D;
+			content.UseBoundingBoxIn2D = UseBoundingBoxIn2D;
+			context.ContentDocument = content.Construct();
+			context.CreatedFiles.Add(context.ContentDocument.PathName);
+			return content;
+		}
+
+		/// <summary>
 		/// Loads the meta document at path (held in source while the steps run), runs the steps, saves the
 		/// target and returns it.
 		/// </summary>

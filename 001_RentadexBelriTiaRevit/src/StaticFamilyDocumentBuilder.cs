@@ -69,18 +69,7 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		protected unsafe void BuildContentHierarchical(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
 		{
-			StaticSubFamilyDocumentBuilder content = new StaticSubFamilyDocumentBuilder(application);
-			content.SourceDocument = (IntPtr)pMetaDocument;
-			content.TemplateFolder = context.TemplateFolder;
-			content.TargetFolder = context.TargetFolder;
-			content.TargetFamily = context.TargetFamily + " Content";
-			content.TargetSymbol = context.TargetSymbol;
-			content.TargetPosition = context.ContentTransform;
-			content.HostDocument = context.TargetDocument;
-			content.UseContentIn2D = UseContentIn2D;
-			content.UseBoundingBoxIn2D = UseBoundingBoxIn2D;
-			context.ContentDocument = content.Construct();
-			context.CreatedFiles.Add(context.ContentDocument.PathName);
+			StaticSubFamilyDocumentBuilder content = BuildSubFamily(context, pMetaDocument, context.TargetFolder, context.TargetFamily + " Content", context.ContentTransform);
 			if (!buildCrossLinks)
 				return;
 			Transaction transaction = StartTransaction("CrossLinks", context.TargetDocument);
