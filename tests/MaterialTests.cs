@@ -80,24 +80,18 @@ public class MaterialTests
     }
 
     [Fact]
-    public void Apply_WritesEachMatClassValueThroughItsSetterAndConverter()
+    public void PartMaterial_GetsItsAssets_AndEachMatClassValueThroughItsSetterAndConverter()
     {
-        Assert.Equal(new[] { "DESCRIPTION", "MANUFACTURER", "TRANSPARENCY", "SHININESS", "DENSITY", "YOUNG_MODULUS", "THERMAL_CONDUCTIVITY", "SPECIFIC_HEAT" }, MaterialParameters.Names);
-        Document doc = new Application().NewFamilyDocument("Metric Generic Model.rft");
-        Material material = Modify(doc, () => (Material)doc.GetElement(Material.Create(doc, "Alloy")));
-        PropertySetElement structural = Modify(doc, () => PropertySetElement.Create(doc, new StructuralAsset("Alloy", StructuralAssetClass.Metal)));
-        PropertySetElement thermal = MaterialUtils.CreateThermalAssetElement(doc, "Alloy", "Solid");
-        var desc = new MaterialDesc("Alloy");
-        foreach (string value in new[] { "DESCRIPTION=Alloy plate", "TRANSPARENCY=30", "DENSITY=7850", "YOUNG_MODULUS=210000", "THERMAL_CONDUCTIVITY=50", "SPECIFIC_HEAT=460" })
-            desc.Parameters.Add(new MaterialParameterValue(value.Split('=')[0], value.Split('=')[1]));
+        Document doc = new SingleVariantFamilyDocumentBuilder(NewApp()) { SourcePath = Data("Part.xml"), UseBoundingBoxIn2D = false, BuildConnectors = false }.Construct();
+        Material material = new FilteredElementCollector(doc).OfClass(typeof(Material)).Cast<Material>().Single(m => m.Name == "TestSteel");
+        StructuralAsset structural = ((PropertySetElement)doc.GetElement(material.StructuralAssetId)).GetStructuralAsset();
+        ThermalAsset thermal = ((PropertySetElement)doc.GetElement(material.ThermalAssetId)).GetThermalAsset();
 
-        MaterialParameters.Apply(new MaterialContext(material, structural, thermal), desc);
-
-        Assert.Equal("Alloy plate", material.get_Parameter(BuiltInParameter.ALL_MODEL_DESCRIPTION).AsString());
+        Assert.Equal("Plate, steel", material.get_Parameter(BuiltInParameter.ALL_MODEL_DESCRIPTION).AsString());
         Assert.Equal(30, material.Transparency);
-        Assert.Equal(UnitUtils.ConvertToInternalUnits(7850, UnitTypeId.KilogramsPerCubicMeter), structural.GetStructuralAsset().Density, 9);
-        Assert.Equal(UnitUtils.ConvertToInternalUnits(210000, UnitTypeId.Megapascals), structural.GetStructuralAsset().YoungModulus1, 6);
-        Assert.Equal(UnitUtils.ConvertToInternalUnits(50, UnitTypeId.WattsPerMeterKelvin), thermal.GetThermalAsset().ThermalConductivity, 9);
-        Assert.Equal(UnitUtils.ConvertToInternalUnits(460, UnitTypeId.JoulesPerKilogramDegreeCelsius), thermal.GetThermalAsset().SpecificHeat, 9);
+        Assert.Equal(UnitUtils.ConvertToInternalUnits(7850, UnitTypeId.KilogramsPerCubicMeter), structural.Density, 9);
+        Assert.Equal(UnitUtils.ConvertToInternalUnits(210000, UnitTypeId.Megapascals), structural.YoungModulus1, 6);
+        Assert.Equal(UnitUtils.ConvertToInternalUnits(50, UnitTypeId.WattsPerMeterKelvin), thermal.ThermalConductivity, 9);
+        Assert.Equal(UnitUtils.ConvertToInternalUnits(460, UnitTypeId.JoulesPerKilogramDegreeCelsius), thermal.SpecificHeat, 9);
     }
 }

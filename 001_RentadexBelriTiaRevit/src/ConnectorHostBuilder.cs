@@ -16,6 +16,8 @@ namespace Rentadex.BelriTia.Revit
             center = XYZ.Zero;
             direction = XYZ.BasisZ;
             alignment = XYZ.BasisX;
+            connectorClass = "Pipe";
+            systemType = string.Empty;
         }
 
         /// <summary>Gets or sets the position to place the connector at.</summary>
@@ -39,7 +41,21 @@ namespace Rentadex.BelriTia.Revit
             set { alignment = value; }
         }
 
-        /// <summary>Creates a 10 mm host block behind the center and a pipe connector on its face along the direction; needs an open transaction.</summary>
+        /// <summary>Gets or sets the Revit connector class: Pipe, Duct or Electrical; any other is a pipe connector.</summary>
+        public string Class
+        {
+            get { return connectorClass; }
+            set { connectorClass = value; }
+        }
+
+        /// <summary>Gets or sets the connector's system type, a member name of its class's system type; empty takes OtherPipe, OtherAir or UndefinedSystemType.</summary>
+        public string SystemType
+        {
+            get { return systemType; }
+            set { systemType = value; }
+        }
+
+        /// <summary>Creates a 10 mm host block behind the center and a connector of the class on its face along the direction; needs an open transaction.</summary>
         public ConnectorElement Construct()
         {
             double size = UnitUtils.ConvertToInternalUnits(10.0, UnitTypeId.Millimeters);
@@ -54,13 +70,29 @@ namespace Rentadex.BelriTia.Revit
                 if (geometry is Solid)
                     foreach (Face face in ((Solid)geometry).Faces)
                         if (face is PlanarFace && ((PlanarFace)face).FaceNormal.IsAlmostEqualTo(direction))
-                            return ConnectorElement.CreatePipeConnector(document, Autodesk.Revit.DB.Plumbing.PipeSystemType.OtherPipe, face.Reference);
+                            return CreateConnector(face.Reference);
             throw new System.InvalidOperationException("The connector host has no face along the connector's direction.");
+        }
+
+        private ConnectorElement CreateConnector(Reference face)
+        {
+            if (connectorClass == "Duct")
+                return ConnectorElement.CreateDuctConnector(document, SystemTypeOr(Autodesk.Revit.DB.Mechanical.DuctSystemType.OtherAir), ConnectorProfileType.Rectangular, face);
+            if (connectorClass == "Electrical")
+                return ConnectorElement.CreateElectricalConnector(document, SystemTypeOr(Autodesk.Revit.DB.Electrical.ElectricalSystemType.UndefinedSystemType), face);
+            return ConnectorElement.CreatePipeConnector(document, SystemTypeOr(Autodesk.Revit.DB.Plumbing.PipeSystemType.OtherPipe), face);
+        }
+
+        private T SystemTypeOr<T>(T absent)
+        {
+            return systemType.Length > 0 ? (T)System.Enum.Parse(typeof(T), systemType) : absent;
         }
 
         private Document document;
         private XYZ center;
         private XYZ direction;
         private XYZ alignment;
+        private string connectorClass;
+        private string systemType;
     }
 }

@@ -26,6 +26,21 @@ namespace Rentadex.BelriTia.Revit
         static private IList<ConnectorTypeDesc> connectorTypes;
 
         /// <summary>
+        /// The descriptor of a catalog connector class, or null when the options configure none.
+        /// </summary>
+        static public ConnectorTypeDesc GetConnectorType(String classMapping)
+        {
+            foreach (ConnectorTypeDesc connectorType in connectorTypes)
+            {
+                if (connectorType.Name == classMapping)
+                {
+                    return connectorType;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Builds the descriptor of one catalog connector class from the option section
         /// "CPClassMapping.[classMapping]"; each key of its "Parameters" section is a Revit connector
         /// parameter, valued with the catalog variable and typed by the section beneath it.

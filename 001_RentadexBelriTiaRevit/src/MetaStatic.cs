@@ -223,22 +223,42 @@ namespace Rentadex.BelriTia.Revit
     }
 
     /// <summary>
-    /// The content document's material of that name (created when missing), given the part's material values.
+    /// The content document's material of that name (created when missing, with its thermal and structural assets),
+    /// given the part's material values.
     /// </summary>
     private static Material PartMaterial(StaticDocumentContext context, MaterialDesc desc)
     {
       Document document = context.ContentDocument;
       Material material = null;
+      bool created = false;
       Modify(context, "PartMaterial", () =>
       {
         foreach (Element element in new FilteredElementCollector(document).OfClass(typeof(Material)))
+        {
           if (element.Name == desc.Name)
+          {
             material = (Material)element;
+          }
+        }
         if (material == null)
+        {
           material = (Material)document.GetElement(Material.Create(document, desc.Name));
+          created = true;
+        }
       });
+      if (created)
+      {
+        PropertySetElement thermal = MaterialUtils.CreateThermalAssetElement(document, desc.Name, "Solid");
+        Modify(context, "PartMaterialAssets", () =>
+        {
+          material.StructuralAssetId = PropertySetElement.Create(document, new StructuralAsset(desc.Name, StructuralAssetClass.Generic)).Id;
+          material.ThermalAssetId = thermal.Id;
+        });
+      }
       if (material != null)
-        MaterialParameters.Apply(new MaterialContext(material), desc);
+      {
+        MaterialParameters.Apply(new MaterialContext(material, document.GetElement(material.StructuralAssetId) as PropertySetElement, document.GetElement(material.ThermalAssetId) as PropertySetElement), desc);
+      }
       return material;
     }
   }

@@ -374,7 +374,7 @@ namespace Rentadex.BelriTia.Revit
 
         /// <summary>
         /// With BuildSymbols each symbol gets a Yes/No parameter showing its contents; each configuration becomes a
-        /// family type that shows its symbols and holds its attribute values.
+        /// family type that shows its symbols and holds its own attribute values, the others empty.
         /// </summary>
         private void CreateConfigurations(StaticDocumentContext context)
         {
@@ -397,8 +397,11 @@ namespace Rentadex.BelriTia.Revit
                 manager.NewType(configuration.ConfigurationName);
                 foreach (SymbolInstance instance in symbolInstances.Values)
                     manager.Set(instance.FamilyParameter, configuration.Symbols.Contains(instance.SymbolName) ? 1 : 0);
-                foreach (KeyValuePair<string, string> attribute in configuration.MetaAttributes)
-                    manager.Set(metaAttributes[attribute.Key].Parameter, attribute.Value);
+                foreach (MetaAttributeDefinition attribute in metaAttributes.Values)
+                {
+                    string value;
+                    manager.Set(attribute.Parameter, configuration.MetaAttributes.TryGetValue(attribute.Name, out value) ? value : string.Empty);
+                }
             }
             transaction.Commit();
         }

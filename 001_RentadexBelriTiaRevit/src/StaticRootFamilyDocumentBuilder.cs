@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
@@ -144,8 +145,11 @@ namespace Rentadex.BelriTia.Revit
 		}
 
 		/// <summary>
-		/// With BuildConnectors, a pipe connector on a small host in the target for each CONNECTOR child of the
-		/// document's root (values name, type, x..rz with the connector facing local Z, diameter in millimetres).
+		/// With BuildConnectors, a connector on a small host in the target for each CONNECTOR child of the document's root
+		/// (values name, type, x..rz with the connector facing local Z). A type that ConnectorTypes describes gives the
+		/// connector's class and parameters, each from the node's value of its catalog variable converted to its Revit type;
+		/// the parameter of the descriptor's system type gives the connector's system type. Any other type is a pipe
+		/// connector with the value diameter.
 		/// </summary>
 		protected unsafe IList<ConnectorDesc> CreateConnectors(StaticDocumentContext context, m3dDocumentC* pMetaDocument, string instanceName)
 		{
@@ -153,23 +157,74 @@ namespace Rentadex.BelriTia.Revit
 			metaReaderC* reader = MetaReader.Reader;
 			metaTreePtrT* root = Module1.GetMetaRoot((mDocumentC*)pMetaDocument);
 			if (!buildConnectors)
+			{
 				return connectors;
+			}
 			for (int i = 0; i < Module1.GetChildCount(reader, root); ++i)
 			{
 				metaTreePtrT* node = Module1.GetChild(reader, root, i);
 				if (Module1.GetClassKey(reader, node) != "CONNECTOR")
+				{
 					continue;
+				}
 				Transform position = context.ContentTransform.Multiply(NodePosition(reader, node));
-				ConnectorDesc desc = new ConnectorDesc(Module1.GetValue(reader, node, "name") ?? string.Empty, new ConnectorTypeDesc(Module1.GetValue(reader, node, "type") ?? string.Empty), instanceName, position, false);
-				string diameter = Module1.GetValue(reader, node, "diameter") ?? "0";
-				desc.Parameters.Add(new ConnectorParameterValue { Name = "CONNECTOR_DIAMETER", Value = diameter, Units = "mm" });
+				string typeName = Module1.GetValue(reader, node, "type") ?? string.Empty;
+				ConnectorTypeDesc type = ConnectorTypes.GetConnectorType(typeName);
+				ConnectorDesc desc = new ConnectorDesc(Module1.GetValue(reader, node, "name") ?? string.Empty, type ?? new ConnectorTypeDesc(typeName), instanceName, position, false);
+				if (type == null)
+				{
+					desc.Parameters.Add(new ConnectorParameterValue { Name = "CONNECTOR_DIAMETER", Type = "System.Double", Value = Module1.GetValue(reader, node, "diameter") ?? "0", Units = "mm" });
+				}
+				else
+				{
+					foreach (ConnectorParameterDesc parameter in type.Parameters)
+					{
+						string value = Module1.GetValue(reader, node, parameter.Variable);
+						if (value != null)
+						{
+							desc.Parameters.Add(new ConnectorParameterValue { Name = parameter.Name, Type = parameter.SystemType, Value = TypeConversionUtils.Convert(TypeOf(parameter.VariableType), TypeOf(parameter.SystemType), value) });
+						}
+					}
+				}
+				ConnectorParameterValue system = desc.Parameters.FirstOrDefault(p => p.Type == desc.Type.SystemType);
 				Transaction transaction = StartTransaction("CreateConnector", context.TargetDocument);
-				ConnectorElement connector = new ConnectorHostBuilder(context.TargetDocument) { Center = position.Origin, Direction = position.BasisZ, Alignment = position.BasisX }.Construct();
-				connector.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).Set(UnitUtils.ConvertToInternalUnits(double.Parse(diameter, System.Globalization.CultureInfo.InvariantCulture), UnitTypeId.Millimeters));
+				ConnectorElement connector = new ConnectorHostBuilder(context.TargetDocument) { Center = position.Origin, Direction = position.BasisZ, Alignment = position.BasisX, Class = desc.Type.Class, SystemType = system != null ? system.Value : string.Empty }.Construct();
+				foreach (ConnectorParameterValue value in desc.Parameters)
+				{
+					SetConnectorParameter(connector.get_Parameter((BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), value.Name)), value);
+				}
 				transaction.Commit();
 				connectors.Add(desc);
 			}
 			return connectors;
+		}
+
+		/// <summary>
+		/// A system type is stored as its member's number, a length is given in millimetres and a voltage in volts.
+		/// </summary>
+		private static void SetConnectorParameter(Parameter parameter, ConnectorParameterValue value)
+		{
+			if (parameter.StorageType == StorageType.Integer)
+			{
+				parameter.Set((int)Enum.Parse(TypeOf(value.Type), value.Value));
+			}
+			else if (parameter.StorageType == StorageType.Double)
+			{
+				string units = parameter.Definition.GetDataType() == SpecTypeId.ElectricalPotential ? "V" : "mm";
+				parameter.Set(RevitUnitUtils.ConvertToInternalUnits(units, double.Parse(value.Value, System.Globalization.CultureInfo.InvariantCulture)));
+			}
+			else
+			{
+				parameter.Set(value.Value);
+			}
+		}
+
+		/// <summary>
+		/// A type by its full name, from this library, the framework or Revit's API.
+		/// </summary>
+		private static Type TypeOf(string name)
+		{
+			return Type.GetType(name) ?? typeof(Element).Assembly.GetType(name, true);
 		}
 	}
 }

@@ -82,19 +82,54 @@ namespace Rentadex.BelriTia.Revit
 		}
 
 		/// <summary>
-		/// Builds the family of the catalog part whose meta document "Path" names, with the family name
-		/// "Family" and type "Type" when given, and saves it into "TargetFolder" (the meta document's
-		/// folder when absent).
+		/// Builds the document of the catalog part whose source "Path" names, with the family name "Family" and type
+		/// "Type" when given and the builder has them, and saves it into "TargetFolder" (the source's folder when absent).
 		/// </summary>
 		public override int Execute()
 		{
 			string path = GetArgument("Path");
-			SingleVariantFamilyDocumentBuilder builder = new SingleVariantFamilyDocumentBuilder(ApplicationContext.UIContext);
-			builder.SourcePath = path;
+			DocumentBuilder builder = CreateBuilder(path);
 			builder.TargetFolder = GetArgument("TargetFolder") ?? System.IO.Path.GetDirectoryName(path);
+			return builder.Construct() != null ? 0 : 1;
+		}
+
+		/// <summary>
+		/// A DWG file is embedded in a family; a meta document whose root is a Drawing2D is drawn, one with the creation
+		/// option Configuration or Content becomes a configurator, one with ProjectTemplate is placed in a project, and
+		/// any other becomes the family of its single variant.
+		/// </summary>
+		private unsafe DocumentBuilder CreateBuilder(string path)
+		{
+			UIApplication application = ApplicationContext.UIContext;
+			if (path.EndsWith(".dwg", StringComparison.OrdinalIgnoreCase))
+			{
+				return new EmbeddedDWGDocumentBuilder(application) { SourcePath = path };
+			}
+			string classKey, configuration, projectTemplate;
+			mDocumentC* source = Module1.LoadMetaDocument(path);
+			try
+			{
+				classKey = Module1.GetClassKey(MetaReader.Reader, Module1.GetMetaRoot(source));
+				configuration = ConfigurationUtils.GetStringCreationOption(source, "Configuration", null) ?? ConfigurationUtils.GetStringCreationOption(source, "Content", null);
+				projectTemplate = ConfigurationUtils.GetStringCreationOption(source, "ProjectTemplate", null);
+			}
+			finally
+			{
+				Module1.ReleaseMetaDocument(source);
+			}
+			if (classKey == "Drawing2D")
+			{
+				return new DrawingDocumentBuilder(application) { SourcePath = path };
+			}
+			if (configuration == null && projectTemplate != null)
+			{
+				return new ProjectDocumentBuilder(application) { SourcePath = path };
+			}
+			StaticRootFamilyDocumentBuilder builder = configuration != null ? (StaticRootFamilyDocumentBuilder)new ConfiguratorDocumentBuilder(application) : new SingleVariantFamilyDocumentBuilder(application);
+			builder.SourcePath = path;
 			builder.TargetFamily = GetArgument("Family") ?? string.Empty;
 			builder.TargetSymbol = GetArgument("Type") ?? string.Empty;
-			return builder.Construct() != null ? 0 : 1;
+			return builder;
 		}
 	}
 

@@ -27,10 +27,12 @@ namespace Autodesk.Revit.DB
         }
         public int Transparency { get; set; }
         public int Shininess { get; set; } = 64;
+        public ElementId StructuralAssetId { get; set; } = ElementId.InvalidElementId;
+        public ElementId ThermalAssetId { get; set; } = ElementId.InvalidElementId;
     }
 
     public enum ThermalMaterialType { Undefined, Solid, Liquid, Gas }
-    public enum StructuralAssetClass { Metal }
+    public enum StructuralAssetClass { Generic, Metal }
 
     /// <summary>Thermal asset; its values become the parameters of the property set element made from it.</summary>
     public partial class ThermalAsset
