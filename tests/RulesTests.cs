@@ -28,7 +28,7 @@ namespace RentadexBelriTia.Tests
             Assert.Equal(304.8, RevitUnitUtils.ConvertFromInternalUnits("mm", 1.0), 9);
         }
 
-        // Issue 11: each symbol against a twin symbol of the same quantity; the old value fails.
+        // Issues 11, 20: each symbol against a twin symbol of the same quantity; the old value fails.
         [Theory]
         [InlineData("µm", 500, "mm", 0.5)]
         [InlineData("weeks", 1, "hrs", 168)]
@@ -41,6 +41,7 @@ namespace RentadexBelriTia.Tests
         [InlineData("mw/m2 k", 1000, "w/m2 k", 1)]
         [InlineData("10^-3w/m2 k", 1000, "w/m2 k", 1)]
         [InlineData("U/min", 60, "1/s", 1)]
+        [InlineData("kg/(m*s^2)", 1000, "pa", 1000)]
         public void MendedSymbolConvertsLikeItsTwin(string symbol, double value, string twin, double twinValue)
         {
             double expected = RevitUnitUtils.ConvertToInternalUnits(twin, twinValue);

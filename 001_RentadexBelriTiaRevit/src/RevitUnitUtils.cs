@@ -140,7 +140,7 @@ namespace Rentadex.BelriTia.Revit
             converters["pa"] = new RevitUnitConversion(UnitTypeId.Pascals, 1.0, 0.0);
             converters["psi"] = new RevitUnitConversion(UnitTypeId.PoundsForcePerSquareInch, 1.0, 0.0);
             converters["n/m^2"] = new RevitUnitConversion(UnitTypeId.NewtonsPerSquareMeter, 1.0, 0.0);
-            converters["kg/(m*s^2)"] = new RevitUnitConversion(UnitTypeId.KilogramsPerSquareMeter, 1.0, 0.0);
+            converters["kg/(m*s^2)"] = new RevitUnitConversion(UnitTypeId.Pascals, 1.0, 0.0);
             converters["bar"] = new RevitUnitConversion(UnitTypeId.Bars, 1.0, 0.0);
             // Millibar reuses bar: 250 mbar is read as 250 bar and multiplied by 0.001, which
             // gives the internal pressure of 0.25 bar.

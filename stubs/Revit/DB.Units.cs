@@ -39,7 +39,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Newtons => U(); public static ForgeTypeId NewtonsPerMeter => U(); public static ForgeTypeId NewtonMeters => U();
         public static ForgeTypeId Pascals => U(); public static ForgeTypeId Kilopascals => U(); public static ForgeTypeId Megapascals => U();
         public static ForgeTypeId NewtonsPerSquareMeter => U(); public static ForgeTypeId Bars => U(); public static ForgeTypeId PoundsForcePerSquareInch => U();
-        public static ForgeTypeId KilogramsPerSquareMeter => U(); public static ForgeTypeId KilogramsPerCubicMeter => U();
+        public static ForgeTypeId KilogramsPerCubicMeter => U();
         public static ForgeTypeId KilometersPerHour => U(); public static ForgeTypeId MetersPerSecond => U();
         public static ForgeTypeId CubicMetersPerHour => U(); public static ForgeTypeId CubicMetersPerSecond => U(); public static ForgeTypeId LitersPerSecond => U();
         public static ForgeTypeId KilogramsPerHour => U(); public static ForgeTypeId KilogramsPerMinute => U(); public static ForgeTypeId KilogramsPerSecond => U();
@@ -106,7 +106,7 @@ namespace Autodesk.Revit.DB
             ["newtons"] = (M, 0), ["newtonsPerMeter"] = (1, 0), ["newtonMeters"] = (M * M, 0),
             ["pascals"] = (Ft, 0), ["kilopascals"] = (1e3 * Ft, 0), ["megapascals"] = (1e6 * Ft, 0), ["newtonsPerSquareMeter"] = (Ft, 0),
             ["bars"] = (1e5 * Ft, 0), ["poundsForcePerSquareInch"] = (6894.757293168361 * Ft, 0),
-            ["kilogramsPerSquareMeter"] = (Ft * Ft, 0), ["kilogramsPerCubicMeter"] = (Ft * Ft * Ft, 0),
+            ["kilogramsPerCubicMeter"] = (Ft * Ft * Ft, 0),
             ["kilometersPerHour"] = (M / 3.6, 0), ["metersPerSecond"] = (M, 0),
             ["cubicMetersPerHour"] = (M * M * M / 3600, 0), ["cubicMetersPerSecond"] = (M * M * M, 0), ["litersPerSecond"] = (1e-3 * M * M * M, 0),
             ["kilogramsPerHour"] = (1.0 / 3600, 0), ["kilogramsPerMinute"] = (1.0 / 60, 0), ["kilogramsPerSecond"] = (1, 0),
