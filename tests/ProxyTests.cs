@@ -183,6 +183,8 @@ namespace Rentadex.BelriTia.Tests
             Assert.Equal(-1, count.SetValue("seven"));
             Assert.IsType<FormatException>(helper.Error);
             Assert.Equal(7, count.GetValue());
+            Assert.Null(family.AddAttribute("Size", 1, 2, "seven", null));
+            Assert.Null(doc.FamilyManager.get_Parameter("Size"));
 
             Scripting.Modify(doc, () => doc.FamilyManager.SetFormula(doc.FamilyManager.get_Parameter("Count"), "3"));
             Assert.Equal(-1, count.SetValue(8));

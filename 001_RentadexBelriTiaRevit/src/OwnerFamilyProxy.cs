@@ -33,7 +33,11 @@ namespace Rentadex.BelriTia.Revit
 				FamilyParameter parameter = null;
 				ProxyUtils.Modify(document, "AddAttribute", () => parameter = manager.AddParameter(name, BuiltInParameterGroup.PG_DATA, spec, false));
 				AttributeProxy attribute = new FamilyTypeParameterProxy(scriptingRoot, document, manager.CurrentType, parameter);
-				if (value != null && manager.CurrentType != null && attribute.SetValue(value) != 0) throw Helper.Error;
+				if (value != null && manager.CurrentType != null && attribute.SetValue(value) != 0)
+				{
+					ProxyUtils.Modify(document, "AddAttribute", () => manager.RemoveParameter(parameter));
+					throw Helper.Error;
+				}
 				return attribute;
 			});
 		}
