@@ -133,7 +133,6 @@ namespace Autodesk.Revit.DB
                 return status = TransactionStatus.RolledBack;
             }
             End();
-            doc.groups.LastOrDefault()?.journal.AddRange(journal);
             return status = TransactionStatus.Committed;
         }
 
@@ -150,26 +149,8 @@ namespace Autodesk.Revit.DB
         public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
     }
 
-    public partial class TransactionGroup : IDisposable
-    {
-        private readonly Document doc;
-        private TransactionStatus status = TransactionStatus.Uninitialized;
-        internal readonly List<Action> journal = new List<Action>();
-        private TransactionStatus Close(TransactionStatus s)
-        {
-            if (status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The group has not been started or has already ended.");
-            doc.groups.Remove(this);
-            if (s == TransactionStatus.Committed) doc.groups.LastOrDefault()?.journal.AddRange(journal);
-            else Document.Undo(doc, journal, 0);
-            return status = s;
-        }
-        public TransactionStatus RollBack() => Close(TransactionStatus.RolledBack);
-        public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
-    }
-
     public partial class Document
     {
-        internal readonly List<TransactionGroup> groups = new List<TransactionGroup>();
         internal void Journal(Action undo) => transaction?.journal.Add(undo);
         internal static void Undo(Document doc, List<Action> journal, int mark)
         {
