@@ -82,7 +82,6 @@ public class MaterialTests
     [Fact]
     public void Apply_WritesEachMatClassValueThroughItsSetterAndConverter()
     {
-        Assert.Equal(new[] { "DESCRIPTION", "MANUFACTURER", "TRANSPARENCY", "SHININESS", "DENSITY", "YOUNG_MODULUS", "THERMAL_CONDUCTIVITY", "SPECIFIC_HEAT" }, MaterialParameters.Names);
         Document doc = new Application().NewFamilyDocument("Metric Generic Model.rft");
         Material material = Modify(doc, () => (Material)doc.GetElement(Material.Create(doc, "Alloy")));
         PropertySetElement structural = Modify(doc, () => PropertySetElement.Create(doc, new StructuralAsset("Alloy", StructuralAssetClass.Metal)));

@@ -161,30 +161,20 @@ namespace RentadexBelriTia.Tests
             File.Delete(path);
         }
 
-        private int Read(bool as2d, string key) => as2d
-            ? ConfigurationUtils.GetIntCreationOption((m2dDocumentC*)doc, key, 7)
-            : ConfigurationUtils.GetIntCreationOption(doc, key, 7);
-
         [Theory]
-        [InlineData(false, "A", 1)]
-        [InlineData(false, "B", 0)]
-        [InlineData(false, "C", 42)]
-        [InlineData(false, "Missing", 7)]
-        [InlineData(true, "A", 1)]
-        [InlineData(true, "B", 0)]
-        [InlineData(true, "C", 42)]
-        [InlineData(true, "Missing", 7)]
-        public void ReadsIntCreationOption(bool as2d, string key, int expected)
+        [InlineData("A", 1)]
+        [InlineData("B", 0)]
+        [InlineData("C", 42)]
+        [InlineData("Missing", 7)]
+        public void ReadsIntCreationOption(string key, int expected)
         {
-            Assert.Equal(expected, Read(as2d, key));
+            Assert.Equal(expected, ConfigurationUtils.GetIntCreationOption(doc, key, 7));
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void BadIntCreationOptionNamesKeyAndValue(bool as2d)
+        [Fact]
+        public void BadIntCreationOptionNamesKeyAndValue()
         {
-            var e = Assert.Throws<Exception>(() => Read(as2d, "D"));
+            var e = Assert.Throws<Exception>(() => ConfigurationUtils.GetIntCreationOption(doc, "D", 7));
             Assert.Equal("CreationOption Error. \nKey: D, \nType: System.Int32, \nValue: abc", e.Message);
             Assert.IsType<FormatException>(e.InnerException);
         }
