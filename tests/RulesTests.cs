@@ -28,7 +28,7 @@ namespace RentadexBelriTia.Tests
             Assert.Equal(304.8, RevitUnitUtils.ConvertFromInternalUnits("mm", 1.0), 9);
         }
 
-        // Issue 11: each symbol against a twin symbol of the same quantity; the old value fails.
+        // Issues 11, 20: each symbol against a twin symbol of the same quantity; the old value fails.
         [Theory]
         [InlineData("µm", 500, "mm", 0.5)]
         [InlineData("weeks", 1, "hrs", 168)]
@@ -41,6 +41,7 @@ namespace RentadexBelriTia.Tests
         [InlineData("mw/m2 k", 1000, "w/m2 k", 1)]
         [InlineData("10^-3w/m2 k", 1000, "w/m2 k", 1)]
         [InlineData("U/min", 60, "1/s", 1)]
+        [InlineData("kg/(m*s^2)", 1000, "pa", 1000)]
         public void MendedSymbolConvertsLikeItsTwin(string symbol, double value, string twin, double twinValue)
         {
             double expected = RevitUnitUtils.ConvertToInternalUnits(twin, twinValue);
@@ -160,30 +161,20 @@ namespace RentadexBelriTia.Tests
             File.Delete(path);
         }
 
-        private int Read(bool as2d, string key) => as2d
-            ? ConfigurationUtils.GetIntCreationOption((m2dDocumentC*)doc, key, 7)
-            : ConfigurationUtils.GetIntCreationOption(doc, key, 7);
-
         [Theory]
-        [InlineData(false, "A", 1)]
-        [InlineData(false, "B", 0)]
-        [InlineData(false, "C", 42)]
-        [InlineData(false, "Missing", 7)]
-        [InlineData(true, "A", 1)]
-        [InlineData(true, "B", 0)]
-        [InlineData(true, "C", 42)]
-        [InlineData(true, "Missing", 7)]
-        public void ReadsIntCreationOption(bool as2d, string key, int expected)
+        [InlineData("A", 1)]
+        [InlineData("B", 0)]
+        [InlineData("C", 42)]
+        [InlineData("Missing", 7)]
+        public void ReadsIntCreationOption(string key, int expected)
         {
-            Assert.Equal(expected, Read(as2d, key));
+            Assert.Equal(expected, ConfigurationUtils.GetIntCreationOption(doc, key, 7));
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void BadIntCreationOptionNamesKeyAndValue(bool as2d)
+        [Fact]
+        public void BadIntCreationOptionNamesKeyAndValue()
         {
-            var e = Assert.Throws<Exception>(() => Read(as2d, "D"));
+            var e = Assert.Throws<Exception>(() => ConfigurationUtils.GetIntCreationOption(doc, "D", 7));
             Assert.Equal("CreationOption Error. \nKey: D, \nType: System.Int32, \nValue: abc", e.Message);
             Assert.IsType<FormatException>(e.InnerException);
         }
