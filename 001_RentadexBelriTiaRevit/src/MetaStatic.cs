@@ -79,12 +79,16 @@ namespace Rentadex.BelriTia.Revit
       Transform frame = context.MemberTransform.Multiply(Position(context, reader, node));
       SketchBuilder sketch = new SketchBuilder(frame, 0.0);
       if (Module1.GetValue(reader, node, "points") != null)
+      {
         sketch.AddPolygon(Points(reader, node, "points"));
+      }
       for (int i = 0; i < Module1.GetChildCount(reader, node); ++i)
       {
         metaTreePtrT* child = Module1.GetChild(reader, node, i);
         if (Module1.GetClassKey(reader, child) == "SKETCH")
+        {
           sketch.AddPolygon(Points(reader, child, "points"));
+        }
       }
       double height = Length(reader, node, "height");
       Modify(context, isVoid ? "CUT" : "BASE", () => context.AddBody(Shape(context, new ExtrusionBuilder(context.ContentDocument) { Position = frame, Profile = sketch.Sketch, Length = height, IsVoid = isVoid }.Construct())));
@@ -97,7 +101,9 @@ namespace Rentadex.BelriTia.Revit
     {
       body.SetVisibility(context.ContentVisibility.Native());
       if (body.IsSolid && context.PartMaterial != null)
+      {
         body.get_Parameter(BuiltInParameter.MATERIAL_ID_PARAM).Set(context.PartMaterial.Id);
+      }
       return body;
     }
   }
@@ -166,12 +172,16 @@ namespace Rentadex.BelriTia.Revit
         transaction.Start();
         change();
         if (transaction.Commit() != TransactionStatus.Committed)
+        {
           context.AddError();
+        }
       }
       catch (Exception)
       {
         if (transaction.GetStatus() == TransactionStatus.Started)
+        {
           transaction.RollBack();
+        }
         context.AddError();
       }
     }
@@ -184,8 +194,14 @@ namespace Rentadex.BelriTia.Revit
       StaticDocumentContext context = Context<StaticDocumentContext>(data);
       Transform outer = context.MemberTransform;
       context.MemberTransform = outer.Multiply(Position(context, reader, node));
-      try { Module1.ExecuteChildren(reader, node, data); }
-      finally { context.MemberTransform = outer; }
+      try
+      {
+        Module1.ExecuteChildren(reader, node, data);
+      }
+      finally
+      {
+        context.MemberTransform = outer;
+      }
     }
   }
 
@@ -210,16 +226,23 @@ namespace Rentadex.BelriTia.Revit
           {
             string value = Module1.GetValue(reader, node, name);
             if (value != null)
+            {
               desc.Parameters.Add(new MaterialParameterValue(name, value));
+            }
           }
           context.PartMaterial = PartMaterial(context, desc);
         }
         Module1.ExecuteChildren(reader, node, data);
         context.Merge();
         if (context.RollBackOnError && context.Errors > 0)
+        {
           context.DestroyCurrentPart();
+        }
       }
-      finally { context.MemberTransform = outer; }
+      finally
+      {
+        context.MemberTransform = outer;
+      }
     }
 
     /// <summary>
@@ -288,12 +311,26 @@ namespace Rentadex.BelriTia.Revit
       {
         ReferencePlane plane = document.FamilyCreate.NewReferencePlane(frame.Origin - frame.BasisX, frame.Origin + frame.BasisX, frame.BasisY, document.ActiveView);
         if (name.Length > 0)
+        {
           plane.Name = name;
+        }
         ReferencePlaneDesc desc = new ReferencePlaneDesc(direction, orientation, plane.GetReference());
-        if (axis == "X") context.ContentXReference = desc;
-        else if (axis == "Y") context.ContentYReference = desc;
-        else if (axis == "Z") context.ContentZReference = desc;
-        else if (axis == "A") context.ContentAttachmentPlane = desc;
+        if (axis == "X")
+        {
+          context.ContentXReference = desc;
+        }
+        else if (axis == "Y")
+        {
+          context.ContentYReference = desc;
+        }
+        else if (axis == "Z")
+        {
+          context.ContentZReference = desc;
+        }
+        else if (axis == "A")
+        {
+          context.ContentAttachmentPlane = desc;
+        }
       });
     }
   }
@@ -314,8 +351,12 @@ namespace Rentadex.BelriTia.Revit
       {
         SketchPlane plane = SketchPlane.Create(document, Plane.CreateByOriginAndBasis(frame.Origin, frame.BasisX, frame.BasisY));
         foreach (CurveArray loop in sketch.Sketch)
+        {
           foreach (Curve curve in loop)
+          {
             context.AddElement(document.FamilyCreate.NewModelCurve(curve, plane));
+          }
+        }
       });
     }
   }
@@ -353,7 +394,9 @@ namespace Rentadex.BelriTia.Revit
       {
         CurveArray curves = new CurveArray();
         for (int i = 1; i < path.Count; ++i)
+        {
           curves.Append(Line.CreateBound(path[i - 1], path[i]));
+        }
         XYZ along = (path[1] - path[0]).Normalize();
         Transform section = Transform.Identity;
         section.Origin = path[0];

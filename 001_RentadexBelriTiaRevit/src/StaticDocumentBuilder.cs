@@ -113,7 +113,9 @@ namespace Rentadex.BelriTia.Revit
 			double[] v = new double[6];
 			string[] names = { "x", "y", "z", "rx", "ry", "rz" };
 			for (int i = 0; i < 6; ++i)
+			{
 				v[i] = double.Parse(Module1.GetValue(reader, node, names[i]) ?? "0", CultureInfo.InvariantCulture);
+			}
 			return Position(v);
 		}
 
@@ -148,17 +150,25 @@ namespace Rentadex.BelriTia.Revit
 			string[] names = { "Center (Left/Right)", "Center (Front/Back)", "Ref. Level" };
 			ReferencePlane[] planes = new ReferencePlane[3];
 			foreach (ReferencePlane plane in DocumentUtils.ListReferencePlanes(document))
+			{
 				for (int i = 0; i < 3; ++i)
+				{
 					if (planes[i] == null && Math.Abs(plane.GetPlane().Normal.DotProduct(axes[i])) > 0.99999999 && Math.Abs(plane.GetPlane().Origin.DotProduct(axes[i])) < 1.0E-08)
+					{
 						planes[i] = plane;
+					}
+				}
+			}
 			Transaction transaction = StartTransaction("ConfigureReferencePlanes", document);
 			// A plane along the next axis with its cut vector along the one after is normal to the axis.
 			for (int i = 0; i < 3; ++i)
+			{
 				if (planes[i] == null)
 				{
 					planes[i] = Factory(document).NewReferencePlane(XYZ.Zero, axes[(i + 1) % 3], axes[(i + 2) % 3], document.ActiveView);
 					planes[i].Name = names[i];
 				}
+			}
 			transaction.Commit();
 			context.ContentXReference = new ReferencePlaneDesc(ReferenceDirection.XAxis, ReferenceOrientation.Aligned, planes[0].GetReference());
 			context.ContentYReference = new ReferencePlaneDesc(ReferenceDirection.YAxis, ReferenceOrientation.Aligned, planes[1].GetReference());
@@ -172,7 +182,9 @@ namespace Rentadex.BelriTia.Revit
 		{
 			ReferencePlane plane = FindReferencePlane(context.TargetDocument, XYZ.BasisZ);
 			if (plane != null)
+			{
 				context.ContentAttachmentPlane = new ReferencePlaneDesc(ReferenceDirection.ZAxis, ReferenceOrientation.Aligned, plane.GetReference());
+			}
 		}
 
 		/// <summary>
@@ -184,7 +196,9 @@ namespace Rentadex.BelriTia.Revit
 			try
 			{
 				if (!memberSymbol.IsActive)
+				{
 					memberSymbol.Activate();
+				}
 				XYZ direction = new XYZ(memberPosition.BasisX.X, memberPosition.BasisX.Y, 0.0);
 				FamilyInstance instance = Factory(cadDocument).NewFamilyInstance(memberPosition.OfPoint(placementOffset), memberSymbol, direction.IsZeroLength() ? XYZ.BasisX : direction, null, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
 				transaction.Commit();
@@ -208,7 +222,9 @@ namespace Rentadex.BelriTia.Revit
 			{
 				FamilySymbol candidate = (FamilySymbol)host.GetElement(id);
 				if (symbol == null || candidate.Name == symbolName)
+				{
 					symbol = candidate;
+				}
 			}
 			return symbol;
 		}

@@ -60,7 +60,9 @@ namespace Rentadex.BelriTia.Revit
 			context.ContentDocument = context.TargetDocument;
 			MetaReader.Execute(Module1.GetMetaRoot((mDocumentC*)pMetaDocument), context);
 			if (UseBoundingBoxIn2D)
+			{
 				CreateBoundingBox(context);
+			}
 		}
 
 		/// <summary>
@@ -71,11 +73,15 @@ namespace Rentadex.BelriTia.Revit
 		{
 			StaticSubFamilyDocumentBuilder content = BuildSubFamily(context, pMetaDocument, context.TargetFolder, context.TargetFamily + " Content", context.ContentTransform);
 			if (!buildCrossLinks)
+			{
 				return;
+			}
 			Transaction transaction = StartTransaction("CrossLinks", context.TargetDocument);
 			FamilyManager manager = context.TargetDocument.FamilyManager;
 			foreach (Parameter parameter in content.Instance.Parameters.Cast<Parameter>().Where(p => !p.IsReadOnly && p.Definition is InternalDefinition && ((InternalDefinition)p.Definition).BuiltInParameter == BuiltInParameter.INVALID))
+			{
 				manager.AssociateElementParameterToFamilyParameter(parameter, manager.get_Parameter(parameter.Definition.Name) ?? manager.AddParameter(parameter.Definition.Name, parameter.Definition.GetGroupTypeId(), parameter.Definition.GetDataType(), true));
+			}
 			transaction.Commit();
 		}
 
@@ -90,9 +96,13 @@ namespace Rentadex.BelriTia.Revit
 			{
 				BoundingBoxXYZ b = form.get_BoundingBox(null);
 				if (b == null)
+				{
 					continue;
+				}
 				if (box == null)
+				{
 					box = new BoundingBoxXYZ { Min = b.Min, Max = b.Max };
+				}
 				else
 				{
 					box.Min = new XYZ(Math.Min(box.Min.X, b.Min.X), Math.Min(box.Min.Y, b.Min.Y), Math.Min(box.Min.Z, b.Min.Z));
@@ -100,7 +110,9 @@ namespace Rentadex.BelriTia.Revit
 				}
 			}
 			if (box == null)
+			{
 				return;
+			}
 			Transaction transaction = StartTransaction("BoundingBox", document);
 			Extrusion extrusion = new CuboidBuilder(document) { Position = Transform.CreateTranslation(box.Min), Extents = box.Max - box.Min }.Construct();
 			extrusion.SetVisibility(new Visibility { VisibleInFrontBack = false, VisibleInLeftRight = false }.Native());

@@ -114,7 +114,9 @@ namespace Rentadex.BelriTia.Revit
 			context.TargetFamily = targetFamily.Length > 0 ? targetFamily : System.IO.Path.GetFileNameWithoutExtension(sourcePath);
 			context.TargetSymbol = targetSymbol.Length > 0 ? targetSymbol : Option(pMetaDocument, "Symbol", string.Empty);
 			if (context.TargetFile.Length == 0)
+			{
 				context.TargetFile = context.TargetFamily + ".rfa";
+			}
 			return context;
 		}
 
@@ -134,13 +136,21 @@ namespace Rentadex.BelriTia.Revit
 		{
 			FamilyManager manager = context.TargetDocument.FamilyManager;
 			if (!buildSymbols || symbolName.Length == 0)
+			{
 				return;
+			}
 			Transaction transaction = StartTransaction("CreateSymbol", context.TargetDocument);
 			foreach (FamilyType type in manager.Types)
+			{
 				if (type.Name == symbolName)
+				{
 					manager.CurrentType = type;
+				}
+			}
 			if (manager.CurrentType == null || manager.CurrentType.Name != symbolName)
+			{
 				manager.NewType(symbolName);
+			}
 			transaction.Commit();
 		}
 

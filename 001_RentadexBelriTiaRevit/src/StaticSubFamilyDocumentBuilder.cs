@@ -108,7 +108,9 @@ namespace Rentadex.BelriTia.Revit
             }
             SaveTarget(context);
             if (hostDocument != null)
+            {
                 instance = CreateFamilyInstance(hostDocument, LoadSymbol(context.TargetDocument, hostDocument, targetSymbol), XYZ.Zero, context.ContentPosition);
+            }
             return context.TargetDocument;
         }
 
@@ -126,11 +128,15 @@ namespace Rentadex.BelriTia.Revit
         {
             StaticDocumentContext context = NewContext(pMetaDocument);
             if (!string.IsNullOrEmpty(templateFolder))
+            {
                 context.TemplateFolder = templateFolder;
+            }
             context.TargetFamily = targetFamily;
             context.TargetSymbol = targetSymbol;
             if (context.TargetFile.Length == 0)
+            {
                 context.TargetFile = targetFamily + ".rfa";
+            }
             return context;
         }
 
