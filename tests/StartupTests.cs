@@ -77,6 +77,33 @@ public class StartupTests
         Assert.Null(RevitPluginNet.Instance());
         Assert.Null(Services.CadApplication);
     }
+
+    /// <summary>Laid out as ./run.sh start does: the loader in Revit's folder, the shared library, its packages and settings in Common/x64.</summary>
+    [Fact]
+    public void InstalledLayout_ExportsWithThePackagesBesideTheSharedLibrary()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "belritia-layout-" + Guid.NewGuid().ToString("N"));
+        string revit = Directory.CreateDirectory(Path.Combine(root, "Revit")).FullName;
+        string common = Directory.CreateDirectory(Path.Combine(root, "Common", "x64")).FullName;
+        System.Diagnostics.Process.Start("ln", "-s ../Common/x64 \"" + Path.Combine(revit, "..\\Common\\x64") + "\"").WaitForExit();
+        foreach (string file in Directory.GetFiles(Host.Out(".")))
+            File.Copy(file, Path.Combine(new[] { "RevitAPI.dll", "RevitPluginLoaderNet.dll", "RentadexBelriTia.Tests.dll" }.Contains(Path.GetFileName(file)) ? revit : common, Path.GetFileName(file)));
+        AppDomain domain = AppDomain.CreateDomain("Revit", null, new AppDomainSetup { ApplicationBase = revit });
+        try
+        {
+            domain.DoCallBack(StartAddin);
+            domain.DoCallBack(ExportIges); // compiled after start-up, as the loader's InitInstance is
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+            Directory.Delete(root, true);
+        }
+    }
+
+    private static void StartAddin() => new RevitPluginLoaderNet().OnStartup(new UIControlledApplication(new UIApplication(new Application())));
+
+    private static void ExportIges() => FileExportUtils.Export(new Application().NewFamilyDocument(""), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Part.igs"), "IGES", null);
 }
 
 // The ribbon's commands in the started add-in, pressed as the host does, in the host's folder layout: the

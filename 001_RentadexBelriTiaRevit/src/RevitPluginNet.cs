@@ -25,6 +25,12 @@ namespace Rentadex.BelriTia.Revit
         {
             if (instance == null)
             {
+                // Revit looks for assemblies in its own folder only: the packages beside this library are loaded from here.
+                AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+                {
+                    string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(RevitPluginNet).Assembly.Location), new System.Reflection.AssemblyName(e.Name).Name + ".dll");
+                    return System.IO.File.Exists(file) ? System.Reflection.Assembly.LoadFrom(file) : null;
+                };
                 instance = new RevitPluginNet(app);
             }
 
