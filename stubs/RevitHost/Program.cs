@@ -15,7 +15,7 @@ namespace RevitHost
 {
     public static class Program
     {
-        internal const string Help = "commands: ribbon | press <button> | new project|family | open <file> | doc | events | quit";
+        internal const string Help = "commands: ribbon | press <button> | new project|family | open <file> | doc | select <id> [<id> ...] | events | quit";
 
         public static int Main(string[] args)
         {
@@ -109,6 +109,14 @@ namespace RevitHost
                     if (active == null) { Console.WriteLine("[host] no active document"); break; }
                     Console.WriteLine("[host] " + active.Document.Title + (active.Document.IsFamilyDocument ? " (family)" : " (project)"));
                     foreach (var e in new FilteredElementCollector(active.Document))
+                        Console.WriteLine("  " + e.Id + " " + e.GetType().Name + " " + e.Name);
+                    break;
+                case "select":
+                    var selecting = UI.ActiveUIDocument;
+                    if (selecting == null) { Console.WriteLine("[host] no active document"); break; }
+                    selecting.Selection.SetElementIds(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(id => new ElementId(long.Parse(id))).ToList());
+                    Console.WriteLine("[host] selected " + selecting.Selection.GetElementIds().Count + " element(s)");
+                    foreach (var e in selecting.Selection.GetElementIds().Select(selecting.Document.GetElement))
                         Console.WriteLine("  " + e.Id + " " + e.GetType().Name + " " + e.Name);
                     break;
                 case "events":
