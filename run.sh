@@ -4,6 +4,7 @@
 #   ./run.sh start    build, lay out out/Revit and out/Common/x64, start the Revit host stand-in;
 #                     type the host's commands on stdin (see README)
 #   ./run.sh worker   build, start the browser worker standalone in its own window
+#   ./run.sh example  build, lay out as for start, run the example (example/Example.cs) from out/Revit
 set -euo pipefail
 cd "$(dirname "$0")"
 cfg=Debug
@@ -37,5 +38,9 @@ case "${1:-test}" in
   worker)
     build && layout
     cd out/Common/x64 && exec xvfb-run -a mono ifrevitworker.exe ;;
-  *) echo "usage: $0 test|start|worker" >&2; exit 2 ;;
+  example)
+    build && layout
+    cp example/bin/$cfg/net48/Example.exe out/Revit/
+    cd out/Revit && exec xvfb-run -a mono Example.exe ;;
+  *) echo "usage: $0 test|start|worker|example" >&2; exit 2 ;;
 esac
