@@ -149,7 +149,7 @@ namespace Rentadex.BelriTia.Revit
             converters["pa"] = new RevitUnitConversion(DisplayUnitType.DUT_PASCALS, 1.0, 0.0);
             converters["psi"] = new RevitUnitConversion(DisplayUnitType.DUT_POUNDS_FORCE_PER_SQUARE_INCH, 1.0, 0.0);
             converters["n/m^2"] = new RevitUnitConversion(DisplayUnitType.DUT_NEWTONS_PER_SQUARE_METER, 1.0, 0.0);
-            converters["kg/(m*s^2)"] = new RevitUnitConversion(DisplayUnitType.DUT_KILOGRAMS_MASS_PER_SQUARE_METER, 1.0, 0.0);
+            converters["kg/(m*s^2)"] = new RevitUnitConversion(DisplayUnitType.DUT_PASCALS, 1.0, 0.0);
             converters["bar"] = new RevitUnitConversion(DisplayUnitType.DUT_BARS, 1.0, 0.0);
             // Millibar is 0.001 bar. The water-column entries use 0.0980665 bar per metre and
             // 0.0000980665 bar per millimetre.
@@ -158,8 +158,7 @@ namespace Rentadex.BelriTia.Revit
             converters["m w.c."] = new RevitUnitConversion(DisplayUnitType.DUT_BARS, 0.0980665, 0.0);
             converters["mmws"] = new RevitUnitConversion(DisplayUnitType.DUT_BARS, 0.0000980665, 0.0);
             converters["mm w.c."] = new RevitUnitConversion(DisplayUnitType.DUT_BARS, 0.0000980665, 0.0);
-            // This key holds an uppercase letter, while lookups lowercase the symbol first.
-            converters["N/mm^2"] = new RevitUnitConversion(DisplayUnitType.DUT_PASCALS, 1000000.0, 0.0);
+            converters["n/mm^2"] = new RevitUnitConversion(DisplayUnitType.DUT_PASCALS, 1000000.0, 0.0);
 
             //Speed
 
@@ -218,8 +217,7 @@ namespace Rentadex.BelriTia.Revit
             converters["1/h"] = new RevitUnitConversion(DisplayUnitType.DUT_CYCLES_PER_SECOND, 0.0002777777777777778, 0.0);
             converters["1/min"] = new RevitUnitConversion(DisplayUnitType.DUT_CYCLES_PER_SECOND, 0.0166666666666666667, 0.0);
             converters["1/s"] = new RevitUnitConversion(DisplayUnitType.DUT_CYCLES_PER_SECOND, 1.0, 0.0);
-            // This key holds an uppercase letter, while lookups lowercase the symbol first.
-            converters["U/min"] = new RevitUnitConversion(DisplayUnitType.DUT_CYCLES_PER_SECOND, 0.0166666666666666667, 0.0);
+            converters["u/min"] = new RevitUnitConversion(DisplayUnitType.DUT_CYCLES_PER_SECOND, 0.0166666666666666667, 0.0);
             converters["sec-1"] = new RevitUnitConversion(DisplayUnitType.DUT_CYCLES_PER_SECOND, 1.0, 0.0);
 
 
@@ -386,20 +384,20 @@ namespace Rentadex.BelriTia.Revit
             parameterTypes["kg*m/s^2"] = ParameterType.Force.ToString();
 
 
-            // ParameterType.HVACPressureDropPerLength - 139
-            parameterTypes["mpa"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["kpa"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["pa"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["psi"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["n/m^2"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["kg/(m*s^2)"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["bar"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["mbar"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["mws"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["m w.c."] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["mmws"] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["mm w.c."] = ParameterType.HVACPressureDropPerLength.ToString();
-            parameterTypes["N/mm^2"] = ParameterType.HVACPressureDropPerLength.ToString();
+            // ParameterType.PipingPressure
+            parameterTypes["mpa"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["kpa"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["pa"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["psi"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["n/m^2"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["kg/(m*s^2)"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["bar"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["mbar"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["mws"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["m w.c."] = ParameterType.PipingPressure.ToString();
+            parameterTypes["mmws"] = ParameterType.PipingPressure.ToString();
+            parameterTypes["mm w.c."] = ParameterType.PipingPressure.ToString();
+            parameterTypes["n/mm^2"] = ParameterType.PipingPressure.ToString();
 
             // ParameterType.HVACVelocity - 231
             parameterTypes["km/h"] = ParameterType.HVACVelocity.ToString();
@@ -443,15 +441,13 @@ namespace Rentadex.BelriTia.Revit
             parameterTypes["j"] = ParameterType.HVACEnergy.ToString();
             parameterTypes["nm"] = ParameterType.HVACEnergy.ToString();
             parameterTypes["kcal"] = ParameterType.HVACEnergy.ToString();
-            parameterTypes["ps"] = ParameterType.HVACEnergy.ToString();
 
 
             // ParameterType.HVACFrequency - 208
             parameterTypes["1/h"] = ParameterType.HVACFrequency.ToString();
             parameterTypes["1/min"] = ParameterType.HVACFrequency.ToString();
             parameterTypes["1/s"] = ParameterType.HVACFrequency.ToString();
-            // This key holds an uppercase letter, while lookups lowercase the symbol first.
-            parameterTypes["U/min"] = ParameterType.HVACFrequency.ToString();
+            parameterTypes["u/min"] = ParameterType.HVACFrequency.ToString();
             parameterTypes["sec-1"] = ParameterType.HVACFrequency.ToString();
 
 
@@ -483,6 +479,7 @@ namespace Rentadex.BelriTia.Revit
             // ParameterType.HVACPower - 110
             parameterTypes["btu/h"] = ParameterType.HVACPower.ToString();
             parameterTypes["btu/s"] = ParameterType.HVACPower.ToString();
+            parameterTypes["ps"] = ParameterType.HVACPower.ToString();
 
             // ParameterType.Number - 3
             parameterTypes["w/m k"] = ParameterType.Number.ToString();
