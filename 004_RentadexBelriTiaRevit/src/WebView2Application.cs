@@ -87,9 +87,16 @@ public class WebView2Application : IWebApplication
 		return true;
 	}
 
+	/// <summary>
+	/// Standalone, the dispatcher was never run, so the UI thread's own message loop is ended
+	/// through it; passive, closing the dispatcher ends its loop.
+	/// </summary>
 	public virtual bool Terminate()
 	{
-		_dispatcher.Close();
+		if ( _standalone )
+			_dispatcher.BeginInvoke( new MethodInvoker( Application.ExitThread ) );
+		else
+			_dispatcher.Close();
 		return true;
 	}
 
