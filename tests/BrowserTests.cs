@@ -56,7 +56,7 @@ public class BrowserPaneTests
         try
         {
             var proxy = new CadAppProxy();
-            Assert.True(proxy.Navigate("https://example.com/none")); // no worker connected: dropped
+            Assert.False(proxy.Navigate("https://example.com/none")); // no worker connected
             Services.WebApplication = worker;
             Assert.True(proxy.Navigate("https://example.com/a"));
             Assert.True(proxy.ProcessDownload("/tmp/part.zip"));

@@ -200,6 +200,23 @@ namespace Rentadex.BelriTia.Tests
             Assert.False(t1.IsValid());
         }
 
+        // Issue 24, items 3 and 18: a value the parameter does not take, and a transaction that cannot
+        // start, each throw their own error.
+        [Fact]
+        public void TypedParameterValue_ThrowsWhatItCannotSet()
+        {
+            Document doc = Scripting.NewFamily();
+            Scripting.Family(doc).AddAttribute("Count", 1, 2, 7, null);
+            FamilyInstance instance = Scripting.PlaceInstance(doc);
+            Parameter count = instance.Symbol.LookupParameter("Count");
+            Assert.Throws<ArgumentException>(() => RevitParameterUtils.SetTypedParameterValue(instance.Document, count, "seven"));
+            using (Transaction open = new Transaction(instance.Document, "open"))
+            {
+                open.Start();
+                Assert.Contains("another transaction is open", Assert.ThrowsAny<Exception>(() => RevitParameterUtils.SetTypedParameterValue(instance.Document, count, "8")).Message);
+            }
+        }
+
         [Fact]
         public void CallsFromAnotherThread_RunOnTheApiThread_AndRethrowItsErrors()
         {

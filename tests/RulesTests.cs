@@ -364,6 +364,7 @@ namespace RentadexBelriTia.Tests
             public int Twice(int a) { Seen = RevitUIApplication; SeenThread = Thread.CurrentThread.ManagedThreadId; return 2 * a; }
             public string Fail() { Helper.Error = new InvalidOperationException("boom"); return null; }
             public string Throw() => throw new InvalidOperationException("thrown");
+            public int Sum(int a, int b, int c) => a + b + c;
         }
 
         private static Task<T> RunOnApiThread<T>(UIApplication app, Func<T> call, List<Exception> apiErrors = null)
@@ -402,11 +403,27 @@ namespace RentadexBelriTia.Tests
             Assert.Equal("boom", e.Message);
             Assert.False(target.Helper.HasError);
 
+            // Issue 24, item 1: the method's own exception reaches the caller, not Revit.
             var apiErrors = new List<Exception>();
             var thrown = RunOnApiThread(app, () => target.Helper.Invoke<string>(target, "Throw"), apiErrors);
-            Assert.Null(thrown.Result);
-            Assert.Equal("thrown", Assert.IsType<TargetInvocationException>(Assert.Single(apiErrors)).InnerException.Message);
+            Assert.Equal("thrown", Assert.IsType<InvalidOperationException>(thrown.Exception.InnerException).Message);
+            Assert.Empty(apiErrors);
             Assert.Null(ApplicationContext.UIContext);
+        }
+
+        // Issue 24: an error left from an earlier call is not thrown by the next one; a request Revit
+        // refuses throws at once instead of waiting for ever (item 4).
+        [Fact]
+        public void InvokeForgetsAnEarlierError_AndThrowsWhenTheRequestIsRefused()
+        {
+            var app = new UIApplication(new RevitApp());
+            var target = new Target();
+            target.Helper.Error = new InvalidOperationException("earlier");
+            Assert.Equal(6, RunOnApiThread(app, () => target.Helper.Invoke<int, int, int, int>(target, "Sum", 1, 2, 3)).Result);
+
+            ((ExternalEvent)typeof(InvokeHelper).GetField("m_event", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target.Helper)).Dispose();
+            var refused = RunOnApiThread(app, () => target.Helper.Invoke<int, int>(target, "Twice", 21));
+            Assert.Contains("Denied", Assert.IsType<InvalidOperationException>(refused.Exception.InnerException).Message);
         }
     }
 }

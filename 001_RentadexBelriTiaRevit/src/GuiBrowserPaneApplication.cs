@@ -250,16 +250,16 @@ namespace Rentadex.BelriTia.Revit
         /// </summary>
         public virtual bool Navigate(string url)
         {
-            // Throws inside when no worker is connected; the error is dropped and true is returned
-            // anyway.
+            // Throws inside when no worker is connected; the worker's answer, or false on that
+            // error, is returned.
             try
             {
-                Services.WebApplication.Navigate(url);
+                return Services.WebApplication.Navigate(url);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
     }
 

@@ -22,12 +22,18 @@ namespace Rentadex.BelriTia.Revit
             // The Revit application is bound only for this call, so the command and delayed tasks
             // can reach it.
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(0);
-            // Delayed tasks run while the context is still bound, since they may need the
-            // document.
-            GuiManager.Instance().ExecuteDelayedTasks();
-            // Unbinding is skipped if a step above throws, which leaves the context bound.
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(0);
+                // Delayed tasks run while the context is still bound, since they may need the
+                // document.
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                // Unbinds the context, also when a step above throws.
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -44,9 +50,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(1);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(1);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -63,9 +75,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(2);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(2);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -82,9 +100,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(3);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(3);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -101,9 +125,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(4);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(4);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -120,9 +150,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(5);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(5);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -139,9 +175,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(6);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(6);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -158,9 +200,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(7);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(7);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }
@@ -177,9 +225,15 @@ namespace Rentadex.BelriTia.Revit
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             ApplicationContext.BindContext(commandData.Application, true);
-            GuiManager.Instance().ExecuteCommand(8);
-            GuiManager.Instance().ExecuteDelayedTasks();
-            ApplicationContext.BindContext(null, false);
+            try
+            {
+                GuiManager.Instance().ExecuteCommand(8);
+                GuiManager.Instance().ExecuteDelayedTasks();
+            }
+            finally
+            {
+                ApplicationContext.BindContext(null, false);
+            }
             return Result.Succeeded;
         }
     }

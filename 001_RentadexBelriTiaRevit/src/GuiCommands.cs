@@ -12,11 +12,15 @@ namespace Rentadex.BelriTia.Revit
     virtual public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
     {
       ApplicationContext.BindContext(commandData.Application, true);
-
-      GuiManager.Instance().ExecuteCommand(34);
-      GuiManager.Instance().ExecuteDelayedTasks();
-
-      ApplicationContext.BindContext(null, false);
+      try
+      {
+        GuiManager.Instance().ExecuteCommand(34);
+        GuiManager.Instance().ExecuteDelayedTasks();
+      }
+      finally
+      {
+        ApplicationContext.BindContext(null, false);
+      }
 
       return Autodesk.Revit.UI.Result.Succeeded;
     }
@@ -52,16 +56,19 @@ namespace Rentadex.BelriTia.Revit
       // Binds the Revit application as the current context before the command runs, so code
       // reached from ExecuteCommand can reach it.
       ApplicationContext.BindContext(commandData.Application, true);
-
-      // The number must match the one checked by the paired availability class.
-      GuiManager.Instance().ExecuteCommand(35);
-      // Runs tasks queued while the command ran, such as opening or closing the browser pane,
-      // while the context is still bound.
-      GuiManager.Instance().ExecuteDelayedTasks();
-
-      // Unbinds the context. If ExecuteCommand or a delayed task throws, this line is skipped and
-      // the context stays bound.
-      ApplicationContext.BindContext(null, false);
+      try
+      {
+        // The number must match the one checked by the paired availability class.
+        GuiManager.Instance().ExecuteCommand(35);
+        // Runs tasks queued while the command ran, such as opening or closing the browser pane,
+        // while the context is still bound.
+        GuiManager.Instance().ExecuteDelayedTasks();
+      }
+      finally
+      {
+        // Unbinds the context, also when ExecuteCommand or a delayed task throws.
+        ApplicationContext.BindContext(null, false);
+      }
 
       // Always reports success; failures are not passed back to Revit through message.
       return Autodesk.Revit.UI.Result.Succeeded;
@@ -82,11 +89,15 @@ namespace Rentadex.BelriTia.Revit
     virtual public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
     {
       ApplicationContext.BindContext(commandData.Application, true);
-
-      GuiManager.Instance().ExecuteCommand(36);
-      GuiManager.Instance().ExecuteDelayedTasks();
-
-      ApplicationContext.BindContext(null, false);
+      try
+      {
+        GuiManager.Instance().ExecuteCommand(36);
+        GuiManager.Instance().ExecuteDelayedTasks();
+      }
+      finally
+      {
+        ApplicationContext.BindContext(null, false);
+      }
 
       return Autodesk.Revit.UI.Result.Succeeded;
     }
@@ -106,11 +117,15 @@ namespace Rentadex.BelriTia.Revit
     virtual public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
     {
       ApplicationContext.BindContext(commandData.Application, true);
-
-      GuiManager.Instance().ExecuteCommand(37);
-      GuiManager.Instance().ExecuteDelayedTasks();
-
-      ApplicationContext.BindContext(null, false);
+      try
+      {
+        GuiManager.Instance().ExecuteCommand(37);
+        GuiManager.Instance().ExecuteDelayedTasks();
+      }
+      finally
+      {
+        ApplicationContext.BindContext(null, false);
+      }
 
       return Autodesk.Revit.UI.Result.Succeeded;
     }
@@ -130,11 +145,15 @@ namespace Rentadex.BelriTia.Revit
     virtual public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
     {
       ApplicationContext.BindContext(commandData.Application, true);
-
-      GuiManager.Instance().ExecuteCommand(38);
-      GuiManager.Instance().ExecuteDelayedTasks();
-
-      ApplicationContext.BindContext(null, false);
+      try
+      {
+        GuiManager.Instance().ExecuteCommand(38);
+        GuiManager.Instance().ExecuteDelayedTasks();
+      }
+      finally
+      {
+        ApplicationContext.BindContext(null, false);
+      }
 
       return Autodesk.Revit.UI.Result.Succeeded;
     }
@@ -154,11 +173,15 @@ namespace Rentadex.BelriTia.Revit
     virtual public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
     {
       ApplicationContext.BindContext(commandData.Application, true);
-
-      GuiManager.Instance().ExecuteCommand(39);
-      GuiManager.Instance().ExecuteDelayedTasks();
-
-      ApplicationContext.BindContext(null, false);
+      try
+      {
+        GuiManager.Instance().ExecuteCommand(39);
+        GuiManager.Instance().ExecuteDelayedTasks();
+      }
+      finally
+      {
+        ApplicationContext.BindContext(null, false);
+      }
 
       return Autodesk.Revit.UI.Result.Succeeded;
     }

@@ -35,6 +35,10 @@ namespace Rentadex.BelriTia.Revit
 				// The inner exception is dropped; only its message is kept.
 				throw new Exception(string.Format("Thermal Asset {0} Creation From Template {1} Failed\n{2}", name, templateName, message));
 			}
+			finally
+			{
+				transaction.Dispose();
+			}
 		}
 
 		/// <summary>

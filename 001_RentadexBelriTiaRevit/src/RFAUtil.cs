@@ -164,8 +164,8 @@ namespace Rentadex.BelriTia.Revit
         }
 
         /// <summary>
-        /// Runs action in its own default transaction; on failure it is rolled back and the
-        /// exception is rethrown.
+        /// Runs action in its own default transaction; on failure it is rolled back if it started
+        /// and the exception is rethrown.
         /// </summary>
         private static T Transacted<T>(string name, Document document, Func<T> action)
         {
@@ -179,7 +179,8 @@ namespace Rentadex.BelriTia.Revit
             }
             catch (Exception)
             {
-                transaction.RollBack();
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                    transaction.RollBack();
                 throw;
             }
         }
@@ -292,8 +293,9 @@ namespace Rentadex.BelriTia.Revit
 
         /// <summary>
         /// Sets the value from a display string inside its own transaction, so it must not be
-        /// called while a transaction is already open on the document. On failure the transaction
-        /// is rolled back and the exception is rethrown.
+        /// called while a transaction is already open on the document. On failure (a string the
+        /// parameter does not take, or a commit that does not succeed) the transaction is rolled
+        /// back if it is still open and the exception is rethrown.
         /// </summary>
         public static void SetTypedParameterValue(Autodesk.Revit.DB.Document rDocument,
                                                   Autodesk.Revit.DB.Parameter rParameter,
@@ -306,12 +308,15 @@ namespace Rentadex.BelriTia.Revit
             try
             {
                 transaction.Start();
-                rParameter.SetValueString(value);
-                transaction.Commit();
+                if (!rParameter.SetValueString(value))
+                    throw new ArgumentException(string.Format("Parameter {0} cannot take the value {1}", rParameter.Definition.Name, value));
+                if (transaction.Commit() != TransactionStatus.Committed)
+                    throw new InvalidOperationException(string.Format("Parameter {0} value {1} was rolled back", rParameter.Definition.Name, value));
             }
             catch (Exception exception)
             {
-                transaction.RollBack();
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                    transaction.RollBack();
                 throw exception;
             }
         }

@@ -365,7 +365,7 @@ namespace Rentadex.BelriTia.Revit
             parameterTypes["j"] = "Energy";
             parameterTypes["nm"] = "Energy";
             parameterTypes["kcal"] = "Energy";
-            parameterTypes["ps"] = "Energy";
+            parameterTypes["ps"] = "HVACPower";
             parameterTypes["1/h"] = "Rotation";
             parameterTypes["1/min"] = "Rotation";
             parameterTypes["1/s"] = "Rotation";

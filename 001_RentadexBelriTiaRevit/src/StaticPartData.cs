@@ -153,6 +153,10 @@ namespace Rentadex.BelriTia.Revit
 
                 errors += 1;
             }
+            finally
+            {
+                transaction.Dispose();
+            }
 
             return null;
         }
@@ -228,6 +232,10 @@ namespace Rentadex.BelriTia.Revit
             catch(Exception ex)
             {
                 transaction.RollBack();
+            }
+            finally
+            {
+                transaction.Dispose();
             }
 
             return;

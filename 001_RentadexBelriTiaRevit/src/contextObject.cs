@@ -140,17 +140,20 @@ namespace Rentadex.BelriTia.Revit
         /// <summary> For external event plugins thread state management </summary>
         public unsafe TRet Invoke<TRet, TArg1, TArg2, TArg3, TArg4, TArg5>(ContextObject target, string methodName, TArg1 arg1, TArg2 arg2, TArg3 arg3, TArg4 arg4, TArg5 arg5)
         {
-            // m_error is not reset here, unlike the two-argument and smaller overloads, so an
-            // error left over from an earlier call makes this call throw straight away.
             m_target = target;
             m_methodName = methodName;
+            m_error = null;
             m_arguments = new object[] { arg1, arg2, arg3, arg4, arg5 };
             m_result = null;
             m_executing = true;
-            // Raise only queues the request. The SendMessageW that follows sends message 6 with
+            // Raise queues the request, or refuses it (already pending, disabled or denied), which
+            // throws here. The SendMessageW that follows sends message 6 with
             // wParam 1 to the main window so that Revit gets to idle processing and runs Execute.
-            m_event.Raise();
-            Module1.SendMessageW((HWND__*)System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle.ToPointer(), 6, 1, 0);
+            Autodesk.Revit.UI.ExternalEventRequest request = m_event.Raise();
+            if (request != Autodesk.Revit.UI.ExternalEventRequest.Accepted)
+                throw new InvalidOperationException("The external event request was " + request);
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
+                Module1.SendMessageW((HWND__*)process.MainWindowHandle.ToPointer(), 6, 1, 0);
             if (m_executing)
             {
                 unsafe
@@ -175,11 +178,15 @@ namespace Rentadex.BelriTia.Revit
         {
             m_target = target;
             m_methodName = methodName;
+            m_error = null;
             m_arguments = new object[] { arg1, arg2, arg3, arg4 };
             m_result = null;
             m_executing = true;
-            m_event.Raise();
-            Module1.SendMessageW((HWND__*)System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle.ToPointer(), 6, 1, 0);
+            Autodesk.Revit.UI.ExternalEventRequest request = m_event.Raise();
+            if (request != Autodesk.Revit.UI.ExternalEventRequest.Accepted)
+                throw new InvalidOperationException("The external event request was " + request);
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
+                Module1.SendMessageW((HWND__*)process.MainWindowHandle.ToPointer(), 6, 1, 0);
             if (m_executing)
             {
                 unsafe
@@ -203,11 +210,15 @@ namespace Rentadex.BelriTia.Revit
         {
             m_target = target;
             m_methodName = methodName;
+            m_error = null;
             m_arguments = new object[] { arg1, arg2, arg3 };
             m_result = null;
             m_executing = true;
-            m_event.Raise();
-            Module1.SendMessageW((HWND__*)System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle.ToPointer(), 6, 1, 0);
+            Autodesk.Revit.UI.ExternalEventRequest request = m_event.Raise();
+            if (request != Autodesk.Revit.UI.ExternalEventRequest.Accepted)
+                throw new InvalidOperationException("The external event request was " + request);
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
+                Module1.SendMessageW((HWND__*)process.MainWindowHandle.ToPointer(), 6, 1, 0);
             if (m_executing)
             {
                 unsafe
@@ -237,8 +248,11 @@ namespace Rentadex.BelriTia.Revit
             m_arguments = new object[] { arg1, arg2 };
             m_result = null;
             m_executing = true;
-            m_event.Raise();
-            Module1.SendMessageW((HWND__*)System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle.ToPointer(), 6, 1, 0);
+            Autodesk.Revit.UI.ExternalEventRequest request = m_event.Raise();
+            if (request != Autodesk.Revit.UI.ExternalEventRequest.Accepted)
+                throw new InvalidOperationException("The external event request was " + request);
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
+                Module1.SendMessageW((HWND__*)process.MainWindowHandle.ToPointer(), 6, 1, 0);
             if (m_executing)
             {
                 unsafe
@@ -266,8 +280,11 @@ namespace Rentadex.BelriTia.Revit
             m_arguments = new object[] { arg1 };
             m_result = null;
             m_executing = true;
-            m_event.Raise();
-            Module1.SendMessageW((HWND__*)System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle.ToPointer(), 6, 1, 0);
+            Autodesk.Revit.UI.ExternalEventRequest request = m_event.Raise();
+            if (request != Autodesk.Revit.UI.ExternalEventRequest.Accepted)
+                throw new InvalidOperationException("The external event request was " + request);
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
+                Module1.SendMessageW((HWND__*)process.MainWindowHandle.ToPointer(), 6, 1, 0);
             if (m_executing)
             {
                 unsafe
@@ -295,8 +312,12 @@ namespace Rentadex.BelriTia.Revit
             m_error = null;
             m_result = null;
             m_executing = true;
-            m_event.Raise();
-            System.IntPtr hWnd = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+            Autodesk.Revit.UI.ExternalEventRequest request = m_event.Raise();
+            if (request != Autodesk.Revit.UI.ExternalEventRequest.Accepted)
+                throw new InvalidOperationException("The external event request was " + request);
+            System.IntPtr hWnd;
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
+                hWnd = process.MainWindowHandle;
             Module1.SendMessageW((HWND__*)hWnd.ToPointer(), 6, 1, 0);
             // Also posts message 15 to the main window, which this overload alone does.
             Module1.PostMessageW((HWND__*)hWnd.ToPointer(), 15u, 0u, 0u);
@@ -330,10 +351,13 @@ namespace Rentadex.BelriTia.Revit
                 // null and Invoke throws; if several overloads share the name, GetMethod throws
                 // AmbiguousMatchException.
                 MethodInfo mi = type.GetMethod(m_methodName);
-                // MethodInfo.Invoke wraps exceptions in TargetInvocationException. The exception
-                // is not caught here, so m_error stays unset and the waiting loop exits only
-                // through m_executing.
+                // MethodInfo.Invoke wraps exceptions in TargetInvocationException; the catch below
+                // keeps the method's own exception in m_error for the waiting caller to throw.
                 m_result = mi.Invoke(m_target, m_arguments);
+            }
+            catch (Exception exception)
+            {
+                m_error = (exception as TargetInvocationException)?.InnerException ?? exception;
             }
             finally
             {

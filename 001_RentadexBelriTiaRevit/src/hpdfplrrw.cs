@@ -365,6 +365,10 @@ namespace Rentadex.BelriTia.Revit
                 transaction.RollBack();
                 throw ex;
             }
+            finally
+            {
+                transaction.Dispose();
+            }
 
         }
 

@@ -110,9 +110,8 @@ namespace Rentadex.BelriTia.Revit
 
 		public override object GetValue()
 		{
-            // Throws if the family has no category. The exception is caught in
-            // FamilyProxy.GetAttributes only if it happens there, not here.
-            return family.FamilyCategory.Name;
+            // A family without a category has an empty category name.
+            return family.FamilyCategory != null ? family.FamilyCategory.Name : string.Empty;
         }
 
 		/// <summary>
