@@ -1,4 +1,4 @@
-// Stands in for the Tekla Structures half of the native engine that 003_part/src/Module1.cs points to:
+// Stands in for the Tekla Structures half of the native engine that ifrevitshared/Module1.cs points to:
 // its handle structs (an 8-byte slot holding the raw pointer of the object it refers to), the placement
 // tag types, PSolCadProxies.*, Tekla.Structures.Model.* and Rentadex.BelriTia.TeklaStructures.*, and the
 // natives Module1.cs calls. No job reaches them: init copies the pointer into the slot, release clears it.
