@@ -97,7 +97,7 @@ namespace Rentadex.BelriTia.Revit
             {
                 // If the allocation returned null, impl stays null instead of constructing over a
                 // null pointer.
-                instance = ( memory != null ) ? Module1.tin(memory) : null;
+                instance = ( memory != null ) ? Module1.InitMetaReader(memory) : null;
                 constructed = true;
             }
             finally

@@ -80,7 +80,7 @@ namespace Rentadex.BelriTia.Revit
                 ProgressAdapter* toDelete = released;
                 if (released != null)
                 {
-                    Module1.tck((mzIDispatchC*)released);
+                    Module1.ReleaseDispatch((mzIDispatchC*)released);
                     Module1.delete(toDelete, 8uL);
                 }
             }

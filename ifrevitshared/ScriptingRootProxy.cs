@@ -12,7 +12,7 @@ namespace Rentadex.BelriTia.Revit
         {
             // The application is released before the reference is cleared; KeepAlive keeps this
             // object alive until both steps have run.
-            global::Module1.sin();
+            global::Module1.ReleaseScriptingApplication();
 
             this.RevitUIControlledApplication = null;
 

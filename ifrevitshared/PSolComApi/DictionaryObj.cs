@@ -16,7 +16,7 @@ namespace PSolComApi
 		/// </summary>
 		public unsafe static void Destroy(DictionaryObj* dictionary)
 		{
-			Module1.tck((mzIDispatchC*)dictionary);
+			Module1.ReleaseDispatch((mzIDispatchC*)dictionary);
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stands in for the native (C++) half of ifrevitshared: the engine structs the managed code points to,
 // each an 8-byte slot holding a GCHandle to the engine's managed object (or 0), and the Module1 runtime
-// functions: memory through Marshal, dispatch release (tck), in-place reader construction (tin), and the
+// functions: memory through Marshal, dispatch release, in-place reader construction, and the
 // Win32 messages, which reach no window here.
 using System;
 using System.IO;
@@ -71,17 +71,17 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>Releases a dispatch object; its memory stays with the caller.</summary>
-	internal static void tck(mzIDispatchC* p) => ClearSlot(p);
+	internal static void ReleaseDispatch(mzIDispatchC* p) => ClearSlot(p);
 
 	/// <summary>Constructs the reader in place; it keeps no state, the nodes carry their data.</summary>
-	internal static metaReaderC* tin(metaReaderC* r)
+	internal static metaReaderC* InitMetaReader(metaReaderC* r)
 	{
 		for (int i = 0; i < 6; i++) ((long*)r)[i] = 0L;
 		return r;
 	}
 
 	/// <summary>Releases the scripting application; the engine holds none here.</summary>
-	internal static void sin() { }
+	internal static void ReleaseScriptingApplication() { }
 
 	internal static void mzComSleep(uint milliseconds, int a, int b) => Thread.Sleep((int)milliseconds);
 

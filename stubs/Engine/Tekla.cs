@@ -216,7 +216,7 @@ internal unsafe partial class Module1
 	internal static uint oru(proxyObjectC* a) => 0u;
 	internal static long ous(int kind) => 0L;
 	internal static void oqt(mzIDispatchC* a) { }
-	/// <summary>Wraps the COM pointer in a dispatch slot (a GCHandle, released by tck).</summary>
+	/// <summary>Wraps the COM pointer in a dispatch slot (a GCHandle, released by ReleaseDispatch).</summary>
 	internal static void oqs(mzIDispatchC* a, mzComPtrC* p) => *(long*)a = (long)GCHandle.ToIntPtr(GCHandle.Alloc((IntPtr)p));
 	internal static void nli() { }
 	internal static void nxv() { }
