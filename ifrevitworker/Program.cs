@@ -100,4 +100,4 @@ public static class Program
 		}
 		return configuration;
 	}
-};
+}

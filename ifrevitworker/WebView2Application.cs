@@ -104,8 +104,6 @@ public class WebView2Application : IWebApplication
 
 	public virtual IntPtr CreateWebView()
 	{
-		Thread currentThread = Thread.CurrentThread;
-
 		// Calls from other threads are marshalled to the dispatcher so the control is created and
 		// owned by the UI thread.
 		if ( _dispatcher.InvokeRequired )
@@ -201,4 +199,4 @@ public class WebView2Application : IWebApplication
 
 	public event EventHandler<WebView2NavigationRequestEventArgs> NavigationRequested;
 	public event EventHandler<WebView2ScriptExecutionRequestEventArgs> ScriptExecutionRequested;
-};
+}

@@ -48,4 +48,4 @@ public sealed class WebView2Configuration
 	public string CachePath { get { return m_CachePath; } set { m_CachePath = value; } }
 	public string DownloadPath { get { return m_DownloadPath; } set { m_DownloadPath = value; } }
 
-};
+}

@@ -150,4 +150,4 @@ public class WebView2Control : Form
 				CompleteDownload( operation.ResultFilePath );
 		};
 	}
-};
+}

@@ -18,4 +18,4 @@ public class WebView2Dispatcher : Form
 	{
 		base.SetVisibleCore( false );
 	}
-};
+}

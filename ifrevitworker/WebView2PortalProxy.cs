@@ -29,4 +29,4 @@ public class WebView2PortalProxy
 			return _application.NavigateExternal( download.url );
 		return _application.Navigate( download.url );
 	}
-};
+}
