@@ -519,11 +519,11 @@ namespace Rentadex.BelriTia.Revit
             string key = pUnitSymbol.ToLowerInvariant();
             if (converters.ContainsKey(key))
             {
-                RevitUnitConversion conv = converters[pUnitSymbol.ToLowerInvariant()];
+                RevitUnitConversion converter = converters[key];
                 // Revit first converts the value from the display unit to internal units, then the
                 // factor scales it, then the offset is added. For example, 2 "km" is converted as
                 // 2 metres and multiplied by 1000, which gives the internal length of 2000 metres.
-                return UnitUtils.ConvertToInternalUnits(value, conv.RevitUnitType) * conv.Factor + conv.Offset;
+                return UnitUtils.ConvertToInternalUnits(value, converter.RevitUnitType) * converter.Factor + converter.Offset;
             }
             // A symbol with no converter returns the value unchanged. This covers the empty
             // symbol, and also symbols such as "kg/h" that have a parameter type but no converter.
@@ -543,12 +543,12 @@ namespace Rentadex.BelriTia.Revit
             string key = pUnitSymbol.ToLowerInvariant();
             if (converters.ContainsKey(key))
             {
-                RevitUnitConversion conv = converters[pUnitSymbol.ToLowerInvariant()];
+                RevitUnitConversion converter = converters[key];
                 // This undoes ConvertToInternalUnits in reverse order: subtract the offset,
                 // convert back to the display unit, then divide by the factor. For example, the
                 // internal length of 2000 metres, read back as "km", comes to 2000 / 1000 = 2. A
                 // factor of zero would divide by zero, so every entry must keep a nonzero factor.
-                return UnitUtils.ConvertFromInternalUnits(value - conv.Offset, conv.RevitUnitType) / conv.Factor;
+                return UnitUtils.ConvertFromInternalUnits(value - converter.Offset, converter.RevitUnitType) / converter.Factor;
             }
             // Unknown symbols pass through unchanged, which mirrors the forward conversion.
             return value;
@@ -566,7 +566,7 @@ namespace Rentadex.BelriTia.Revit
             string key = pUnitSymbol.ToLowerInvariant();
             if (parameterTypes.ContainsKey(key))
             {
-                return parameterTypes[pUnitSymbol.ToLowerInvariant()];
+                return parameterTypes[key];
             }
             // Any symbol not in the table falls back to Number. The empty symbol is also mapped to
             // Number explicitly, so both paths give the same result.
