@@ -82,7 +82,7 @@ namespace Rentadex.BelriTia.Revit
 
       // A new page and a new browser control are built each time Revit asks the provider to set up
       // the pane.
-      data.FrameworkElement = new GuiBrowserPanePage() as System.Windows.FrameworkElement;
+      data.FrameworkElement = new GuiBrowserPanePage();
 
       // KeepAlive keeps the pane open while the user works in the editor.
       data.EditorInteraction = new EditorInteraction(EditorInteractionType.KeepAlive);

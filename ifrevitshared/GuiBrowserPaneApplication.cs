@@ -83,9 +83,8 @@ namespace Rentadex.BelriTia.Revit
         {
             // The client and the server share one configuration object, so service names the
             // client sets in Connect are seen by both.
-            var configuration = new GuiBrowserPaneConfiguration();
-            _configuration = configuration;
-            _client = new GuiBrowserPaneCadClient(configuration);
+            _configuration = new GuiBrowserPaneConfiguration();
+            _client = new GuiBrowserPaneCadClient(_configuration);
             _server = new GuiBrowserPaneCadServer(_configuration);
         }
 
@@ -329,9 +328,8 @@ namespace Rentadex.BelriTia.Revit
             {
                 // Each call registers a new client channel; registering the same well-known type
                 // twice may throw, and that is swallowed below.
-                var channel = new IpcClientChannel();
-                _channel = channel;
-                ChannelServices.RegisterChannel(channel, true);
+                _channel = new IpcClientChannel();
+                ChannelServices.RegisterChannel(_channel, true);
 
                 string url = string.Format("ipc://{0}/{1}", _configuration.WebView2ServiceName, _configuration.WebView2ProxyName);
                 RemotingConfiguration.RegisterWellKnownClientType(typeof(WebAppProxy), url);
@@ -404,11 +402,10 @@ namespace Rentadex.BelriTia.Revit
         public bool RegisterServer()
         {
             // The port name holds the Revit process id, so two Revit instances do not collide.
-            var channel = new IpcServerChannel(_configuration.RevitServiceName);
-            _channel = channel;
+            _channel = new IpcServerChannel(_configuration.RevitServiceName);
             // Passing true asks for a secured channel, so the worker's client must also register a
             // secured channel.
-            ChannelServices.RegisterChannel(channel, true);
+            ChannelServices.RegisterChannel(_channel, true);
 
             // Singleton mode means every call from the worker goes to one shared CadAppProxy
             // instance.
