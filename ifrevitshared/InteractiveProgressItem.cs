@@ -39,11 +39,11 @@ namespace Rentadex.BelriTia.Revit
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected unsafe override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected unsafe override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Both branches free the adapter first and call the base dispose in a finally block,
             // so the base cleanup still runs if the native release throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -72,17 +72,11 @@ namespace Rentadex.BelriTia.Revit
             // The field is cleared before the delete, so a second dispose, or ReleaseAdapter after
             // Dispose, finds null and does nothing.
             ProgressAdapter* current = this.adapter;
-            ProgressAdapter* released;
             if (current != null)
             {
-                released = current;
                 this.adapter = null;
-                ProgressAdapter* toDelete = released;
-                if (released != null)
-                {
-                    Module1.ReleaseDispatch((mzIDispatchC*)released);
-                    Module1.delete(toDelete, 8uL);
-                }
+                Module1.ReleaseDispatch((mzIDispatchC*)current);
+                Module1.delete(current, 8uL);
             }
 			// Keeps this object reachable until the native release has finished, so the finalizer
 			// cannot run partway through.
