@@ -36,7 +36,7 @@ namespace Rentadex.BelriTia.Revit
 		/// <summary>
 		/// Throws if the context was built with a null material.
 		/// </summary>
-		public Document Context => material.Document;
+		public Document Document => material.Document;
 
 		public Material Common => material;
 

@@ -15,8 +15,7 @@ namespace Rentadex.BelriTia.Revit
 			parameters = new List<MaterialParameterDesc>();
 			foreach (var key in ConfigurationUtils.GetGlobalOptionKeys("MatClass", ""))
 			{
-				var parameterDesc = CreateParameter(key);
-				parameters.Add(parameterDesc);
+				parameters.Add(CreateParameter(key));
 			}
 		}
 
@@ -48,14 +47,14 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		public static void Apply(MaterialContext context, MaterialDesc desc)
 		{
-			var transaction = TransactionUtils.CreateDefaultTransaction("ApplyMaterialParameters", context.Context, TransactionUtils.CreateFailuresDefaultPreprocessor());
+			var transaction = TransactionUtils.CreateDefaultTransaction("ApplyMaterialParameters", context.Document, TransactionUtils.CreateFailuresDefaultPreprocessor());
 			try
 			{
 				transaction.Start();
 				foreach (var value in desc.Parameters)
 					foreach (var parameterDesc in parameters)
 						if (parameterDesc.Name == value.Name)
-							parameterDesc.CreateSetter().SetValue(context, parameterDesc.CreateConverter().Convert(context.Context, value.Value));
+							parameterDesc.CreateSetter().SetValue(context, parameterDesc.CreateConverter().Convert(context.Document, value.Value));
 				transaction.Commit();
 			}
 			catch (System.Exception)

@@ -31,9 +31,8 @@ namespace Rentadex.BelriTia.Revit
 			{
 				// Rollback leaves nothing half-made before the wrapped error is thrown.
 				transaction.RollBack();
-				var message = ex.Message;
 				// The inner exception is dropped; only its message is kept.
-				throw new Exception(string.Format("Thermal Asset {0} Creation From Template {1} Failed\n{2}", name, templateName, message));
+				throw new Exception(string.Format("Thermal Asset {0} Creation From Template {1} Failed\n{2}", name, templateName, ex.Message));
 			}
 			finally
 			{
