@@ -28,9 +28,9 @@ namespace Rentadex.BelriTia.Revit
       {
         // Only interfaces a type implements directly or inherits are checked, and the match is on
         // the exact interface type.
-        foreach (Type tempType in type.GetInterfaces())
+        foreach (Type implementedType in type.GetInterfaces())
         {
-          if (tempType == interfaceType)
+          if (implementedType == interfaceType)
           {
             try
             {
@@ -69,8 +69,8 @@ namespace Rentadex.BelriTia.Revit
       {
         // The constructor is looked up by the static type TParam1Type, not by the runtime type of
         // param1.
-        Type[] param = new Type[1];
-        param[0] = typeof(TParam1Type);
+        Type[] parameterTypes = new Type[1];
+        parameterTypes[0] = typeof(TParam1Type);
 
         // Abstract types are skipped; IsSubclassOf matches classes only, so an interface given as
         // TBaseType finds nothing.
@@ -78,12 +78,12 @@ namespace Rentadex.BelriTia.Revit
         {
           try
           {
-            object[] param2 = new object[1];
-            param2[0] = param1;
+            object[] arguments = new object[1];
+            arguments[0] = param1;
 
             // Types without a matching one-argument constructor throw here and are skipped after a
             // debug write.
-            TBaseType obj = (TBaseType)type.GetConstructor(param).Invoke(param2);
+            TBaseType obj = (TBaseType)type.GetConstructor(parameterTypes).Invoke(arguments);
 
             objectList.Add(obj);
           }
