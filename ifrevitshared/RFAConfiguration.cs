@@ -261,7 +261,7 @@ namespace Rentadex.BelriTia.Revit
     {
         private bool FFileNameIsFamilyName;
 
-        private IList<string> inputFilePathes;
+        private IList<string> inputFilePaths;
         private IDictionary<string, LODContent> contents;
         private IDictionary<string, SymbolContent> symbols;
 
@@ -283,7 +283,7 @@ namespace Rentadex.BelriTia.Revit
             // up.
             BuildCrossLinks = false;
             FFileNameIsFamilyName = false;
-            inputFilePathes = new List<string>();
+            inputFilePaths = new List<string>();
             contents = new Dictionary<string, LODContent>();
             symbols = new Dictionary<string, SymbolContent>();
             contentInstances = new Dictionary<string, LODInstance>();
@@ -306,9 +306,9 @@ namespace Rentadex.BelriTia.Revit
         /// The 3D meta documents of the contents (creation options Content, Symbol, Configuration, MIdent, LOD, and
         /// Attributes naming options whose values are the configuration's attributes); none builds SourcePath as the only one.
         /// </summary>
-        public IList<string> InputFilePathes
+        public IList<string> InputFilePaths
         {
-            get { return inputFilePathes; }
+            get { return inputFilePaths; }
         }
 
         protected override unsafe StaticDocumentContext CreateCreationContext(m3dDocumentC* pMetaDocument)
@@ -325,7 +325,7 @@ namespace Rentadex.BelriTia.Revit
         /// </summary>
         protected override unsafe void CreateContents(StaticDocumentContext context, m3dDocumentC* pMetaDocument)
         {
-            IList<string> inputs = inputFilePathes.Count > 0 ? inputFilePathes : new List<string> { sourcePath };
+            IList<string> inputs = inputFilePaths.Count > 0 ? inputFilePaths : new List<string> { sourcePath };
             for (int i = 0; i < inputs.Count; ++i)
                 CreateContent(context, inputs[i], i == 0);
             CreateConfigurations(context);
@@ -417,14 +417,14 @@ namespace Rentadex.BelriTia.Revit
         {
             if ((lhs.ConnectorElement != null) && (rhs.ConnectorElement != null))
             {
-                Autodesk.Revit.DB.Parameter lhsRadius =
+                Autodesk.Revit.DB.Parameter lhsDiameter =
                     lhs.ConnectorElement.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
-                Autodesk.Revit.DB.Parameter rhsRadius =
+                Autodesk.Revit.DB.Parameter rhsDiameter =
                     rhs.ConnectorElement.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
 
                 // The built-in parameters only gate the comparison; their values are never read.
                 // The diameters actually compared come from ParameterValues.
-                if ((lhsRadius != null) && (rhsRadius != null))
+                if ((lhsDiameter != null) && (rhsDiameter != null))
                 {
                     foreach (KeyValuePair<string, ConnectorDesc> lhsPair in lhs.ParameterValues)
                     {
@@ -441,9 +441,7 @@ namespace Rentadex.BelriTia.Revit
                         if ((lhsParam == null) || (rhsParam == null))
                             return false;
 
-                        string rValue = rhsParam.Value;
-
-                        if (lhsParam.Value != rValue)
+                        if (lhsParam.Value != rhsParam.Value)
                             return false;
                     }
 

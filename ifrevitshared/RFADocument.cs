@@ -206,7 +206,7 @@ namespace Rentadex.BelriTia.Revit
         private string FContentSymbol;
 
         private Document FContentDocument;
-        private Visibility FContentVisibiliy;
+        private Visibility FContentVisibility;
         private ReferencePlaneDesc FXReference;
         private ReferencePlaneDesc FYReference;
         private ReferencePlaneDesc FZReference;
@@ -245,7 +245,7 @@ namespace Rentadex.BelriTia.Revit
             FYReference = null;
             FZReference = null;
             FAttachmentPlane = null;
-            FContentVisibiliy = new Visibility();
+            FContentVisibility = new Visibility();
             // Each transform starts as a zero translation, which is the identity, so positions
             // apply no offset until they are set.
             FContentPosition = Transform.CreateTranslation(XYZ.Zero);
@@ -361,8 +361,8 @@ namespace Rentadex.BelriTia.Revit
 
         public Visibility ContentVisibility
         {
-            get { return FContentVisibiliy; }
-            set { FContentVisibiliy = value; }
+            get { return FContentVisibility; }
+            set { FContentVisibility = value; }
         }
 
         public ReferencePlaneDesc ContentXReference

@@ -86,7 +86,7 @@ namespace Rentadex.BelriTia.Revit
         /// Failure handler: drops all warnings, asks for failures to be cleared after any rollback,
         /// and always tells the API to proceed with commit. Errors are not resolved here.
         /// </summary>
-        private static void Bobby(Object sender, FailuresProcessingEventArgs args)
+        private static void OnFailuresProcessing(Object sender, FailuresProcessingEventArgs args)
         {
             FailuresAccessor accessor = args.GetFailuresAccessor();
             accessor.DeleteAllWarnings();
@@ -301,9 +301,8 @@ namespace Rentadex.BelriTia.Revit
                                                   Autodesk.Revit.DB.Parameter rParameter,
                                                   string value)
         {
-            IFailuresPreprocessor pp = TransactionUtils.CreateFailuresDefaultPreprocessor();
             Autodesk.Revit.DB.Transaction transaction =
-                TransactionUtils.CreateDefaultTransaction("SetTypedParameterValue", rDocument, pp);
+                TransactionUtils.CreateDefaultTransaction("SetTypedParameterValue", rDocument, TransactionUtils.CreateFailuresDefaultPreprocessor());
 
             try
             {

@@ -216,8 +216,8 @@ public class BuilderTests
     public void Configurator_PlacesEachContent_EachConfigurationTypeShowsItsSymbolsAndHoldsOnlyItsAttributes()
     {
         var builder = new ConfiguratorDocumentBuilder(NewApp()) { SourcePath = Data("Cap.xml"), TargetFamily = "Configurator", TargetFolder = Out("configurations") };
-        builder.InputFilePathes.Add(Data("Cap.xml"));
-        builder.InputFilePathes.Add(Data("Part.xml"));
+        builder.InputFilePaths.Add(Data("Cap.xml"));
+        builder.InputFilePaths.Add(Data("Part.xml"));
         Document doc = builder.Construct();
         Assert.Equal(new[] { "Cap", "Part" }, All<FamilyInstance>(doc).Select(i => i.Symbol.Family.Name).OrderBy(n => n));
         FamilyManager manager = doc.FamilyManager;
