@@ -16,7 +16,7 @@ namespace Rentadex.BelriTia.Revit
 			profile = new global::Autodesk.Revit.DB.CurveArrArray();
 			// The default axis is the Z axis through the origin, a line of length 1 from (0,0,0)
 			// to (0,0,1).
-			axis = global::Autodesk.Revit.DB.Line.CreateBound(new global::Autodesk.Revit.DB.XYZ(0.0, 0.0, 0.0), new global::Autodesk.Revit.DB.XYZ(0.0, 0.0, 1.0));
+			axis = global::Autodesk.Revit.DB.Line.CreateBound(global::Autodesk.Revit.DB.XYZ.Zero, global::Autodesk.Revit.DB.XYZ.BasisZ);
 			// The angle is in degrees, so the default 360 sweeps a full turn and gives a closed
 			// solid.
 			angle = 360.0;

@@ -94,7 +94,7 @@ namespace Rentadex.BelriTia.Revit
 
 		protected static unsafe string Option(m3dDocumentC* pMetaDocument, string key, string defaultValue)
 		{
-			return ConfigurationUtils.GetStringCreationOption((mDocumentC*)pMetaDocument, key, defaultValue);
+			return ConfigurationUtils.GetStringCreationOption(pMetaDocument, key, defaultValue);
 		}
 
 		/// <summary>

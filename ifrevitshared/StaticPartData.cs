@@ -147,7 +147,7 @@ namespace Rentadex.BelriTia.Revit
                     return result;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 transaction.RollBack();
 
@@ -229,7 +229,7 @@ namespace Rentadex.BelriTia.Revit
 
                 transaction.Commit();
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 transaction.RollBack();
             }

@@ -27,7 +27,6 @@ namespace Rentadex.BelriTia.Revit
 				while (enumerator.MoveNext())
 				{
 					global::Autodesk.Revit.DB.FailureMessageAccessor msg = enumerator.Current;
-					string text = msg.GetDescriptionText();
 					// Disjoint-join messages are skipped so they do not add an error to the
 					// target; they still count in messages.Count below.
 					if (msg.GetFailureDefinitionId() == global::Autodesk.Revit.DB.BuiltInFailures.JoinElementsFailures.JoiningDisjoint)

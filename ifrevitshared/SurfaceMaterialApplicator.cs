@@ -128,9 +128,7 @@ namespace Rentadex.BelriTia.Revit
             {
                 // The type checks use exact type equality, so subclasses fall through to the
                 // single point case.
-                Type type = typeof(GeomCombination);
-
-                if (element.GetType() == type)
+                if (element.GetType() == typeof(GeomCombination))
                 {
                     GeomCombination combination = element as GeomCombination;
 
@@ -138,9 +136,7 @@ namespace Rentadex.BelriTia.Revit
                 }
             }
             {
-                Type type = typeof(Extrusion);
-
-                if (element.GetType() == type)
+                if (element.GetType() == typeof(Extrusion))
                 {
                     Extrusion extrude = element as Extrusion;
 
@@ -148,9 +144,7 @@ namespace Rentadex.BelriTia.Revit
                 }
             }
             {
-                Type type = typeof(Revolution);
-
-                if (element.GetType() == type)
+                if (element.GetType() == typeof(Revolution))
                 {
                     Revolution revolve = element as Revolution;
 
@@ -230,9 +224,9 @@ namespace Rentadex.BelriTia.Revit
 
                     UV uvFlippedPoint = new UV(uvPoint.U + period * 0.5, uvPoint.V);
 
-                    XYZ points2 = face.Evaluate(uvFlippedPoint);
+                    XYZ flippedPoint = face.Evaluate(uvFlippedPoint);
 
-                    points.Add(points2);
+                    points.Add(flippedPoint);
                 }
             }
 

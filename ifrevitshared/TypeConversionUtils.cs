@@ -53,15 +53,11 @@ namespace Rentadex.BelriTia.Revit
         {
             Exception exception = null;
 
-            TypeConversion convert = null;
-
             try
             {
                 Tuple<Type, Type> key = new Tuple<Type, Type>(sourceType, targetType);
 
-                convert = TypeConversionUtils.conversions[key];
-
-                return convert.Convert(value.Trim());
+                return TypeConversionUtils.conversions[key].Convert(value.Trim());
             }
             catch(Exception ex)
             {

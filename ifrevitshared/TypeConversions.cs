@@ -56,18 +56,15 @@ namespace Rentadex.BelriTia.Revit
 			string operand = sourceValue.Replace(" ", "").ToLowerInvariant();
 			if (operand == "checked(1)")
 			{
-				bool boolean = true;
 				// bool.ToString gives "True" or "False", so the result is always in that form
 				// whatever the input spelling.
-				return boolean.ToString();
+				return true.ToString();
 			}
 			if (operand == "unchecked(0)")
 			{
-				bool boolean = false;
-				return boolean.ToString();
+				return false.ToString();
 			}
-			bool @bool = bool.Parse(operand);
-			return @bool.ToString();
+			return bool.Parse(operand).ToString();
 		}
 	}
 
@@ -94,8 +91,7 @@ namespace Rentadex.BelriTia.Revit
 			// The invariant culture is used for both parsing and formatting, so the result does
 			// not depend on the user's locale. Input outside the Int32 range throws
 			// OverflowException.
-			int int32 = int.Parse(sourceValue, global::System.Globalization.CultureInfo.InvariantCulture);
-			return int32.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+			return int.Parse(sourceValue, global::System.Globalization.CultureInfo.InvariantCulture).ToString(global::System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -121,8 +117,7 @@ namespace Rentadex.BelriTia.Revit
 		{
 			// Parsing is invariant, so "1.5" always reads as one and a half and a comma is never
 			// taken as the decimal mark. Non-numeric text throws FormatException.
-			double @double = double.Parse(sourceValue, global::System.Globalization.CultureInfo.InvariantCulture);
-			return @double.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+			return double.Parse(sourceValue, global::System.Globalization.CultureInfo.InvariantCulture).ToString(global::System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 
