@@ -21,7 +21,7 @@ namespace Rentadex.BelriTia.Revit
             // empty.
             classification_ = "Revit";
             class_ = string.Empty;
-            systempype_ = string.Empty;
+            systemType_ = string.Empty;
             // Starts as an empty, writable list, so callers can add parameter descriptors without
             // allocating one.
             parameters_ = new List<ConnectorParameterDesc>();
@@ -47,8 +47,8 @@ namespace Rentadex.BelriTia.Revit
 
         public string SystemType
         {
-            get { return systempype_; }
-            set { systempype_ = value; }
+            get { return systemType_; }
+            set { systemType_ = value; }
         }
 
         public IList<ConnectorParameterDesc> Parameters
@@ -62,7 +62,7 @@ namespace Rentadex.BelriTia.Revit
         private string name_;
         private string classification_;
         private string class_;
-        private string systempype_;
+        private string systemType_;
         private IList<ConnectorParameterDesc> parameters_;
     }
 
@@ -155,7 +155,7 @@ namespace Rentadex.BelriTia.Revit
             name_ = _name;
             // Both the system type and the variable type default to "System.String" and the
             // variable starts empty.
-            systempype_ = "System.String";
+            systemType_ = "System.String";
             variable_ = string.Empty;
             variable_type_ = "System.String"; 
         }
@@ -168,8 +168,8 @@ namespace Rentadex.BelriTia.Revit
 
         public string SystemType
         {
-            get { return systempype_; }
-            set { systempype_ = value; }
+            get { return systemType_; }
+            set { systemType_ = value; }
         }
 
         public string Variable
@@ -185,7 +185,7 @@ namespace Rentadex.BelriTia.Revit
         }
 
         private string name_;
-        private string systempype_;
+        private string systemType_;
         private string variable_;
         private string variable_type_;
     }
