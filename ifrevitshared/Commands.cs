@@ -419,26 +419,22 @@ namespace Rentadex.BelriTia.Revit
             {
                 // Entries with no origin, or whose origin parameter is not in the family, are
                 // skipped without an error.
-                bool flag = string.IsNullOrWhiteSpace(pShareInfo.Origin);
-                if (flag)
+                if (string.IsNullOrWhiteSpace(pShareInfo.Origin))
                 {
                     continue;
                 }
                 FamilyParameter sharedParameter = RevitParameterUtils.GetSharedParameter(rDocument, pShareInfo.Name);
                 FamilyParameter familyParameter = RevitParameterUtils.GetFamilyParameter(rDocument, pShareInfo.Origin);
-                bool flag2 = familyParameter == null;
-                if (flag2)
+                if (familyParameter == null)
                 {
                     continue;
                 }
                 // Only converts when the shared parameter is not in the family yet and a
                 // definition for it exists in the shared parameter file.
-                bool flag3 = sharedParameter == null;
-                if (flag3)
+                if (sharedParameter == null)
                 {
-                    var definitionFile = RevitParameterUtils.GetSharedParameterDefinition(pShareInfo.Name);
-                    bool flag4 = definitionFile != null;
-                    if (flag4)
+                    var sharedParameterDefinition = RevitParameterUtils.GetSharedParameterDefinition(pShareInfo.Name);
+                    if (sharedParameterDefinition != null)
                     {
                         sharedParameter = RevitParameterUtils.ReplaceWithSharedParameterTransacted(rDocument, pShareInfo.Origin, pShareInfo.Name, pShareInfo.Group);
                     }
@@ -455,12 +451,10 @@ namespace Rentadex.BelriTia.Revit
             foreach (ClassifiedAttributeDesc pUpdateInfo in pUpdateInfos)
             {
                 var sharedParameterDefinition = RevitParameterUtils.GetSharedParameterDefinition(pUpdateInfo.Name);
-                bool flag = sharedParameterDefinition != null;
-                if (flag)
+                if (sharedParameterDefinition != null)
                 {
                     FamilyParameter sharedParameter = RevitParameterUtils.GetSharedParameter(rDocument, pUpdateInfo.Name);
-                    bool flag2 = sharedParameter == null;
-                    if (flag2)
+                    if (sharedParameter == null)
                     {
                         sharedParameter = RevitParameterUtils.AddSharedParameterTransacted(rDocument, pUpdateInfo.Name, pUpdateInfo.Group, false);
                     }
@@ -477,8 +471,7 @@ namespace Rentadex.BelriTia.Revit
             foreach (ClassifiedAttributeDesc pUpdateInfo in pUpdateInfos)
             {
                 var sharedParameterDefinition = RevitParameterUtils.GetSharedParameterDefinition(pUpdateInfo.Name);
-                bool flag = sharedParameterDefinition != null;
-                if (flag)
+                if (sharedParameterDefinition != null)
                 {
                     FamilyParameter sharedParameter = RevitParameterUtils.GetSharedParameter(rDocument, pUpdateInfo.Name);
                     RevitParameterUtils.SetSharedParameterValueAsStringTransacted(rDocument, rFamilyType, pUpdateInfo.Name, pUpdateInfo.Value, pUpdateInfo.Units);
