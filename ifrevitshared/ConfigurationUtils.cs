@@ -18,25 +18,20 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		public static unsafe int GetIntCreationOption(mDocumentC* metaObject, string key, int defaultValue)
 		{
-			string text = null;
+			string text = string.Empty;
 			int result;
-			Exception ex = null;
-			text = string.Empty;
 			try
 			{
-				int num = defaultValue;
 				// The default goes through the string reader as invariant text, so a missing key
 				// gives defaultValue back.
-				text = GetStringCreationOption(metaObject, key, num.ToString(CultureInfo.InvariantCulture));
-				string text2 = "true";
-				if (text.ToLowerInvariant() == text2)
+				text = GetStringCreationOption(metaObject, key, defaultValue.ToString(CultureInfo.InvariantCulture));
+				if (text.ToLowerInvariant() == "true")
 				{
 					result = 1;
 				}
 				else
 				{
-					string text3 = "false";
-					if (text.ToLowerInvariant() == text3)
+					if (text.ToLowerInvariant() == "false")
 					{
 						result = 0;
 					}
@@ -48,9 +43,8 @@ namespace Rentadex.BelriTia.Revit
 					}
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				ex = ex2;
 				// The message names the key and the raw text, and keeps the cause as the inner
 				// exception.
 				throw new Exception(string.Format("CreationOption Error. \nKey: {0}, \nType: System.Int32, \nValue: {1}", key, text), ex);
@@ -81,23 +75,18 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		public static unsafe int GetIntCreationOption(m2dDocumentC* metaObject, string key, int defaultValue)
 		{
-			string text = null;
+			string text = string.Empty;
 			int result = 0;
-			Exception ex = null;
-			text = string.Empty;
 			try
 			{
-				int num = defaultValue;
-				text = GetStringCreationOption((mDocumentC*)metaObject, key, num.ToString(CultureInfo.InvariantCulture));
-				string text2 = "true";
-				if (text.ToLowerInvariant() == text2)
+				text = GetStringCreationOption((mDocumentC*)metaObject, key, defaultValue.ToString(CultureInfo.InvariantCulture));
+				if (text.ToLowerInvariant() == "true")
 				{
 					result = 1;
 				}
 				else
 				{
-					string text3 = "false";
-					if (text.ToLowerInvariant() == text3)
+					if (text.ToLowerInvariant() == "false")
 					{
 						result = 0;
 					}
@@ -107,9 +96,8 @@ namespace Rentadex.BelriTia.Revit
 					}
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				ex = ex2;
 				throw new Exception(string.Format("CreationOption Error. \nKey: {0}, \nType: System.Int32, \nValue: {1}", key, text), ex);
 			}
 			return result;
@@ -130,8 +118,7 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		public static unsafe string GetStringCreationOption(mDocumentC* metaObject, string key, string defaultValue)
 		{
-			string text = Module1.GetMetaOption(metaObject, key);
-			return text ?? defaultValue;
+			return Module1.GetMetaOption(metaObject, key) ?? defaultValue;
 		}
 
 		public static unsafe string GetStringCreationOption(mDocumentC* metaObject, string key)
