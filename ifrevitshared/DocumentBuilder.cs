@@ -51,10 +51,10 @@ namespace Rentadex.BelriTia.Revit
 			var point = XYZ.Zero;
 			foreach (var plane in planes)
 			{
-				var xyz = plane.GetPlane().Normal;
+				var planeNormal = plane.GetPlane().Normal;
 				var orig = plane.GetPlane().Origin;
-				var dprod = nrmBasis.DotProduct(xyz);
-				var dproddist = (point - orig).DotProduct(xyz);
+				var dprod = nrmBasis.DotProduct(planeNormal);
+				var dproddist = (point - orig).DotProduct(planeNormal);
 				// Planes whose normal is not within about 1e-8 of plus or minus Z are skipped.
 				if (Math.Abs(dprod) < 0.99999999)
 				{
@@ -91,31 +91,25 @@ namespace Rentadex.BelriTia.Revit
 			// and Z carries the whole turn.
 			if (Math.Abs(cy - 1.5707963267948966) < 1.0E-06)
 			{
-				double rz = myy;
-				double rx = mzy;
-				double cz = Math.Atan2(rx, rz);
 				translation = t.Origin;
-				rotation = new XYZ(0, cy, cz);
+				rotation = new XYZ(0, cy, Math.Atan2(mzy, myy));
 				return;
 			}
 			else if (Math.Abs(cy + 1.5707963267948966) < 1.0E-06)
 			{
-				double rz2 = myy;
-				double rx2 = mzy;
-				double cz2 = -Math.Atan2(rx2, rz2);
 				translation = t.Origin;
-				rotation = new XYZ(0, cy, cz2);
+				rotation = new XYZ(0, cy, -Math.Atan2(mzy, myy));
 				return;
 			}
 			// Cos(cy) cannot be near zero here, because those cases returned above.
-			double ry = mxx / Math.Cos(cy);
-			double rx3 = mxy / Math.Cos(cy);
-			double cz3 = Math.Atan2(rx3, ry);
-			double ry2 = mzz / Math.Cos(cy);
-			double rx4 = myz / Math.Cos(cy);
-			double cx = Math.Atan2(rx4, ry2);
+			double cosZ = mxx / Math.Cos(cy);
+			double sinZ = mxy / Math.Cos(cy);
+			double cz = Math.Atan2(sinZ, cosZ);
+			double cosX = mzz / Math.Cos(cy);
+			double sinX = myz / Math.Cos(cy);
+			double cx = Math.Atan2(sinX, cosX);
 			translation = t.Origin;
-			rotation = new XYZ(cx, cy, cz3);
+			rotation = new XYZ(cx, cy, cz);
 		}
 
 		/// <summary>
@@ -124,12 +118,9 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		protected void ComposeTransform(XYZ translation, XYZ rotation, ref Transform t)
 		{
-			double cx = rotation.X;
-			Transform tx = Transform.CreateRotation(new XYZ(1, 0, 0), cx);
-			double cy = rotation.Y;
-			Transform ty = Transform.CreateRotation(new XYZ(0, 1, 0), cy);
-			double cz = rotation.Z;
-			Transform tz = Transform.CreateRotation(new XYZ(0, 0, 1), cz);
+			Transform tx = Transform.CreateRotation(XYZ.BasisX, rotation.X);
+			Transform ty = Transform.CreateRotation(XYZ.BasisY, rotation.Y);
+			Transform tz = Transform.CreateRotation(XYZ.BasisZ, rotation.Z);
 			Transform txyz = Transform.CreateTranslation(translation);
 			t = txyz * tz * ty * tx;
 		}
@@ -139,13 +130,10 @@ namespace Rentadex.BelriTia.Revit
 		/// </summary>
 		protected string EncodeRotation(double rx, double ry)
 		{
-			int num = (int)Math.Round(rx * 180.0 / Math.PI);
-			int num2 = (int)Math.Round(ry * 180.0 / Math.PI);
+			int degreesX = (int)Math.Round(rx * 180.0 / Math.PI);
+			int degreesY = (int)Math.Round(ry * 180.0 / Math.PI);
 			// Uses current-culture formatting, unlike the invariant option parsing.
-			string text = num2.ToString();
-			string result = "Y";
-			int num3 = num;
-			return "X" + num3.ToString() + result + text;
+			return "X" + degreesX.ToString() + "Y" + degreesY.ToString();
 		}
 	}
 }
