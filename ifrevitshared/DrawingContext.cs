@@ -46,7 +46,7 @@ namespace Rentadex.BelriTia.Revit
         {
             // Joins the template folder and the template name; with an empty folder the path is
             // just the name, which makes it relative.
-            get { return (string)FileSystemPath.Create( templateFolder ).Append( targetTemplate ); }
+            get { return FileSystemPath.Create( templateFolder ).Append( targetTemplate ); }
         }
 
         /// <summary>Gets or sets the folder to save the resulting family into.</summary>
@@ -66,7 +66,7 @@ namespace Rentadex.BelriTia.Revit
         /// <summary>Gets the absolute or relative path to the drawing file for the drawing.</summary>
         public string TargetFilePath
         {
-            get { return (string)FileSystemPath.Create( targetFolder ).Append( targetFile ); }
+            get { return FileSystemPath.Create( targetFolder ).Append( targetFile ); }
         }
 
         /// <summary>Gets or sets the name of the default symbol to create and populate with geometry in the drawing.</summary>

@@ -91,8 +91,7 @@ namespace Rentadex.BelriTia.Revit
 
 		public override IList<AttributeProxy> GetAttributes()
 		{
-			IList<AttributeProxy> result = new List<AttributeProxy>();
-            return result;
+			return new List<AttributeProxy>();
 		}
 
 		/// <summary>
@@ -154,8 +153,7 @@ namespace Rentadex.BelriTia.Revit
 
 		public override IList<AttributeProxy> GetAttributes()
 		{
-			IList<AttributeProxy> result = new List<AttributeProxy>();
-            return result;
+			return new List<AttributeProxy>();
 		}
 
 		public override int GetAttributeType()
@@ -175,7 +173,6 @@ namespace Rentadex.BelriTia.Revit
             try
             {
                 int partType = family.get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE).AsInteger();
-                PartType t = (PartType)partType;
                 // Integer values with no named PartType member come out as digits, for example
                 // "42".
                 return ((PartType)partType).ToString();

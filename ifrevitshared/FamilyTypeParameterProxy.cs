@@ -56,7 +56,7 @@ namespace Rentadex.BelriTia.Revit
 					case StorageType.Integer: return familyType.AsInteger(familyParameter);
 					case StorageType.Double: return familyType.AsDouble(familyParameter);
 					case StorageType.ElementId: return familyType.AsElementId(familyParameter).ToString();
-					default: return (object)familyType.AsString(familyParameter);
+					default: return familyType.AsString(familyParameter);
 				}
 			});
 		}

@@ -109,8 +109,6 @@ namespace CrtImplementationDetails
 			{
 				nestedText = string.Empty;
 			}
-			object[] args = new object[4];
-			args[0] = GetType();
 			string messageText;
 			if (Message != null)
 			{
@@ -120,12 +118,7 @@ namespace CrtImplementationDetails
 			{
 				messageText = string.Empty;
 			}
-			args[1] = messageText;
-			args[2] = innerText;
-			args[3] = nestedText;
-			// The format is written out again here instead of using formatString, so a change to
-			// one must be copied to the other to keep the output the same.
-			return string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", args);
+			return string.Format(formatString, GetType(), messageText, innerText, nestedText);
 		}
 
 		[global::System.Security.SecurityCritical]
