@@ -19,7 +19,7 @@ namespace Rentadex.BelriTia.Revit
             System.Diagnostics.Trace.WriteLine("Batch progress: range " + minValue + " to " + maxValue);
         }
 
-        public override void SetRange(double value)
+        public override void SetPosition(double value)
         {
             System.Diagnostics.Trace.WriteLine("Batch progress: " + value);
         }

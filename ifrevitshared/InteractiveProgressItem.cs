@@ -33,7 +33,7 @@ namespace Rentadex.BelriTia.Revit
 		/// <summary>
 		/// Moves the display to value within the range.
 		/// </summary>
-		public unsafe override void SetRange(double value)
+		public unsafe override void SetPosition(double value)
 		{
 			Module1.ProgressSetPosition(adapter, value);
 		}

@@ -24,9 +24,9 @@ namespace Rentadex.BelriTia.Revit
 			item.SetRange(minValue, maxValue);
 		}
 
-		public void SetRange(double value)
+		public void SetPosition(double value)
 		{
-			item.SetRange(value);
+			item.SetPosition(value);
 		}
 
 		protected virtual void Dispose(bool disposing)

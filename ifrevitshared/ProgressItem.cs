@@ -11,7 +11,7 @@ namespace Rentadex.BelriTia.Revit
 
 		public abstract void SetRange(double minValue, double maxValue);
 
-		public abstract void SetRange(double value);
+		public abstract void SetPosition(double value);
 
 		protected virtual void Dispose(bool disposing)
 		{

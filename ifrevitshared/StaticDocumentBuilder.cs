@@ -61,15 +61,15 @@ namespace Rentadex.BelriTia.Revit
 				progress.SetRange(0, 5);
 				StaticDocumentContext context = CreateCreationContext(pMetaDocument);
 				CreateTargetDocument(context, pMetaDocument);
-				progress.SetRange(1);
+				progress.SetPosition(1);
 				ConfigureReferencePlanes(context, pMetaDocument);
-				progress.SetRange(2);
+				progress.SetPosition(2);
 				ConfigureAttachmentPlane(context, pMetaDocument);
-				progress.SetRange(3);
+				progress.SetPosition(3);
 				CalculateContentPosition(context, pMetaDocument);
-				progress.SetRange(4);
+				progress.SetPosition(4);
 				CreateContents(context, pMetaDocument);
-				progress.SetRange(5);
+				progress.SetPosition(5);
 				return context;
 			}
 		}

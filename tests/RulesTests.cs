@@ -324,7 +324,7 @@ namespace RentadexBelriTia.Tests
                 {
                     item.SetMessage("Loading");
                     item.SetRange(0, 4);
-                    item.SetRange(1);
+                    item.SetPosition(1);
                 }
             });
             Assert.Equal("Progress: Loading\nProgress: range 0 to 4\nProgress: 1 of 0 to 4 (25%)\nProgress: closed\n", text);
