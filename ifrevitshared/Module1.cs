@@ -56,7 +56,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyImportDocumentHandle(ImportDocumentHandle* a)
 	{
-		neh(a);
+		ReleaseImportDocument(a);
 	}
 
 	/// <summary>
@@ -100,12 +100,12 @@ internal partial class Module1
 
 	internal unsafe static void ReleaseMetaObjectInt(metaObjIntC* a)
 	{
-		otm((metaObjectC*)a);
+		ReleaseMetaObject((metaObjectC*)a);
 	}
 
 	internal unsafe static void ReleaseExtAttrBase(mExtAttrBaseC* a)
 	{
-		otm((metaObjectC*)a);
+		ReleaseMetaObject((metaObjectC*)a);
 	}
 
 	/// <summary>
@@ -126,7 +126,7 @@ internal partial class Module1
 
 	internal unsafe static void ReleaseExtAttrVar(mExtAttrVarC* a)
 	{
-		otm((metaObjectC*)a);
+		ReleaseMetaObject((metaObjectC*)a);
 	}
 
 	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, at.__clr_placement_new_t __unnamed002)
@@ -140,17 +140,17 @@ internal partial class Module1
 
 	internal unsafe static void DestroyModelObjectDef(ModelObjectDefHandle* a)
 	{
-		ngl(a);
+		ReleaseModelObjectDef(a);
 	}
 
 	internal unsafe static void DestroyPartFeatureHandle(PartFeatureHandle* a)
 	{
-		ngm(a);
+		ReleasePartFeature(a);
 	}
 
 	internal unsafe static void DestroyModelObjectFeatureHandle(ModelObjectFeatureHandle* a)
 	{
-		ngn(a);
+		ReleaseModelObjectFeature(a);
 	}
 
 	/// <summary>
@@ -242,12 +242,12 @@ internal partial class Module1
 
 	internal unsafe static void DestroyModelRepHandle(ModelRepHandle* a)
 	{
-		nht(a);
+		ReleaseModelRep(a);
 	}
 
 	internal unsafe static void DestroyPartModelHandle(PartModelHandle* a)
 	{
-		nhu(a);
+		ReleasePartModel(a);
 	}
 
 	[SecuritySafeCritical]
@@ -304,7 +304,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyModelRepresentation(ModelRepresentationHandle* a)
 	{
-		niy(a);
+		ReleaseModelRepresentation(a);
 	}
 
 	internal unsafe static ModelRepHandle* ResetModelRepHandle(ModelRepHandle* a)
@@ -361,7 +361,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyNonBrepFeatureHandle(NonBrepFeatureHandle* a)
 	{
-		njw(a);
+		ReleaseNonBrepFeature(a);
 	}
 
 	internal unsafe static NonBrepFeatureHandle* InitNonBrepFeatureHandle(NonBrepFeatureHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartComponentFeatureDefinition* p)
@@ -414,7 +414,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyNonBrepModelDef(NonBrepModelDefHandle* a)
 	{
-		nkh(a);
+		ReleaseNonBrepModelDef(a);
 	}
 
 	internal unsafe static NonBrepModelDefHandle* InitNonBrepModelDefHandle(NonBrepModelDefHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartModelDefinition* p)
@@ -435,7 +435,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyNonBrepModelRep(NonBrepModelRepHandle* a)
 	{
-		nks(a);
+		ReleaseNonBrepModelRep(a);
 	}
 
 	internal unsafe static NonBrepModelRepHandle* InitNonBrepModelRepHandle(NonBrepModelRepHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartModelRepresentation* p)
@@ -500,7 +500,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyOptionManagerHandle(OptionManagerHandle* a)
 	{
-		nlq(a);
+		ReleaseOptionManager(a);
 	}
 
 	internal unsafe static OptionManagerHandle* ResetOptionManagerHandle(OptionManagerHandle* a)
@@ -511,12 +511,12 @@ internal partial class Module1
 
 	internal unsafe static void DestroyCadOptionCallbackHandle(CadOptionCallbackHandle* a)
 	{
-		nnc(a);
+		ReleaseCadOptionCallback(a);
 	}
 
 	internal unsafe static void DestroyOptionsProviderHandle(OptionsProviderHandle* a)
 	{
-		nnd(a);
+		ReleaseOptionsProvider(a);
 	}
 
 	/// <summary>
@@ -846,7 +846,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyProjectHandle(ProjectHandle* a)
 	{
-		nsw(a);
+		ReleaseProject(a);
 	}
 
 	[SecuritySafeCritical]
@@ -1019,12 +1019,12 @@ internal partial class Module1
 
 	internal unsafe static void DestroyDocumentWindowHandle(DocumentWindowHandle* a)
 	{
-		oba(a);
+		ReleaseDocumentWindow(a);
 	}
 
 	internal unsafe static void DestroySelectionManagerHandle(SelectionManagerHandle* a)
 	{
-		obb(a);
+		ReleaseSelectionManager(a);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1072,7 +1072,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroyCommandHandle(CommandHandle* a)
 	{
-		obe(a);
+		ReleaseCommand(a);
 	}
 
 	/// <summary>
@@ -1385,7 +1385,7 @@ internal partial class Module1
 
 	internal unsafe static void DestroySelectionQueryHandle(SelectionQueryHandle* a)
 	{
-		oib(a);
+		ReleaseSelectionQuery(a);
 	}
 
 	internal unsafe static SelectionQueryHandle* InitSelectionQueryHandle(SelectionQueryHandle* a, PSolCadProxies.cadSelectionQueryCallbackC* p)

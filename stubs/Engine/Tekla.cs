@@ -152,24 +152,24 @@ public unsafe struct DoubleBuffer { public fixed double values[3]; }
 
 internal unsafe partial class Module1
 {
-	internal static void neh(ImportDocumentHandle* a) => *(long*)a = 0L;
-	internal static void ngl(ModelObjectDefHandle* a) => *(long*)a = 0L;
-	internal static void ngm(PartFeatureHandle* a) => *(long*)a = 0L;
-	internal static void ngn(ModelObjectFeatureHandle* a) => *(long*)a = 0L;
-	internal static void nht(ModelRepHandle* a) => *(long*)a = 0L;
-	internal static void nhu(PartModelHandle* a) => *(long*)a = 0L;
-	internal static void niy(ModelRepresentationHandle* a) => *(long*)a = 0L;
-	internal static void njw(NonBrepFeatureHandle* a) => *(long*)a = 0L;
-	internal static void nkh(NonBrepModelDefHandle* a) => *(long*)a = 0L;
-	internal static void nks(NonBrepModelRepHandle* a) => *(long*)a = 0L;
-	internal static void nlq(OptionManagerHandle* a) => *(long*)a = 0L;
-	internal static void nnc(CadOptionCallbackHandle* a) => *(long*)a = 0L;
-	internal static void nnd(OptionsProviderHandle* a) => *(long*)a = 0L;
-	internal static void nsw(ProjectHandle* a) => *(long*)a = 0L;
-	internal static void oba(DocumentWindowHandle* a) => *(long*)a = 0L;
-	internal static void obb(SelectionManagerHandle* a) => *(long*)a = 0L;
-	internal static void obe(CommandHandle* a) => *(long*)a = 0L;
-	internal static void oib(SelectionQueryHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseImportDocument(ImportDocumentHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseModelObjectDef(ModelObjectDefHandle* a) => *(long*)a = 0L;
+	internal static void ReleasePartFeature(PartFeatureHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseModelObjectFeature(ModelObjectFeatureHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseModelRep(ModelRepHandle* a) => *(long*)a = 0L;
+	internal static void ReleasePartModel(PartModelHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseModelRepresentation(ModelRepresentationHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseNonBrepFeature(NonBrepFeatureHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseNonBrepModelDef(NonBrepModelDefHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseNonBrepModelRep(NonBrepModelRepHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseOptionManager(OptionManagerHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseCadOptionCallback(CadOptionCallbackHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseOptionsProvider(OptionsProviderHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseProject(ProjectHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseDocumentWindow(DocumentWindowHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseSelectionManager(SelectionManagerHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseCommand(CommandHandle* a) => *(long*)a = 0L;
+	internal static void ReleaseSelectionQuery(SelectionQueryHandle* a) => *(long*)a = 0L;
 	internal static void nhc(ModelObjectFeatureHandle* a, long othr) => *(long*)a = othr;
 	internal static void nhd(ModelObjectFeatureHandle* a, long othr) => *(long*)a = othr;
 	internal static void nhe(ModelDefinitionHandle* a, long othr) => *(long*)a = othr;
@@ -208,7 +208,7 @@ internal unsafe partial class Module1
 	internal static void oey(SelectionRefHandle* a, Rentadex.BelriTia.TeklaStructures.Selection* p) => *(long*)a = (long)p;
 	internal static void oia(SelectionQueryHandle* a, PSolCadProxies.cadSelectionQueryCallbackC* p) => *(long*)a = (long)p;
 	internal static void oic(SelectionHandle2* a, PSolCadProxies.cadSelectionC* p) => *(long*)a = (long)p;
-	internal static void otm(metaObjectC* a) => *(long*)a = 0L;
+	internal static void ReleaseMetaObject(metaObjectC* a) => *(long*)a = 0L;
 	internal static metaObjectVirtualDataBaseC* ney() => null;
 	internal static metaObjectVirtualDataBaseC* nfa() => null;
 	internal static int otc(metaObjectVirtualDataBaseC* o, metaObjectVirtualDataBaseC* other) => o == other ? 0 : 1;
