@@ -60,12 +60,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Zeroing the slot first gives it a defined empty value before neg fills it.
+	/// Zeroing the slot first gives it a defined empty value before AssignImportDocumentHandle fills it.
 	/// </summary>
 	internal unsafe static ImportDocumentHandle* InitImportDocumentHandle(ImportDocumentHandle* a, Rentadex.BelriTia.TeklaStructures.ImportDocument* p)
 	{
 		*(long*)a = 0L;
-		neg(a, p);
+		AssignImportDocumentHandle(a, p);
 		return a;
 	}
 
@@ -183,27 +183,27 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The slot is cleared before nhc so it never holds stale data while being initialised from the
-	/// part feature.
+	/// The slot is cleared before AssignFeatureFromPartFeature so it never holds stale data while
+	/// being initialised from the part feature.
 	/// </summary>
 	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromPartFeature(ModelObjectFeatureHandle* a, PartFeatureHandle* othr)
 	{
 		*(long*)a = 0L;
-		nhc(a, *(long*)othr);
+		AssignFeatureFromPartFeature(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromBaseFeature(ModelObjectFeatureHandle* a, BaseFeatureHandle* othr)
 	{
 		*(long*)a = 0L;
-		nhd(a, *(long*)othr);
+		AssignFeatureFromBaseFeature(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ModelDefinitionHandle* InitModelDefinitionFromDef(ModelDefinitionHandle* a, ModelObjectDefHandle* othr)
 	{
 		*(long*)a = 0L;
-		nhe(a, *(long*)othr);
+		AssignModelDefinitionFromDef(a, *(long*)othr);
 		return a;
 	}
 
@@ -272,14 +272,14 @@ internal partial class Module1
 	internal unsafe static ModelObjectDefHandle* InitModelDefFromPartModel(ModelObjectDefHandle* a, PartModelHandle* othr)
 	{
 		*(long*)a = 0L;
-		nia(a, *(long*)othr);
+		AssignModelDefFromPartModel(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ModelObjectDefHandle* InitModelDefFromBaseModel(ModelObjectDefHandle* a, BaseModelDefHandle* othr)
 	{
 		*(long*)a = 0L;
-		nib(a, *(long*)othr);
+		AssignModelDefFromBaseModel(a, *(long*)othr);
 		return a;
 	}
 
@@ -316,14 +316,14 @@ internal partial class Module1
 	internal unsafe static ModelRepHandle* InitModelRepFromRepresentation(ModelRepHandle* a, ModelRepresentationHandle* othr)
 	{
 		*(long*)a = 0L;
-		njd(a, *(long*)othr);
+		AssignModelRepFromRepresentation(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ModelRepHandle* InitModelRepFromBase(ModelRepHandle* a, abt* othr)
 	{
 		*(long*)a = 0L;
-		nje(a, *(long*)othr);
+		AssignModelRepFromBase(a, *(long*)othr);
 		return a;
 	}
 
@@ -367,7 +367,7 @@ internal partial class Module1
 	internal unsafe static NonBrepFeatureHandle* InitNonBrepFeatureHandle(NonBrepFeatureHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartComponentFeatureDefinition* p)
 	{
 		*(long*)a = 0L;
-		njv(a, p);
+		AssignNonBrepFeatureHandle(a, p);
 		return a;
 	}
 
@@ -420,7 +420,7 @@ internal partial class Module1
 	internal unsafe static NonBrepModelDefHandle* InitNonBrepModelDefHandle(NonBrepModelDefHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartModelDefinition* p)
 	{
 		*(long*)a = 0L;
-		nkg(a, p);
+		AssignNonBrepModelDefHandle(a, p);
 		return a;
 	}
 
@@ -441,7 +441,7 @@ internal partial class Module1
 	internal unsafe static NonBrepModelRepHandle* InitNonBrepModelRepHandle(NonBrepModelRepHandle* a, Rentadex.BelriTia.TeklaStructures.NonBrepPartModelRepresentation* p)
 	{
 		*(long*)a = 0L;
-		nkr(a, p);
+		AssignNonBrepModelRepHandle(a, p);
 		return a;
 	}
 
@@ -612,14 +612,14 @@ internal partial class Module1
 	internal unsafe static PartFeatureHandle* InitPartFeatureFromBrepFeature(PartFeatureHandle* a, BrepFeatureHandle* othr)
 	{
 		*(long*)a = 0L;
-		nox(a, *(long*)othr);
+		AssignPartFeatureFromBrepFeature(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static PartFeatureHandle* InitPartFeatureFromNonBrepFeature(PartFeatureHandle* a, NonBrepFeatureHandle* othr)
 	{
 		*(long*)a = 0L;
-		noy(a, *(long*)othr);
+		AssignPartFeatureFromNonBrepFeature(a, *(long*)othr);
 		return a;
 	}
 
@@ -645,14 +645,14 @@ internal partial class Module1
 	internal unsafe static PartModelHandle* InitPartModelFromBrepModel(PartModelHandle* a, BrepModelDefHandle* othr)
 	{
 		*(long*)a = 0L;
-		npk(a, *(long*)othr);
+		AssignPartModelFromBrepModel(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static PartModelHandle* InitPartModelFromNonBrepModel(PartModelHandle* a, NonBrepModelDefHandle* othr)
 	{
 		*(long*)a = 0L;
-		npl(a, *(long*)othr);
+		AssignPartModelFromNonBrepModel(a, *(long*)othr);
 		return a;
 	}
 
@@ -678,14 +678,14 @@ internal partial class Module1
 	internal unsafe static ModelRepresentationHandle* InitModelRepFromBrepRep(ModelRepresentationHandle* a, BrepModelRepHandle* othr)
 	{
 		*(long*)a = 0L;
-		npz(a, *(long*)othr);
+		AssignModelRepFromBrepRep(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ModelRepresentationHandle* InitModelRepFromNonBrepRep(ModelRepresentationHandle* a, NonBrepModelRepHandle* othr)
 	{
 		*(long*)a = 0L;
-		nqa(a, *(long*)othr);
+		AssignModelRepFromNonBrepRep(a, *(long*)othr);
 		return a;
 	}
 
@@ -755,14 +755,14 @@ internal partial class Module1
 	internal unsafe static ModelDefinitionRefHandle* InitModelDefinitionRef(ModelDefinitionRefHandle* a, ModelDefinitionHandle* othr)
 	{
 		*(long*)a = 0L;
-		nrv(a, *(long*)othr);
+		AssignModelDefinitionRef(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ImportDocumentHandle* InitImportDocumentFromDocument(ImportDocumentHandle* a, DocumentHandle* othr)
 	{
 		*(long*)a = 0L;
-		nrw(a, *(long*)othr);
+		AssignImportDocumentFromDocument(a, *(long*)othr);
 		return a;
 	}
 
@@ -862,7 +862,7 @@ internal partial class Module1
 	internal unsafe static ModelDefinitionHandle* InitModelDefFromProject(ModelDefinitionHandle* a, ProjectHandle* othr)
 	{
 		*(long*)a = 0L;
-		nta(a, *(long*)othr);
+		AssignModelDefFromProject(a, *(long*)othr);
 		return a;
 	}
 
@@ -883,7 +883,7 @@ internal partial class Module1
 	internal unsafe static ProjectHandle* InitProjectHandle(ProjectHandle* a, Rentadex.BelriTia.TeklaStructures.ProjectModelDefinition* p)
 	{
 		*(long*)a = 0L;
-		nto(a, p);
+		AssignProjectHandle(a, p);
 		return a;
 	}
 
@@ -899,7 +899,7 @@ internal partial class Module1
 	internal unsafe static ProjectModelRepHandle* InitProjectModelRepHandle(ProjectModelRepHandle* a, Rentadex.BelriTia.TeklaStructures.ProjectModelRepresentation* p)
 	{
 		*(long*)a = 0L;
-		nul(a, p);
+		AssignProjectModelRepHandle(a, p);
 		return a;
 	}
 
@@ -953,14 +953,14 @@ internal partial class Module1
 	internal unsafe static SelectionRefHandle* InitSelectionFromHandle(SelectionRefHandle* a, SelectionHandle2* othr)
 	{
 		*(long*)a = 0L;
-		nxi(a, *(long*)othr);
+		AssignSelectionFromHandle(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromObject(ModelObjectFeatureHandle* a, ObjectHandle* othr)
 	{
 		*(long*)a = 0L;
-		nxj(a, *(long*)othr);
+		AssignFeatureFromObject(a, *(long*)othr);
 		return a;
 	}
 
@@ -1066,7 +1066,7 @@ internal partial class Module1
 	internal unsafe static CadWindowHandle* InitWindowHandle(CadWindowHandle* a, PSolCadProxies.cadWindowC* p)
 	{
 		*(long*)a = 0L;
-		obc(a, p);
+		AssignWindowHandle(a, p);
 		return a;
 	}
 
@@ -1095,35 +1095,35 @@ internal partial class Module1
 	internal unsafe static SelectionHandle* InitSelectionFromManager(SelectionHandle* a, SelectionManagerHandle* othr)
 	{
 		*(long*)a = 0L;
-		oda(a, *(long*)othr);
+		AssignSelectionFromManager(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static OptionsHandle* InitOptionsFromManager(OptionsHandle* a, OptionManagerHandle* othr)
 	{
 		*(long*)a = 0L;
-		odb(a, *(long*)othr);
+		AssignOptionsFromManager(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ObjectHandleKm* InitObjectFromCommandManager(ObjectHandleKm* a, CommandManagerHandle* othr)
 	{
 		*(long*)a = 0L;
-		odc(a, *(long*)othr);
+		AssignObjectFromCommandManager(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static CommandHandle* InitCommandFromEventManager(CommandHandle* a, EventManagerHandle* othr)
 	{
 		*(long*)a = 0L;
-		odd(a, *(long*)othr);
+		AssignCommandFromEventManager(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static DocumentWindowHandle* InitDocumentWindowFromWindow(DocumentWindowHandle* a, CadWindowHandle* othr)
 	{
 		*(long*)a = 0L;
-		ode(a, *(long*)othr);
+		AssignDocumentWindowFromWindow(a, *(long*)othr);
 		return a;
 	}
 
@@ -1239,7 +1239,7 @@ internal partial class Module1
 	internal unsafe static SelectionRefHandle* InitSelectionRefFromSelection(SelectionRefHandle* a, Rentadex.BelriTia.TeklaStructures.Selection* p)
 	{
 		*(long*)a = 0L;
-		oey(a, p);
+		AssignSelectionRefFromSelection(a, p);
 		return a;
 	}
 
@@ -1254,21 +1254,21 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Unlike the Init helpers, the slot is not zeroed first; ofs is relied on to write every byte
-	/// of it.
+	/// Unlike the Init helpers, the slot is not zeroed first; AssignModelRepHandle is relied on to
+	/// write every byte of it.
 	/// </summary>
 	internal unsafe static ModelRepHandleKj* CopyInitModelRepHandle(ModelRepHandleKj* a, ModelRepHandleKj* othr)
 	{
-		ofs(a, *(long*)othr);
+		AssignModelRepHandle(a, *(long*)othr);
 		return a;
 	}
 
 	/// <summary>
-	/// The destination is filled by oft alone, with no prior zeroing.
+	/// The destination is filled by AssignObjectHandle alone, with no prior zeroing.
 	/// </summary>
 	internal unsafe static ObjectHandle* CopyInitObjectHandle(ObjectHandle* a, ObjectHandle* othr)
 	{
-		oft(a, *(long*)othr);
+		AssignObjectHandle(a, *(long*)othr);
 		return a;
 	}
 
@@ -1318,21 +1318,21 @@ internal partial class Module1
 	internal unsafe static ObjectHandle* InitObjectFromFeature(ObjectHandle* a, ModelObjectFeatureHandle* othr)
 	{
 		*(long*)a = 0L;
-		ofx(a, *(long*)othr);
+		AssignObjectFromFeature(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static FeatureHandle* InitFeatureHandle(FeatureHandle* a, ModelObjectFeatureHandle* othr)
 	{
 		*(long*)a = 0L;
-		ofy(a, *(long*)othr);
+		AssignFeatureHandle(a, *(long*)othr);
 		return a;
 	}
 
 	internal unsafe static ObjectHandle* InitObjectFromModelRep(ObjectHandle* a, ModelRepHandleKj* othr)
 	{
 		*(long*)a = 0L;
-		ofz(a, *(long*)othr);
+		AssignObjectFromModelRep(a, *(long*)othr);
 		return a;
 	}
 
@@ -1391,7 +1391,7 @@ internal partial class Module1
 	internal unsafe static SelectionQueryHandle* InitSelectionQueryHandle(SelectionQueryHandle* a, PSolCadProxies.cadSelectionQueryCallbackC* p)
 	{
 		*(long*)a = 0L;
-		oia(a, p);
+		AssignSelectionQueryHandle(a, p);
 		return a;
 	}
 
@@ -1404,7 +1404,7 @@ internal partial class Module1
 	internal unsafe static SelectionHandle2* InitSelectionHandleFromCad(SelectionHandle2* a, PSolCadProxies.cadSelectionC* p)
 	{
 		*(long*)a = 0L;
-		oic(a, p);
+		AssignSelectionHandleFromCad(a, p);
 		return a;
 	}
 }
