@@ -113,7 +113,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int CompareVirtualDataToDefault(metaObjectVirtualDataBaseC* o)
 	{
-		return otc(o, ney());
+		return CompareVirtualData(o, ney());
 	}
 
 	/// <summary>
@@ -121,7 +121,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int CompareVirtualDataToAlternate(metaObjectVirtualDataBaseC* o)
 	{
-		return otc(o, nfa());
+		return CompareVirtualData(o, nfa());
 	}
 
 	internal unsafe static void ReleaseExtAttrVar(mExtAttrVarC* a)
@@ -478,8 +478,8 @@ internal partial class Module1
 
 	internal unsafe static void RegisterShutdownHook()
 	{
-		// Schedules nli to run at process shutdown; each call adds another registration.
-		_atexit_m((delegate*<void>)(&nli));
+		// Schedules ShutdownHook to run at process shutdown; each call adds another registration.
+		_atexit_m((delegate*<void>)(&ShutdownHook));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -713,7 +713,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static PSolComApi.DictionaryObj* InitDictionaryFromUnknown(PSolComApi.DictionaryObj* a, ja* iunk)
 	{
-		oqs((mzIDispatchC*)a, (mzComPtrC*)iunk);
+		InitDispatchFromComPtr((mzIDispatchC*)a, (mzComPtrC*)iunk);
 		return a;
 	}
 
@@ -1008,8 +1008,8 @@ internal partial class Module1
 
 	internal unsafe static void RegisterScriptingRootExit()
 	{
-		// Registers nxv for shutdown; repeated calls register it again.
-		_atexit_m((delegate*<void>)(&nxv));
+		// Registers ScriptingRootExit for shutdown; repeated calls register it again.
+		_atexit_m((delegate*<void>)(&ScriptingRootExit));
 	}
 
 	internal unsafe static PSolCadProxies.cadDocumentWindowC* GetCadDocumentWindow(DocumentWindowHandle* a)
@@ -1357,8 +1357,8 @@ internal partial class Module1
 
 	internal unsafe static void RegisterWindowExit()
 	{
-		// Adds ogf to the shutdown list; each call adds one more entry.
-		_atexit_m((delegate*<void>)(&ogf));
+		// Adds WindowExit to the shutdown list; each call adds one more entry.
+		_atexit_m((delegate*<void>)(&WindowExit));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

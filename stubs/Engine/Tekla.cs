@@ -211,16 +211,16 @@ internal unsafe partial class Module1
 	internal static void ReleaseMetaObject(metaObjectC* a) => *(long*)a = 0L;
 	internal static metaObjectVirtualDataBaseC* ney() => null;
 	internal static metaObjectVirtualDataBaseC* nfa() => null;
-	internal static int otc(metaObjectVirtualDataBaseC* o, metaObjectVirtualDataBaseC* other) => o == other ? 0 : 1;
+	internal static int CompareVirtualData(metaObjectVirtualDataBaseC* o, metaObjectVirtualDataBaseC* other) => o == other ? 0 : 1;
 	internal static uint ort(proxyObjectC* a) => 0u;
 	internal static uint oru(proxyObjectC* a) => 0u;
 	internal static long ous(int kind) => 0L;
 	internal static void oqt(mzIDispatchC* a) { }
 	/// <summary>Wraps the COM pointer in a dispatch slot (a GCHandle, released by ReleaseDispatch).</summary>
-	internal static void oqs(mzIDispatchC* a, mzComPtrC* p) => *(long*)a = (long)GCHandle.ToIntPtr(GCHandle.Alloc((IntPtr)p));
-	internal static void nli() { }
-	internal static void nxv() { }
-	internal static void ogf() { }
+	internal static void InitDispatchFromComPtr(mzIDispatchC* a, mzComPtrC* p) => *(long*)a = (long)GCHandle.ToIntPtr(GCHandle.Alloc((IntPtr)p));
+	internal static void ShutdownHook() { }
+	internal static void ScriptingRootExit() { }
+	internal static void WindowExit() { }
 
 	/// <summary>Runs the function at process exit.</summary>
 	internal static int _atexit_m(delegate*<void> f)
