@@ -73,7 +73,7 @@ internal partial class Module1
 	/// Transfers ownership: the source slot is zeroed so that only the destination releases the
 	/// object.
 	/// </summary>
-	internal unsafe static ObjectHandleKm* MoveObjectHandle(ObjectHandleKm* a, ObjectHandleKm* othr)
+	internal unsafe static CommandManagerObjectHandle* MoveObjectHandle(CommandManagerObjectHandle* a, CommandManagerObjectHandle* othr)
 	{
 		*(long*)a = *(long*)othr;
 		*(long*)othr = 0L;
@@ -523,7 +523,7 @@ internal partial class Module1
 	/// Slots are 8 bytes wide, read from the base pointer held in the record; for example, pos 3
 	/// gives base + 24. There is no bounds check, so pos must be below the table length.
 	/// </summary>
-	internal unsafe static bdf.pageIC** GetPageSlot(NativeRecord02* a, ulong pos)
+	internal unsafe static bdf.pageIC** GetPageSlot(PageTable* a, ulong pos)
 	{
 		return (bdf.pageIC**)((long)(pos * 8) + *(long*)a);
 	}
@@ -537,12 +537,12 @@ internal partial class Module1
 	/// <summary>
 	/// Same arithmetic as GetPageSlot (pos * 8 from the stored base), returned untyped.
 	/// </summary>
-	internal unsafe static void* GetPageSlotRaw(NativeRecord02* a, ulong pos)
+	internal unsafe static void* GetPageSlotRaw(PageTable* a, ulong pos)
 	{
 		return (void*)((long)(pos * 8) + *(long*)a);
 	}
 
-	internal unsafe static NativeRecord02* IdentityPageTable(NativeRecord02* _Arg)
+	internal unsafe static PageTable* IdentityPageTable(PageTable* _Arg)
 	{
 		return _Arg;
 	}
@@ -711,7 +711,7 @@ internal partial class Module1
 	/// <summary>
 	/// Wraps the given COM pointer in the dictionary object built in place at a, which is returned.
 	/// </summary>
-	internal unsafe static PSolComApi.DictionaryObj* InitDictionaryFromUnknown(PSolComApi.DictionaryObj* a, ja* iunk)
+	internal unsafe static PSolComApi.DictionaryObj* InitDictionaryFromUnknown(PSolComApi.DictionaryObj* a, UnknownComPtr* iunk)
 	{
 		InitDispatchFromComPtr((mzIDispatchC*)a, (mzComPtrC*)iunk);
 		return a;
@@ -850,7 +850,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static Tekla.Structures.Model.Model GetModelFromHandle(to* a)
+	internal unsafe static Tekla.Structures.Model.Model GetModelFromHandle(ModelHandle* a)
 	{
 		// The slot must hold a non-zero GCHandle whose target is a Model; otherwise the conversion
 		// or the cast throws.
@@ -950,7 +950,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static SelectionRefHandle* InitSelectionFromHandle(SelectionRefHandle* a, SelectionHandle2* othr)
+	internal unsafe static SelectionRefHandle* InitSelectionFromHandle(SelectionRefHandle* a, CadSelectionHandle* othr)
 	{
 		*(long*)a = 0L;
 		AssignSelectionFromHandle(a, *(long*)othr);
@@ -964,7 +964,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static PSolCadProxies.cadSelectionC* GetCadSelection(SelectionHandle2* a)
+	internal unsafe static PSolCadProxies.cadSelectionC* GetCadSelection(CadSelectionHandle* a)
 	{
 		return (PSolCadProxies.cadSelectionC*)*(long*)a;
 	}
@@ -1106,7 +1106,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ObjectHandleKm* InitObjectFromCommandManager(ObjectHandleKm* a, CommandManagerHandle* othr)
+	internal unsafe static CommandManagerObjectHandle* InitObjectFromCommandManager(CommandManagerObjectHandle* a, CommandManagerHandle* othr)
 	{
 		*(long*)a = 0L;
 		AssignObjectFromCommandManager(a, *(long*)othr);
@@ -1174,7 +1174,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ObjectHandleKm* ResetObjectHandle(ObjectHandleKm* a)
+	internal unsafe static CommandManagerObjectHandle* ResetObjectHandle(CommandManagerObjectHandle* a)
 	{
 		*(long*)a = 0L;
 		return a;
@@ -1257,7 +1257,7 @@ internal partial class Module1
 	/// Unlike the Init helpers, the slot is not zeroed first; AssignModelRepHandle is relied on to
 	/// write every byte of it.
 	/// </summary>
-	internal unsafe static ModelRepHandleKj* CopyInitModelRepHandle(ModelRepHandleKj* a, ModelRepHandleKj* othr)
+	internal unsafe static CadModelRepHandle* CopyInitModelRepHandle(CadModelRepHandle* a, CadModelRepHandle* othr)
 	{
 		AssignModelRepHandle(a, *(long*)othr);
 		return a;
@@ -1279,7 +1279,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HasModelRepresentation(ModelRepHandleKj* a)
+	internal unsafe static bool HasModelRepresentation(CadModelRepHandle* a)
 	{
 		int num;
 		// Zero marks an empty model representation handle.
@@ -1329,7 +1329,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ObjectHandle* InitObjectFromModelRep(ObjectHandle* a, ModelRepHandleKj* othr)
+	internal unsafe static ObjectHandle* InitObjectFromModelRep(ObjectHandle* a, CadModelRepHandle* othr)
 	{
 		*(long*)a = 0L;
 		AssignObjectFromModelRep(a, *(long*)othr);
@@ -1341,7 +1341,7 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.ModelObjectComponentFeatureDefinition*)*(long*)a;
 	}
 
-	internal unsafe static PSolCadProxies.cadModelRepresentationC* GetCadModelRepresentation(ModelRepHandleKj* a)
+	internal unsafe static PSolCadProxies.cadModelRepresentationC* GetCadModelRepresentation(CadModelRepHandle* a)
 	{
 		return (PSolCadProxies.cadModelRepresentationC*)*(long*)a;
 	}
@@ -1401,7 +1401,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static SelectionHandle2* InitSelectionHandleFromCad(SelectionHandle2* a, PSolCadProxies.cadSelectionC* p)
+	internal unsafe static CadSelectionHandle* InitSelectionHandleFromCad(CadSelectionHandle* a, PSolCadProxies.cadSelectionC* p)
 	{
 		*(long*)a = 0L;
 		AssignSelectionHandleFromCad(a, p);

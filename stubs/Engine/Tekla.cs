@@ -115,14 +115,14 @@ public struct ModelObjectDefHandle { public long slot; }
 public struct ModelObjectFeatureHandle { public long slot; }
 public struct ModelObjectHandle { public long slot; }
 public struct ModelRepHandle { public long slot; }
-public struct ModelRepHandleKj { public long slot; }
+public struct CadModelRepHandle { public long slot; }
 public struct ModelRepresentationHandle { public long slot; }
-public struct NativeRecord02 { public long slot; }
+public struct PageTable { public long slot; }
 public struct NonBrepFeatureHandle { public long slot; }
 public struct NonBrepModelDefHandle { public long slot; }
 public struct NonBrepModelRepHandle { public long slot; }
 public struct ObjectHandle { public long slot; }
-public struct ObjectHandleKm { public long slot; }
+public struct CommandManagerObjectHandle { public long slot; }
 public struct OptionManagerHandle { public long slot; }
 public struct OptionsHandle { public long slot; }
 public struct OptionsProviderHandle { public long slot; }
@@ -134,13 +134,13 @@ public struct ProjectHandle { public long slot; }
 public struct ProjectModelRepHandle { public long slot; }
 public struct ScriptingRootHandle { public long slot; }
 public struct SelectionHandle { public long slot; }
-public struct SelectionHandle2 { public long slot; }
+public struct CadSelectionHandle { public long slot; }
 public struct SelectionManagerHandle { public long slot; }
 public struct SelectionQueryHandle { public long slot; }
 public struct SelectionRefHandle { public long slot; }
 public struct abt { public long slot; }
-public struct ja { public long slot; }
-public struct to { public long slot; }
+public struct UnknownComPtr { public long slot; }
+public struct ModelHandle { public long slot; }
 public struct mExtAttrBaseC { public long slot; }
 public struct mExtAttrVarC { public long slot; }
 public struct metaObjIntC { public long slot; }
@@ -190,10 +190,10 @@ internal unsafe partial class Module1
 	internal static void AssignFeatureFromObject(ModelObjectFeatureHandle* a, long othr) => *(long*)a = othr;
 	internal static void AssignSelectionFromManager(SelectionHandle* a, long othr) => *(long*)a = othr;
 	internal static void AssignOptionsFromManager(OptionsHandle* a, long othr) => *(long*)a = othr;
-	internal static void AssignObjectFromCommandManager(ObjectHandleKm* a, long othr) => *(long*)a = othr;
+	internal static void AssignObjectFromCommandManager(CommandManagerObjectHandle* a, long othr) => *(long*)a = othr;
 	internal static void AssignCommandFromEventManager(CommandHandle* a, long othr) => *(long*)a = othr;
 	internal static void AssignDocumentWindowFromWindow(DocumentWindowHandle* a, long othr) => *(long*)a = othr;
-	internal static void AssignModelRepHandle(ModelRepHandleKj* a, long othr) => *(long*)a = othr;
+	internal static void AssignModelRepHandle(CadModelRepHandle* a, long othr) => *(long*)a = othr;
 	internal static void AssignObjectHandle(ObjectHandle* a, long othr) => *(long*)a = othr;
 	internal static void AssignObjectFromFeature(ObjectHandle* a, long othr) => *(long*)a = othr;
 	internal static void AssignFeatureHandle(FeatureHandle* a, long othr) => *(long*)a = othr;
@@ -207,7 +207,7 @@ internal unsafe partial class Module1
 	internal static void AssignWindowHandle(CadWindowHandle* a, PSolCadProxies.cadWindowC* p) => *(long*)a = (long)p;
 	internal static void AssignSelectionRefFromSelection(SelectionRefHandle* a, Rentadex.BelriTia.TeklaStructures.Selection* p) => *(long*)a = (long)p;
 	internal static void AssignSelectionQueryHandle(SelectionQueryHandle* a, PSolCadProxies.cadSelectionQueryCallbackC* p) => *(long*)a = (long)p;
-	internal static void AssignSelectionHandleFromCad(SelectionHandle2* a, PSolCadProxies.cadSelectionC* p) => *(long*)a = (long)p;
+	internal static void AssignSelectionHandleFromCad(CadSelectionHandle* a, PSolCadProxies.cadSelectionC* p) => *(long*)a = (long)p;
 	internal static void ReleaseMetaObject(metaObjectC* a) => *(long*)a = 0L;
 	internal static metaObjectVirtualDataBaseC* ney() => null;
 	internal static metaObjectVirtualDataBaseC* nfa() => null;
