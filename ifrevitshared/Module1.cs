@@ -9,7 +9,7 @@ internal partial class Module1
 	/// Placement form: no memory is allocated and the object is built at _Where, which is returned
 	/// unchanged.
 	/// </summary>
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bd.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bd.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
@@ -18,7 +18,7 @@ internal partial class Module1
 	/// Matching delete for placement construction; it does nothing because the memory belongs to
 	/// the caller.
 	/// </summary>
-	internal unsafe static void @delete(void* A_0, void* A_1, bd.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, bd.__clr_placement_new_t tag)
 	{
 	}
 
@@ -26,23 +26,23 @@ internal partial class Module1
 	/// Bit 0 of the flags decides whether the 8-byte block is also freed; either way the context is
 	/// reset first and the same pointer is returned, so after freeing it must not be dereferenced.
 	/// </summary>
-	internal unsafe static void* DisposePluginContext(Rentadex.BelriTia.TeklaStructures.PluginContext* a, uint A_0)
+	internal unsafe static void* DisposePluginContext(Rentadex.BelriTia.TeklaStructures.PluginContext* a, uint flags)
 	{
 		ResetPluginContext(a);
 		// Only the lowest bit is tested; other bits in the flags have no effect here.
-		if ((A_0 & 1) != 0)
+		if ((flags & 1) != 0)
 		{
 			@delete((void*)a, 8uL);
 		}
 		return (void*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ch.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, ch.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, ch.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, ch.__clr_placement_new_t tag)
 	{
 	}
 
@@ -73,28 +73,28 @@ internal partial class Module1
 	/// Transfers ownership: the source slot is zeroed so that only the destination releases the
 	/// object.
 	/// </summary>
-	internal unsafe static CommandManagerObjectHandle* MoveObjectHandle(CommandManagerObjectHandle* a, CommandManagerObjectHandle* othr)
+	internal unsafe static CommandManagerObjectHandle* MoveObjectHandle(CommandManagerObjectHandle* a, CommandManagerObjectHandle* other)
 	{
-		*(long*)a = *(long*)othr;
-		*(long*)othr = 0L;
+		*(long*)a = *(long*)other;
+		*(long*)other = 0L;
 		return a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, aa.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, aa.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, aa.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, aa.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ak.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, ak.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, ak.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, ak.__clr_placement_new_t tag)
 	{
 	}
 
@@ -129,12 +129,12 @@ internal partial class Module1
 		ReleaseMetaObject((metaObjectC*)a);
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, at.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, at.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, at.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, at.__clr_placement_new_t tag)
 	{
 	}
 
@@ -186,24 +186,24 @@ internal partial class Module1
 	/// The slot is cleared before AssignFeatureFromPartFeature so it never holds stale data while
 	/// being initialised from the part feature.
 	/// </summary>
-	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromPartFeature(ModelObjectFeatureHandle* a, PartFeatureHandle* othr)
+	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromPartFeature(ModelObjectFeatureHandle* a, PartFeatureHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignFeatureFromPartFeature(a, *(long*)othr);
+		AssignFeatureFromPartFeature(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromBaseFeature(ModelObjectFeatureHandle* a, BaseFeatureHandle* othr)
+	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromBaseFeature(ModelObjectFeatureHandle* a, BaseFeatureHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignFeatureFromBaseFeature(a, *(long*)othr);
+		AssignFeatureFromBaseFeature(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ModelDefinitionHandle* InitModelDefinitionFromDef(ModelDefinitionHandle* a, ModelObjectDefHandle* othr)
+	internal unsafe static ModelDefinitionHandle* InitModelDefinitionFromDef(ModelDefinitionHandle* a, ModelObjectDefHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelDefinitionFromDef(a, *(long*)othr);
+		AssignModelDefinitionFromDef(a, *(long*)other);
 		return a;
 	}
 
@@ -222,21 +222,21 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.PartComponentFeatureDefinition*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cw.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, cw.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, cw.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, cw.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cj.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, cj.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, cj.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, cj.__clr_placement_new_t tag)
 	{
 	}
 
@@ -269,17 +269,17 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ModelObjectDefHandle* InitModelDefFromPartModel(ModelObjectDefHandle* a, PartModelHandle* othr)
+	internal unsafe static ModelObjectDefHandle* InitModelDefFromPartModel(ModelObjectDefHandle* a, PartModelHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelDefFromPartModel(a, *(long*)othr);
+		AssignModelDefFromPartModel(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ModelObjectDefHandle* InitModelDefFromBaseModel(ModelObjectDefHandle* a, BaseModelDefHandle* othr)
+	internal unsafe static ModelObjectDefHandle* InitModelDefFromBaseModel(ModelObjectDefHandle* a, BaseModelDefHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelDefFromBaseModel(a, *(long*)othr);
+		AssignModelDefFromBaseModel(a, *(long*)other);
 		return a;
 	}
 
@@ -293,12 +293,12 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.PartModelDefinition*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, db.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, db.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, db.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, db.__clr_placement_new_t tag)
 	{
 	}
 
@@ -313,17 +313,17 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ModelRepHandle* InitModelRepFromRepresentation(ModelRepHandle* a, ModelRepresentationHandle* othr)
+	internal unsafe static ModelRepHandle* InitModelRepFromRepresentation(ModelRepHandle* a, ModelRepresentationHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelRepFromRepresentation(a, *(long*)othr);
+		AssignModelRepFromRepresentation(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ModelRepHandle* InitModelRepFromBase(ModelRepHandle* a, abt* othr)
+	internal unsafe static ModelRepHandle* InitModelRepFromBase(ModelRepHandle* a, abt* other)
 	{
 		*(long*)a = 0L;
-		AssignModelRepFromBase(a, *(long*)othr);
+		AssignModelRepFromBase(a, *(long*)other);
 		return a;
 	}
 
@@ -332,30 +332,30 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.PartModelRepresentation*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cv.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, cv.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, cv.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, cv.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, dc.__clr_placement_new_t __unnamed002)
-	{
-		return _Where;
-	}
-
-	internal unsafe static void @delete(void* A_0, void* A_1, dc.__clr_placement_new_t A_2)
-	{
-	}
-
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bv.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, dc.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, bv.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, dc.__clr_placement_new_t tag)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bv.__clr_placement_new_t tag)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* p, void* _Where, bv.__clr_placement_new_t tag)
 	{
 	}
 
@@ -403,12 +403,12 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, co.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, co.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, co.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, co.__clr_placement_new_t tag)
 	{
 	}
 
@@ -424,12 +424,12 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, al.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, al.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, al.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, al.__clr_placement_new_t tag)
 	{
 	}
 
@@ -445,12 +445,12 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ca.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, ca.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, ca.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, ca.__clr_placement_new_t tag)
 	{
 	}
 
@@ -467,12 +467,12 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, be.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, be.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, be.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, be.__clr_placement_new_t tag)
 	{
 	}
 
@@ -589,12 +589,12 @@ internal partial class Module1
 		return (PSolCadProxies.cadOptionsProviderC*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bn.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bn.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, bn.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, bn.__clr_placement_new_t tag)
 	{
 	}
 
@@ -609,17 +609,17 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static PartFeatureHandle* InitPartFeatureFromBrepFeature(PartFeatureHandle* a, BrepFeatureHandle* othr)
+	internal unsafe static PartFeatureHandle* InitPartFeatureFromBrepFeature(PartFeatureHandle* a, BrepFeatureHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignPartFeatureFromBrepFeature(a, *(long*)othr);
+		AssignPartFeatureFromBrepFeature(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static PartFeatureHandle* InitPartFeatureFromNonBrepFeature(PartFeatureHandle* a, NonBrepFeatureHandle* othr)
+	internal unsafe static PartFeatureHandle* InitPartFeatureFromNonBrepFeature(PartFeatureHandle* a, NonBrepFeatureHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignPartFeatureFromNonBrepFeature(a, *(long*)othr);
+		AssignPartFeatureFromNonBrepFeature(a, *(long*)other);
 		return a;
 	}
 
@@ -633,26 +633,26 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.BrepComponentFeatureDefinition*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bq.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bq.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, bq.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, bq.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static PartModelHandle* InitPartModelFromBrepModel(PartModelHandle* a, BrepModelDefHandle* othr)
+	internal unsafe static PartModelHandle* InitPartModelFromBrepModel(PartModelHandle* a, BrepModelDefHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignPartModelFromBrepModel(a, *(long*)othr);
+		AssignPartModelFromBrepModel(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static PartModelHandle* InitPartModelFromNonBrepModel(PartModelHandle* a, NonBrepModelDefHandle* othr)
+	internal unsafe static PartModelHandle* InitPartModelFromNonBrepModel(PartModelHandle* a, NonBrepModelDefHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignPartModelFromNonBrepModel(a, *(long*)othr);
+		AssignPartModelFromNonBrepModel(a, *(long*)other);
 		return a;
 	}
 
@@ -666,26 +666,26 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.BrepModelDefinition*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cn.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, cn.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, cn.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, cn.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static ModelRepresentationHandle* InitModelRepFromBrepRep(ModelRepresentationHandle* a, BrepModelRepHandle* othr)
+	internal unsafe static ModelRepresentationHandle* InitModelRepFromBrepRep(ModelRepresentationHandle* a, BrepModelRepHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelRepFromBrepRep(a, *(long*)othr);
+		AssignModelRepFromBrepRep(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ModelRepresentationHandle* InitModelRepFromNonBrepRep(ModelRepresentationHandle* a, NonBrepModelRepHandle* othr)
+	internal unsafe static ModelRepresentationHandle* InitModelRepFromNonBrepRep(ModelRepresentationHandle* a, NonBrepModelRepHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelRepFromNonBrepRep(a, *(long*)othr);
+		AssignModelRepFromNonBrepRep(a, *(long*)other);
 		return a;
 	}
 
@@ -699,12 +699,12 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.BrepModelRepresentation*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ci.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, ci.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, ci.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, ci.__clr_placement_new_t tag)
 	{
 	}
 
@@ -752,17 +752,17 @@ internal partial class Module1
 		return (byte)num != 0;
 	}
 
-	internal unsafe static ModelDefinitionRefHandle* InitModelDefinitionRef(ModelDefinitionRefHandle* a, ModelDefinitionHandle* othr)
+	internal unsafe static ModelDefinitionRefHandle* InitModelDefinitionRef(ModelDefinitionRefHandle* a, ModelDefinitionHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelDefinitionRef(a, *(long*)othr);
+		AssignModelDefinitionRef(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ImportDocumentHandle* InitImportDocumentFromDocument(ImportDocumentHandle* a, DocumentHandle* othr)
+	internal unsafe static ImportDocumentHandle* InitImportDocumentFromDocument(ImportDocumentHandle* a, DocumentHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignImportDocumentFromDocument(a, *(long*)othr);
+		AssignImportDocumentFromDocument(a, *(long*)other);
 		return a;
 	}
 
@@ -784,12 +784,12 @@ internal partial class Module1
 		@delete(@in, 24uL);
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, am.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, am.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, am.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, am.__clr_placement_new_t tag)
 	{
 	}
 
@@ -809,21 +809,21 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cx.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, cx.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, cx.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, cx.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bz.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bz.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, bz.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, bz.__clr_placement_new_t tag)
 	{
 	}
 
@@ -835,12 +835,12 @@ internal partial class Module1
 		Rentadex.BelriTia.TeklaStructures.PluginTerminator.InitInstance();
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, aw.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, aw.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, aw.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, aw.__clr_placement_new_t tag)
 	{
 	}
 
@@ -859,10 +859,10 @@ internal partial class Module1
 		return (Tekla.Structures.Model.Model)gCHandle.Target;
 	}
 
-	internal unsafe static ModelDefinitionHandle* InitModelDefFromProject(ModelDefinitionHandle* a, ProjectHandle* othr)
+	internal unsafe static ModelDefinitionHandle* InitModelDefFromProject(ModelDefinitionHandle* a, ProjectHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignModelDefFromProject(a, *(long*)othr);
+		AssignModelDefFromProject(a, *(long*)other);
 		return a;
 	}
 
@@ -871,12 +871,12 @@ internal partial class Module1
 		return (Rentadex.BelriTia.TeklaStructures.ProjectModelDefinition*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cm.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, cm.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, cm.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, cm.__clr_placement_new_t tag)
 	{
 	}
 
@@ -887,12 +887,12 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, au.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, au.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, au.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, au.__clr_placement_new_t tag)
 	{
 	}
 
@@ -903,12 +903,12 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ck.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, ck.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, ck.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, ck.__clr_placement_new_t tag)
 	{
 	}
 
@@ -920,12 +920,12 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, br.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, br.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, br.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, br.__clr_placement_new_t tag)
 	{
 	}
 
@@ -943,24 +943,24 @@ internal partial class Module1
 	/// Ownership moves to the destination; zeroing the source stops both slots from releasing the
 	/// same document.
 	/// </summary>
-	internal unsafe static ImportDocumentHandle* MoveAssignImportDocument(ImportDocumentHandle* a, ImportDocumentHandle* othr)
+	internal unsafe static ImportDocumentHandle* MoveAssignImportDocument(ImportDocumentHandle* a, ImportDocumentHandle* other)
 	{
-		*(long*)a = *(long*)othr;
-		*(long*)othr = 0L;
+		*(long*)a = *(long*)other;
+		*(long*)other = 0L;
 		return a;
 	}
 
-	internal unsafe static SelectionRefHandle* InitSelectionFromHandle(SelectionRefHandle* a, CadSelectionHandle* othr)
+	internal unsafe static SelectionRefHandle* InitSelectionFromHandle(SelectionRefHandle* a, CadSelectionHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignSelectionFromHandle(a, *(long*)othr);
+		AssignSelectionFromHandle(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromObject(ModelObjectFeatureHandle* a, ObjectHandle* othr)
+	internal unsafe static ModelObjectFeatureHandle* InitFeatureFromObject(ModelObjectFeatureHandle* a, ObjectHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignFeatureFromObject(a, *(long*)othr);
+		AssignFeatureFromObject(a, *(long*)other);
 		return a;
 	}
 
@@ -969,30 +969,30 @@ internal partial class Module1
 		return (PSolCadProxies.cadSelectionC*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, ad.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, ad.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, ad.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, ad.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, cz.__clr_placement_new_t __unnamed002)
-	{
-		return _Where;
-	}
-
-	internal unsafe static void @delete(void* A_0, void* A_1, cz.__clr_placement_new_t A_2)
-	{
-	}
-
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bw.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, cz.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, bw.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, cz.__clr_placement_new_t tag)
+	{
+	}
+
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bw.__clr_placement_new_t tag)
+	{
+		return _Where;
+	}
+
+	internal unsafe static void @delete(void* p, void* _Where, bw.__clr_placement_new_t tag)
 	{
 	}
 
@@ -1092,38 +1092,38 @@ internal partial class Module1
 		return (void*)((long)(pos * 8) + *(long*)a);
 	}
 
-	internal unsafe static SelectionHandle* InitSelectionFromManager(SelectionHandle* a, SelectionManagerHandle* othr)
+	internal unsafe static SelectionHandle* InitSelectionFromManager(SelectionHandle* a, SelectionManagerHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignSelectionFromManager(a, *(long*)othr);
+		AssignSelectionFromManager(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static OptionsHandle* InitOptionsFromManager(OptionsHandle* a, OptionManagerHandle* othr)
+	internal unsafe static OptionsHandle* InitOptionsFromManager(OptionsHandle* a, OptionManagerHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignOptionsFromManager(a, *(long*)othr);
+		AssignOptionsFromManager(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static CommandManagerObjectHandle* InitObjectFromCommandManager(CommandManagerObjectHandle* a, CommandManagerHandle* othr)
+	internal unsafe static CommandManagerObjectHandle* InitObjectFromCommandManager(CommandManagerObjectHandle* a, CommandManagerHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignObjectFromCommandManager(a, *(long*)othr);
+		AssignObjectFromCommandManager(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static CommandHandle* InitCommandFromEventManager(CommandHandle* a, EventManagerHandle* othr)
+	internal unsafe static CommandHandle* InitCommandFromEventManager(CommandHandle* a, EventManagerHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignCommandFromEventManager(a, *(long*)othr);
+		AssignCommandFromEventManager(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static DocumentWindowHandle* InitDocumentWindowFromWindow(DocumentWindowHandle* a, CadWindowHandle* othr)
+	internal unsafe static DocumentWindowHandle* InitDocumentWindowFromWindow(DocumentWindowHandle* a, CadWindowHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignDocumentWindowFromWindow(a, *(long*)othr);
+		AssignDocumentWindowFromWindow(a, *(long*)other);
 		return a;
 	}
 
@@ -1161,10 +1161,10 @@ internal partial class Module1
 	/// <summary>
 	/// The source is cleared after the copy so that the command has a single owner.
 	/// </summary>
-	internal unsafe static CommandHandle* MoveAssignCommandHandle(CommandHandle* a, CommandHandle* othr)
+	internal unsafe static CommandHandle* MoveAssignCommandHandle(CommandHandle* a, CommandHandle* other)
 	{
-		*(long*)a = *(long*)othr;
-		*(long*)othr = 0L;
+		*(long*)a = *(long*)other;
+		*(long*)other = 0L;
 		return a;
 	}
 
@@ -1184,10 +1184,10 @@ internal partial class Module1
 	/// The source is left empty so that the options object is released only through the
 	/// destination.
 	/// </summary>
-	internal unsafe static OptionsHandle* MoveAssignOptionsHandle(OptionsHandle* a, OptionsHandle* othr)
+	internal unsafe static OptionsHandle* MoveAssignOptionsHandle(OptionsHandle* a, OptionsHandle* other)
 	{
-		*(long*)a = *(long*)othr;
-		*(long*)othr = 0L;
+		*(long*)a = *(long*)other;
+		*(long*)other = 0L;
 		return a;
 	}
 
@@ -1200,10 +1200,10 @@ internal partial class Module1
 	/// <summary>
 	/// Ownership moves; zeroing the source stops a double release.
 	/// </summary>
-	internal unsafe static SelectionHandle* MoveAssignSelectionHandle(SelectionHandle* a, SelectionHandle* othr)
+	internal unsafe static SelectionHandle* MoveAssignSelectionHandle(SelectionHandle* a, SelectionHandle* other)
 	{
-		*(long*)a = *(long*)othr;
-		*(long*)othr = 0L;
+		*(long*)a = *(long*)other;
+		*(long*)other = 0L;
 		return a;
 	}
 
@@ -1218,21 +1218,21 @@ internal partial class Module1
 		return _Arg;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bb.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bb.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, bb.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, bb.__clr_placement_new_t tag)
 	{
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, u.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, u.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, u.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, u.__clr_placement_new_t tag)
 	{
 	}
 
@@ -1246,10 +1246,10 @@ internal partial class Module1
 	/// <summary>
 	/// Moves the reference and empties the source so only one slot owns it.
 	/// </summary>
-	internal unsafe static SelectionRefHandle* MoveAssignSelectionRef(SelectionRefHandle* a, SelectionRefHandle* othr)
+	internal unsafe static SelectionRefHandle* MoveAssignSelectionRef(SelectionRefHandle* a, SelectionRefHandle* other)
 	{
-		*(long*)a = *(long*)othr;
-		*(long*)othr = 0L;
+		*(long*)a = *(long*)other;
+		*(long*)other = 0L;
 		return a;
 	}
 
@@ -1257,18 +1257,18 @@ internal partial class Module1
 	/// Unlike the Init helpers, the slot is not zeroed first; AssignModelRepHandle is relied on to
 	/// write every byte of it.
 	/// </summary>
-	internal unsafe static CadModelRepHandle* CopyInitModelRepHandle(CadModelRepHandle* a, CadModelRepHandle* othr)
+	internal unsafe static CadModelRepHandle* CopyInitModelRepHandle(CadModelRepHandle* a, CadModelRepHandle* other)
 	{
-		AssignModelRepHandle(a, *(long*)othr);
+		AssignModelRepHandle(a, *(long*)other);
 		return a;
 	}
 
 	/// <summary>
 	/// The destination is filled by AssignObjectHandle alone, with no prior zeroing.
 	/// </summary>
-	internal unsafe static ObjectHandle* CopyInitObjectHandle(ObjectHandle* a, ObjectHandle* othr)
+	internal unsafe static ObjectHandle* CopyInitObjectHandle(ObjectHandle* a, ObjectHandle* other)
 	{
-		AssignObjectHandle(a, *(long*)othr);
+		AssignObjectHandle(a, *(long*)other);
 		return a;
 	}
 
@@ -1315,24 +1315,24 @@ internal partial class Module1
 		return (PSolCadProxies.cadObjectC*)*(long*)a;
 	}
 
-	internal unsafe static ObjectHandle* InitObjectFromFeature(ObjectHandle* a, ModelObjectFeatureHandle* othr)
+	internal unsafe static ObjectHandle* InitObjectFromFeature(ObjectHandle* a, ModelObjectFeatureHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignObjectFromFeature(a, *(long*)othr);
+		AssignObjectFromFeature(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static FeatureHandle* InitFeatureHandle(FeatureHandle* a, ModelObjectFeatureHandle* othr)
+	internal unsafe static FeatureHandle* InitFeatureHandle(FeatureHandle* a, ModelObjectFeatureHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignFeatureHandle(a, *(long*)othr);
+		AssignFeatureHandle(a, *(long*)other);
 		return a;
 	}
 
-	internal unsafe static ObjectHandle* InitObjectFromModelRep(ObjectHandle* a, CadModelRepHandle* othr)
+	internal unsafe static ObjectHandle* InitObjectFromModelRep(ObjectHandle* a, CadModelRepHandle* other)
 	{
 		*(long*)a = 0L;
-		AssignObjectFromModelRep(a, *(long*)othr);
+		AssignObjectFromModelRep(a, *(long*)other);
 		return a;
 	}
 
@@ -1346,12 +1346,12 @@ internal partial class Module1
 		return (PSolCadProxies.cadModelRepresentationC*)*(long*)a;
 	}
 
-	internal unsafe static void* PlaceAt(ulong __unnamed000, void* _Where, bc.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* PlaceAt(ulong size, void* _Where, bc.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
 
-	internal unsafe static void @delete(void* A_0, void* A_1, bc.__clr_placement_new_t A_2)
+	internal unsafe static void @delete(void* p, void* _Where, bc.__clr_placement_new_t tag)
 	{
 	}
 
