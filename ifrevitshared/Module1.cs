@@ -32,9 +32,9 @@ internal partial class Module1
 		// Only the lowest bit is tested; other bits in the flags have no effect here.
 		if ((flags & 1) != 0)
 		{
-			@delete((void*)a, 8uL);
+			@delete(a, 8uL);
 		}
-		return (void*)a;
+		return a;
 	}
 
 	internal unsafe static void* PlaceAt(ulong size, void* _Where, ch.__clr_placement_new_t tag)
@@ -168,10 +168,9 @@ internal partial class Module1
 	{
 		// The slot holds a GCHandle stored as a 64-bit integer. A zero slot makes the GCHandle
 		// conversion throw InvalidOperationException, so callers must not pass an empty handle.
-		nint handle = new IntPtr(*(long*)a);
-		GCHandle gCHandle = (GCHandle)handle;
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)a);
 		// The cast throws InvalidCastException if the pinned target is not a ModelObject.
-		return (Tekla.Structures.Model.ModelObject)gCHandle.Target;
+		return (Tekla.Structures.Model.ModelObject)handle.Target;
 	}
 
 	/// <summary>
@@ -255,9 +254,8 @@ internal partial class Module1
 	{
 		// Same conversion as GetModelObjectFromHandle: a zero slot throws and a target of another
 		// type fails the cast.
-		nint handle = new IntPtr(*(long*)a);
-		GCHandle gCHandle = (GCHandle)handle;
-		return (Tekla.Structures.Model.ModelObject)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)a);
+		return (Tekla.Structures.Model.ModelObject)handle.Target;
 	}
 
 	/// <summary>
@@ -376,18 +374,16 @@ internal partial class Module1
 	{
 		// The slot stores a GCHandle as an integer; a zero slot throws on conversion and a
 		// non-Part target fails the cast.
-		nint handle = new IntPtr(*(long*)a);
-		GCHandle gCHandle = (GCHandle)handle;
-		return (Tekla.Structures.Model.Part)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)a);
+		return (Tekla.Structures.Model.Part)handle.Target;
 	}
 
 	[SecuritySafeCritical]
 	internal unsafe static Tekla.Structures.Model.Part ResolvePart(PartHandle* a)
 	{
 		// Same rules as GetPartFromHandle: the slot must be non-zero and hold a Part.
-		nint handle = new IntPtr(*(long*)a);
-		GCHandle gCHandle = (GCHandle)handle;
-		return (Tekla.Structures.Model.Part)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)a);
+		return (Tekla.Structures.Model.Part)handle.Target;
 	}
 
 	[SpecialName]
@@ -395,10 +391,8 @@ internal partial class Module1
 	{
 		// Copying allocates a second, independent GCHandle to the same Part, so the source and the
 		// destination each own a handle and each must be freed on its own.
-		nint handle = new IntPtr(*(long*)r);
-		System.IntPtr intPtr;
-		GCHandle gCHandle = (GCHandle)handle;
-		intPtr = (nint)GCHandle.Alloc(gCHandle.Target);
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)r);
+		System.IntPtr intPtr = (nint)GCHandle.Alloc(handle.Target);
 		*(long*)a = (long)intPtr.ToPointer();
 		return a;
 	}
@@ -459,10 +453,8 @@ internal partial class Module1
 	{
 		// As in CopyAssignPart, the copy owns a fresh GCHandle to the same target rather than
 		// sharing the source's handle.
-		nint handle = new IntPtr(*(long*)r);
-		System.IntPtr intPtr;
-		GCHandle gCHandle = (GCHandle)handle;
-		intPtr = (nint)GCHandle.Alloc(gCHandle.Target);
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)r);
+		System.IntPtr intPtr = (nint)GCHandle.Alloc(handle.Target);
 		*(long*)a = (long)intPtr.ToPointer();
 		return a;
 	}
@@ -479,7 +471,7 @@ internal partial class Module1
 	internal unsafe static void RegisterShutdownHook()
 	{
 		// Schedules ShutdownHook to run at process shutdown; each call adds another registration.
-		_atexit_m((delegate*<void>)(&ShutdownHook));
+		_atexit_m(&ShutdownHook);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -854,9 +846,8 @@ internal partial class Module1
 	{
 		// The slot must hold a non-zero GCHandle whose target is a Model; otherwise the conversion
 		// or the cast throws.
-		nint handle = new IntPtr(*(long*)a);
-		GCHandle gCHandle = (GCHandle)handle;
-		return (Tekla.Structures.Model.Model)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)a);
+		return (Tekla.Structures.Model.Model)handle.Target;
 	}
 
 	internal unsafe static ModelDefinitionHandle* InitModelDefFromProject(ModelDefinitionHandle* a, ProjectHandle* other)
@@ -1009,7 +1000,7 @@ internal partial class Module1
 	internal unsafe static void RegisterScriptingRootExit()
 	{
 		// Registers ScriptingRootExit for shutdown; repeated calls register it again.
-		_atexit_m((delegate*<void>)(&ScriptingRootExit));
+		_atexit_m(&ScriptingRootExit);
 	}
 
 	internal unsafe static PSolCadProxies.cadDocumentWindowC* GetCadDocumentWindow(DocumentWindowHandle* a)
@@ -1358,7 +1349,7 @@ internal partial class Module1
 	internal unsafe static void RegisterWindowExit()
 	{
 		// Adds WindowExit to the shutdown list; each call adds one more entry.
-		_atexit_m((delegate*<void>)(&WindowExit));
+		_atexit_m(&WindowExit);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
