@@ -477,17 +477,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsOptionManagerSet(OptionManagerHandle* a)
 	{
-		int num;
 		// A zero slot means no option manager is attached.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	internal unsafe static void DestroyOptionManagerHandle(OptionManagerHandle* a)
@@ -542,17 +533,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasCadOptionCallback(CadOptionCallbackHandle* a)
 	{
-		int num;
 		// Zero means no callback has been set.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	internal unsafe static PSolCadProxies.cadOptionCallbackC* GetCadOptionCallback(CadOptionCallbackHandle* a)
@@ -563,17 +545,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasOptionsProvider(OptionsProviderHandle* a)
 	{
-		int num;
 		// A zero slot means no options provider has been set.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	internal unsafe static PSolCadProxies.cadOptionsProviderC* GetOptionsProvider(OptionsProviderHandle* a)
@@ -731,17 +704,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasModelDefinitionRef(ModelDefinitionRefHandle* a)
 	{
-		int num;
 		// A zero slot means there is no model definition reference.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	internal unsafe static ModelDefinitionRefHandle* InitModelDefinitionRef(ModelDefinitionRefHandle* a, ModelDefinitionHandle* other)
@@ -1021,17 +985,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasScriptingRoot(ScriptingRootHandle* a)
 	{
-		int num;
 		// A zero slot means no scripting root is held.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	internal unsafe static ScriptingRootHandle* ResetScriptingRootHandle(ScriptingRootHandle* a)
@@ -1272,33 +1227,15 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasModelRepresentation(CadModelRepHandle* a)
 	{
-		int num;
 		// Zero marks an empty model representation handle.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasCadObject(ObjectHandle* a)
 	{
-		int num;
 		// Zero marks an empty object handle.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	internal unsafe static PSolCadProxies.cadObjectC* GetCadObject(ObjectHandle* a)
@@ -1355,17 +1292,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasSelectionManager(SelectionManagerHandle* a)
 	{
-		int num;
 		// Zero means no selection manager is held.
-		if (*(long*)a == 0L)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return *(long*)a != 0L;
 	}
 
 	internal unsafe static SelectionManagerHandle* ResetSelectionManagerHandle(SelectionManagerHandle* a)
