@@ -109,19 +109,19 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Returns the result of comparing this object's virtual data with the value from ney.
+	/// Returns the result of comparing this object's virtual data with the value from GetDefaultVirtualData.
 	/// </summary>
 	internal unsafe static int CompareVirtualDataToDefault(metaObjectVirtualDataBaseC* o)
 	{
-		return CompareVirtualData(o, ney());
+		return CompareVirtualData(o, GetDefaultVirtualData());
 	}
 
 	/// <summary>
-	/// Same comparison as CompareVirtualDataToDefault, but against the value from nfa.
+	/// Same comparison as CompareVirtualDataToDefault, but against the value from GetAlternateVirtualData.
 	/// </summary>
 	internal unsafe static int CompareVirtualDataToAlternate(metaObjectVirtualDataBaseC* o)
 	{
-		return CompareVirtualData(o, nfa());
+		return CompareVirtualData(o, GetAlternateVirtualData());
 	}
 
 	internal unsafe static void ReleaseExtAttrVar(mExtAttrVarC* a)
@@ -318,7 +318,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ModelRepHandle* InitModelRepFromBase(ModelRepHandle* a, abt* other)
+	internal unsafe static ModelRepHandle* InitModelRepFromBase(ModelRepHandle* a, BaseModelRepHandle* other)
 	{
 		*(long*)a = 0L;
 		AssignModelRepFromBase(a, *(long*)other);
@@ -750,11 +750,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The whole context is the single 8-byte value returned by ous(2).
+	/// The whole context is the single 8-byte value returned by CreatePluginContext(2).
 	/// </summary>
 	internal unsafe static Rentadex.BelriTia.TeklaStructures.PluginContext* InitPluginContext(Rentadex.BelriTia.TeklaStructures.PluginContext* a)
 	{
-		*(long*)a = ous(2);
+		*(long*)a = CreatePluginContext(2);
 		return a;
 	}
 
@@ -953,12 +953,12 @@ internal partial class Module1
 
 	internal unsafe static uint GetScriptingRootFlags(PSolCadProxies.cadScriptingRootC* a)
 	{
-		return ort((proxyObjectC*)a);
+		return GetProxyFlags((proxyObjectC*)a);
 	}
 
 	internal unsafe static uint GetScriptingRootCount(PSolCadProxies.cadScriptingRootC* a)
 	{
-		return oru((proxyObjectC*)a);
+		return GetProxyCount((proxyObjectC*)a);
 	}
 
 	internal unsafe static void RegisterScriptingRootExit()

@@ -138,7 +138,7 @@ public struct CadSelectionHandle { public long slot; }
 public struct SelectionManagerHandle { public long slot; }
 public struct SelectionQueryHandle { public long slot; }
 public struct SelectionRefHandle { public long slot; }
-public struct abt { public long slot; }
+public struct BaseModelRepHandle { public long slot; }
 public struct UnknownComPtr { public long slot; }
 public struct ModelHandle { public long slot; }
 public struct mExtAttrBaseC { public long slot; }
@@ -209,12 +209,12 @@ internal unsafe partial class Module1
 	internal static void AssignSelectionQueryHandle(SelectionQueryHandle* a, PSolCadProxies.cadSelectionQueryCallbackC* p) => *(long*)a = (long)p;
 	internal static void AssignSelectionHandleFromCad(CadSelectionHandle* a, PSolCadProxies.cadSelectionC* p) => *(long*)a = (long)p;
 	internal static void ReleaseMetaObject(metaObjectC* a) => *(long*)a = 0L;
-	internal static metaObjectVirtualDataBaseC* ney() => null;
-	internal static metaObjectVirtualDataBaseC* nfa() => null;
+	internal static metaObjectVirtualDataBaseC* GetDefaultVirtualData() => null;
+	internal static metaObjectVirtualDataBaseC* GetAlternateVirtualData() => null;
 	internal static int CompareVirtualData(metaObjectVirtualDataBaseC* o, metaObjectVirtualDataBaseC* other) => o == other ? 0 : 1;
-	internal static uint ort(proxyObjectC* a) => 0u;
-	internal static uint oru(proxyObjectC* a) => 0u;
-	internal static long ous(int kind) => 0L;
+	internal static uint GetProxyFlags(proxyObjectC* a) => 0u;
+	internal static uint GetProxyCount(proxyObjectC* a) => 0u;
+	internal static long CreatePluginContext(int kind) => 0L;
 	internal static void oqt(mzIDispatchC* a) { }
 	/// <summary>Wraps the COM pointer in a dispatch slot (a GCHandle, released by ReleaseDispatch).</summary>
 	internal static void InitDispatchFromComPtr(mzIDispatchC* a, mzComPtrC* p) => *(long*)a = (long)GCHandle.ToIntPtr(GCHandle.Alloc((IntPtr)p));
